@@ -817,14 +817,14 @@ public class BuildingMgr : MonoBehaviour
     /// </summary>
     public void MakeBuildEffect(Vector3 pos , int size)
     {
-        GameMgr.Instance._SfxMgr.PlaySfx(50, false);
+        GameMgr.Instance._SfxMgr.PlaySfx(50);
         GameObject new_Effect = Pool_BuildEffect.GetNextObj(pos, new Vector3(1, 1, 1f));
         BuildEffect _effect = new_Effect.GetComponent<BuildEffect>();
         _effect.EffectActive(size);
     }
     public void MakeBuildEffect(Vector3 pos, int size , bool smoke)
     {
-        GameMgr.Instance._SfxMgr.PlaySfx(50, false);
+        GameMgr.Instance._SfxMgr.PlaySfx(50);
         GameObject new_Effect = Pool_BuildEffect.GetNextObj(pos, new Vector3(1, 1, 1f));
         BuildEffect _effect = new_Effect.GetComponent<BuildEffect>();
         _effect.EffectActive(size, smoke);

@@ -13,7 +13,7 @@ public class Citizen : GameUnit
     {
         m_UnitIndex = UnitIndex.Citizen;
         base.ShowEvent(time);
-        if (GameMgr.Instance._GroundTileMgr.m_MapThema == MapThema.Grass)
+        if (GameMgr.Instance._GroundTileMgr.m_MapThema == MapThema.Basic)
         {
             m_SpineAni.skeleton.SetSkin("basic_basic");
         }

@@ -90,7 +90,7 @@ public class Enemy_BigRat : GameUnit
         // only because MEC finishes the current step; keep the order in mind when adding lines.
         MoveSet();
         BuffSet();
-        GameMgr.Instance._AlarmMgr.MakeEnemyAlarm(m_Index - 1);
+        GameMgr.Instance._AlarmMgr.MakeEnemyAlarm((int)m_Index - 1);
     }
 
     void BuffSet()

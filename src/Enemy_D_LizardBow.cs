@@ -54,7 +54,7 @@ public class Enemy_D_LizardBow : GameUnit
         }
         MoveSet();
         BuffSet();
-        GameMgr.Instance._AlarmMgr.MakeEnemyAlarm(m_Index - 1);
+        GameMgr.Instance._AlarmMgr.MakeEnemyAlarm((int)m_Index - 1);
     }
 
     void BuffSet()

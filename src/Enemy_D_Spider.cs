@@ -420,7 +420,7 @@ public class Enemy_D_Spider : GameUnit
             //데미지일 때
             if (value < 0 && m_HP > 0)
             {
-                HitBlink(ColorType.Red, UnitState.Non);//데미지일 때 외곽선 깜빡임 말고
+                HitBlink(ColorType.Red, 1);//데미지일 때 외곽선 깜빡임 말고
             }
 
 

@@ -132,7 +132,7 @@ public class Enemy_D_WeaselMummy2 : GameUnit
                 // Travels horizontally toward x = 0 at MoveSpeed times the buff speed factor. For
                 // example, a speed of 2 with a factor of 0.5 gives -1 per second from the right
                 // side.
-                _corMove = Func.Instance.cocos2d.MoveToR_Loop(new Vector2(m_Tf.position.x > 0 ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1, ref Func.Instance.dummyCallback);
+                _corMove = Func.Instance.cocos2d.MoveToR_Loop(new Vector2(m_Tf.position.x > 0 ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1, ref obj);
             }
         }
     }
@@ -156,7 +156,7 @@ public class Enemy_D_WeaselMummy2 : GameUnit
 
                 CurRight = IsRight ? m_SpineAni.skeleton.flipX : !m_SpineAni.skeleton.flipX;
 
-                _corMove = Func.Instance.cocos2d.MoveToR_Loop(new Vector2(m_Tf.position.x > 0 ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1, ref Func.Instance.dummyCallback);
+                _corMove = Func.Instance.cocos2d.MoveToR_Loop(new Vector2(m_Tf.position.x > 0 ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1, ref obj);
             }
         }
     }

@@ -737,7 +737,7 @@ public class Enemy_WeaselKing : GameUnit
             GameUnit unit = collision.GetComponent<GameUnit>();
 
             if(unit != null
-                && unit.m_UnitIndex == UnitNum.Player
+                && unit.m_UnitIndex == UnitIndex.Team
                 && unit.m_State != UnitState.Death)
             {
                 unit.StunSet(0.5f, this);

@@ -369,7 +369,7 @@ public class EventBtn : MonoBehaviour
 				// 8, choice 2 gives 83. The choice code is assumed to be read elsewhere after this
 				// frame closes.
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 81;
-				GameMgr.Instance._DeckViewMgr.SetDeleteView(update: false);
+				GameMgr.Instance._DeckViewMgr.SetDeleteView(check: false);
 			}
 			else if (m_BtnIndex == 1)
 			{
@@ -505,7 +505,7 @@ public class EventBtn : MonoBehaviour
 			{
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 121;
 				GameMgr.Instance._GoldUI.SetGoldValue(m_EffectValue, GameMgr.Instance._GoldUI.Pos_CityHall, GoldType.Event);
-				GameMgr.Instance._DeckViewMgr.SetDeleteView(update: false);
+				GameMgr.Instance._DeckViewMgr.SetDeleteView(check: false);
 			}
 			else if (m_BtnIndex == 1)
 			{
@@ -557,7 +557,7 @@ public class EventBtn : MonoBehaviour
 				GameMgr.Instance._DeckViewMgr.m_TypeNum = CardType.Army;
 				GameMgr.Instance._DeckViewMgr.m_TypeCheck = true;
 				GameMgr.Instance._DeckViewMgr.m_ReinforceCheck = true;
-				GameMgr.Instance._DeckViewMgr.SetDeleteView(update: false);
+				GameMgr.Instance._DeckViewMgr.SetDeleteView(check: false);
 			}
 			else if (m_BtnIndex == 1)
 			{
@@ -759,13 +759,13 @@ public class EventBtn : MonoBehaviour
 			{
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 241;
 				GameMgr.Instance._DeckViewMgr.m_ReinforceCheck = true;
-				GameMgr.Instance._DeckViewMgr.SetDeleteView(update: false);
+				GameMgr.Instance._DeckViewMgr.SetDeleteView(check: false);
 			}
 			else if (m_BtnIndex == 1)
 			{
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 242;
 				GameMgr.Instance._DeckViewMgr.m_CardChangeCheck = true;
-				GameMgr.Instance._DeckViewMgr.SetDeleteView(update: false);
+				GameMgr.Instance._DeckViewMgr.SetDeleteView(check: false);
 			}
 			else if (m_BtnIndex == 2)
 			{
@@ -775,14 +775,14 @@ public class EventBtn : MonoBehaviour
 			if (m_BtnIndex == 0)
 			{
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 251;
-				GameMgr.Instance._RewardUI.GetCardReward(CardType.Admin, notDuple: true, 3, 3);
+				GameMgr.Instance._RewardUI.GetCardReward(CardType.Admin, upgrade: true, 3, 3);
 				GameMgr.Instance._PopUI.MaxPopUpdate(-m_EffectValue);
 			}
 			else if (m_BtnIndex == 1)
 			{
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 252;
 				GameMgr.Instance._DeckViewMgr.m_CardChangeCheck = true;
-				GameMgr.Instance._DeckViewMgr.SetDeleteView(update: false);
+				GameMgr.Instance._DeckViewMgr.SetDeleteView(check: false);
 			}
 			else if (m_BtnIndex == 2)
 			{
@@ -886,7 +886,7 @@ public class EventBtn : MonoBehaviour
 			else if (m_BtnIndex == 1)
 			{
 				GameMgr.Instance._EventMgr.m_FixEvent.m_ChoiceNum = 302;
-				GameMgr.Instance._RewardUI.GetCardReward(CardType.Build, notDuple: true, 3, 3);
+				GameMgr.Instance._RewardUI.GetCardReward(CardType.Build, upgrade: true, 3, 3);
 			}
 			else if (m_BtnIndex == 2)
 			{
@@ -1111,7 +1111,7 @@ public class EventBtn : MonoBehaviour
 						}
 						// This re-lays out the hand once per upgraded card. A card that is in
 						// ShowCardList also gets the upgrade effect and the green line.
-						GameMgr.Instance._CurDeck.SetCardPosNow(fast: true);
+						GameMgr.Instance._CurDeck.SetCardPosNow(all: true);
 					}
 				}
 				else
@@ -1125,7 +1125,7 @@ public class EventBtn : MonoBehaviour
 							list13[index].m_CardUI.m_TypeEffect.TypeEffectSet(CardSkillType.Upgrade);
 							GameMgr.Instance._CurDeck.ShowLineCheck(CardLine.Green);
 						}
-						GameMgr.Instance._CurDeck.SetCardPosNow(fast: true);
+						GameMgr.Instance._CurDeck.SetCardPosNow(all: true);
 						// Removing the chosen card stops it from being picked again. This is what
 						// keeps the picks distinct, and the else-branch guard keeps Range above an
 						// empty list.

@@ -146,7 +146,7 @@ public class GO_Event : MonoBehaviour
     {
         // Which enemies appear depends on the map theme and how far the waves got: from wave 21,
         // from wave 10, or earlier. Other themes spawn nothing.
-        if (GameMgr.Instance._GroundTileMgr.m_MapThema == MapThema.Grassland)
+        if (GameMgr.Instance._GroundTileMgr.m_MapThema == MapThema.Basic)
         {
             if (GameMgr.Instance._WaveMgr.m_WaveIndex >= 21)
             {

@@ -527,7 +527,7 @@ public class GameUnit : MonoBehaviour
         }
 	}
 
-    public virtual void HitBlink(ColorType type, int time)
+    public virtual void HitBlink(ColorType type, int time = 1)
     {
 	    // The previous blink is killed first, so overlapping hits restart the flash instead of
 	    // running two loops against each other.

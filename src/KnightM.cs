@@ -160,13 +160,13 @@ public class KnightM : GameUnit
             if (_unit.m_Tf.position.x > m_Tf.position.x)
             {
                 m_BezInfo = Func.Instance.cocos2d.T_BezierMove(time,m_Tf.position,new Vector3(m_Tf.position.x - Temp, m_Tf.position.y + Temp, m_Tf.position.z),
-                    new Vector3(m_Tf.position.x - Temp*2f, m_Tf.position.y, m_Tf.position.z),ref _corFunc);
+                    new Vector3(m_Tf.position.x - Temp*2f, m_Tf.position.y, m_Tf.position.z),ref obj);
 
             }
             else
             {
                 m_BezInfo = Func.Instance.cocos2d.T_BezierMove(time, m_Tf.position, new Vector3(m_Tf.position.x + Temp, m_Tf.position.y + Temp, m_Tf.position.z),
-                    new Vector3(m_Tf.position.x + Temp*2f, m_Tf.position.y, m_Tf.position.z),ref _corFunc);
+                    new Vector3(m_Tf.position.x + Temp*2f, m_Tf.position.y, m_Tf.position.z),ref obj);
             }
             // A knocked-back unit drops its current target and stops counting it as in attack
             // range, so it picks a target again after landing.
@@ -188,13 +188,13 @@ public class KnightM : GameUnit
                 if (_unit.m_Tf.position.x > m_Tf.position.x)
                 {
                     m_BezInfo = Func.Instance.cocos2d.T_BezierMove(time, m_Tf.position, new Vector3(m_Tf.position.x - Temp, m_Tf.position.y + 0.8f, m_Tf.position.z),
-                        new Vector3(m_Tf.position.x - Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref _corFunc);
+                        new Vector3(m_Tf.position.x - Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref obj);
 
                 }
                 else
                 {
                     m_BezInfo = Func.Instance.cocos2d.T_BezierMove(time, m_Tf.position, new Vector3(m_Tf.position.x + Temp, m_Tf.position.y + 0.8f, m_Tf.position.z),
-                        new Vector3(m_Tf.position.x + Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref _corFunc);
+                        new Vector3(m_Tf.position.x + Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref obj);
                 }
             }
             else if(_unit.m_State == UnitState.Attack)
@@ -205,13 +205,13 @@ public class KnightM : GameUnit
                 if (_unit.m_Tf.position.x > m_Tf.position.x)
                 {
                     m_BezInfo = Func.Instance.cocos2d.T_BezierMove(time, m_Tf.position, new Vector3(m_Tf.position.x - Temp, m_Tf.position.y + Temp, m_Tf.position.z),
-                        new Vector3(m_Tf.position.x - Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref _corFunc);
+                        new Vector3(m_Tf.position.x - Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref obj);
 
                 }
                 else
                 {
                     m_BezInfo = Func.Instance.cocos2d.T_BezierMove(time, m_Tf.position, new Vector3(m_Tf.position.x + Temp, m_Tf.position.y + Temp, m_Tf.position.z),
-                        new Vector3(m_Tf.position.x + Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref _corFunc);
+                        new Vector3(m_Tf.position.x + Temp * 2f, m_Tf.position.y, m_Tf.position.z), ref obj);
                 }
             }
             if (m_AttackRange.List_AttackUnit.Contains(m_Enemy))
@@ -335,7 +335,7 @@ public class KnightM : GameUnit
         // takes 2 seconds.
         float time = Func.Instance.Abs(Pos_Save.x - m_Tf.position.x);
         time /= m_MoveSpeed * m_Buff.GetSpdValue();
-        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(Pos_Save.x, m_Tf.position.y), time, ref _corFunc);
+        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(Pos_Save.x, m_Tf.position.y), time, ref obj);
         while (m_MoveInfo != null && m_MoveInfo.end == false)
         {
             yield return 0f;
@@ -403,7 +403,7 @@ public class KnightM : GameUnit
         m_SpineAni.skeleton.flipX = xpos > m_Tf.position.x ? false : true;
         float time = Func.Instance.Abs(xpos - m_Tf.position.x);
         time /= m_MoveSpeed * m_Buff.GetSpdValue();
-        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(xpos, m_Tf.position.y), time, ref _corFunc);
+        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(xpos, m_Tf.position.y), time, ref obj);
         // Each wander step starts the next one, so the loop runs until another state change kills
         // _corFreeFunc.
         yield return Timing.WaitForSeconds(time);
@@ -432,7 +432,7 @@ public class KnightM : GameUnit
                         m_MoveInfo.end = true;
                         float time = Func.Instance.Abs(Pos_Save.x - m_Tf.position.x);
                         time /= m_MoveSpeed * m_Buff.GetSpdValue();
-                        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref _corFunc);
+                        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref obj);
                     }
                 }
             }
@@ -456,7 +456,7 @@ public class KnightM : GameUnit
                 m_SpineAni.AnimationState.SetAnimation(0, "level1_run", true);
             else
                 m_SpineAni.AnimationState.SetAnimation(0, "level2,3_run", true);
-            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? m_MoveSpeed * m_Buff.GetSpdValue() * -1f : m_MoveSpeed * m_Buff.GetSpdValue(), 0), 1f, ref _corFunc);
+            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? m_MoveSpeed * m_Buff.GetSpdValue() * -1f : m_MoveSpeed * m_Buff.GetSpdValue(), 0), 1f, ref obj);
         }
 
     }
@@ -488,7 +488,7 @@ public class KnightM : GameUnit
                 m_SpineAni.AnimationState.SetAnimation(0, "level1_run", true);
             else
                 m_SpineAni.AnimationState.SetAnimation(0, "level2,3_run", true);
-            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? m_MoveSpeed * m_Buff.GetSpdValue() * -1f : m_MoveSpeed * m_Buff.GetSpdValue(), 0), 1f, ref _corFunc);
+            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? m_MoveSpeed * m_Buff.GetSpdValue() * -1f : m_MoveSpeed * m_Buff.GetSpdValue(), 0), 1f, ref obj);
             if (m_Wall != null) m_Wall.m_WallUI.CloseEnemyAlarm(_unit, this);
         }
 
@@ -535,7 +535,7 @@ public class KnightM : GameUnit
                 m_SpineAni.AnimationState.SetAnimation(0, "level1_run", true);
             else
                 m_SpineAni.AnimationState.SetAnimation(0, "level2,3_run", true);
-            m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref _corFunc);
+            m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref obj);
             yield return Timing.WaitForSeconds(time);
             IdleSet(0f);
 
@@ -710,7 +710,7 @@ public class KnightM : GameUnit
             Vector3 p3 = new Vector3(m_KilledUnit.m_Tf.position.x, m_KilledUnit.m_Tf.position.y + 0.15f, m_KilledUnit.m_Tf.position.z + 0.001f);
             Vector3 p1 = new Vector3(m_Tf.position.x + length.x * 0.33f, p3.y + 0.4f, p3.z);
             Vector3 p2 = new Vector3(m_Tf.position.x + length.x * 0.66f, p3.y - 0.4f, p3.z);
-            Func.Instance.cocos2d.BezierMove(0.5f, m_Tf.position, p1, p2, p3, 0, ref _corFunc);
+            Func.Instance.cocos2d.BezierMove(0.5f, m_Tf.position, p1, p2, p3, 0, ref obj);
             yield return Timing.WaitForSeconds(0.6f);
             // The sprite scale is restored before pooling, so a reused unit does not spawn
             // shrunken.
@@ -820,7 +820,7 @@ public class KnightM : GameUnit
     public override void AttackCheck()
     {
         if (m_State == UnitState.Death) return;
-        if (m_UnitIndex == UnitKind.Our)
+        if (m_UnitIndex == UnitIndex.Team)
         {
             m_AttackRange.RangeOutCheck();
             if (m_State == UnitState.Attack)

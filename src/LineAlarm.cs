@@ -181,7 +181,7 @@ public class LineAlarm : MonoBehaviour {
             Vector2 _vec = new Vector2 (0f, 0f);
             // The camera goes to the wall opposite the wave direction value: left limit for
             // wave_right, right limit otherwise.
-            if (GameMgr.Instance._WaveMgr.m_CurWaveDir == Define.wave_right) {
+            if (GameMgr.Instance._WaveMgr.m_CurWaveDir == WaveDir.Right) {
                 _vec.x = GameMgr.Instance._WallMgr.m_LeftLimit;
             } else {
                 _vec.x = GameMgr.Instance._WallMgr.m_RightLimit;

@@ -89,7 +89,7 @@ public class RewardCardUI : MonoBehaviour
 
             if (m_RarityCheck == false)
             {
-                if (m_CardTypeCheck && m_CardType != CardType.NONE)
+                if (m_CardTypeCheck && m_CardType != CardType.None)
                 {
                     m_Cardindex[cardnum] = GameMgr.Instance._DeckMgr.GetRaritySelectTypeIndex(m_CardType, rarity);
                 }

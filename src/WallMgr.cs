@@ -166,7 +166,7 @@ public class WallMgr : MonoBehaviour {
         }
 
         WallTileAdd(wall, pos, Index);
-        wall.m_WallType = (right) ? WallType.right_wall : WallType.left_wall;
+        wall.m_WallType = (right) ? WallType.RightWall : WallType.LeftWall;
         wall.SetFlip(right);
         wall.SetInfo();
         wall.SetLevel(level);

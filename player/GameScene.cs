@@ -1,0 +1,290 @@
+// GameScene set-up: the battle scene's managers, UI pieces, data tables and pool templates, in the order the scripts need.
+using System;
+using System.Linq;
+using UnityEngine;
+
+public static partial class GameScene
+{
+    // the starting deck the scene's CurDeck holds (card indexes of the base table)
+    static readonly int[] StartDeck = { 1, 1, 4, 12, 12, 2, 3, 18, 5, 40 };
+
+    public static Camera MainCam, WaterCam;
+
+    public static void Setup()
+    {
+        SceneComps.Clear();
+        Protos.Clear();
+        Prefabs = SceneKit.Obj("Prefabs", null, false).transform;
+
+        // ---- cameras and canvases
+        MainCam = SceneKit.Add<Camera>("Main Camera");
+        MainCam.tag = "MainCamera";
+        MainCam.orthographic = true;
+        MainCam.orthographicSize = 5.4f;
+        MainCam.transform.position = new Vector3(0f, 0f, -10f);
+        WaterCam = SceneKit.Add<Camera>("WaterCamera", MainCam.transform);
+        WaterCam.orthographic = true;
+        WaterCam.orthographicSize = 5.4f;
+        WaterCam.enabled = false;
+        // screen-space canvases: 1 unit = 100 px, following the camera
+        var uiCanvas = SceneKit.Obj("UI_Canvas", MainCam.transform, false);
+        uiCanvas.transform.localPosition = new Vector3(0f, 0f, 10f);
+        uiCanvas.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+        var cardCanvas = SceneKit.Obj("Card_Canvas", MainCam.transform);
+        cardCanvas.transform.localPosition = new Vector3(0f, 0f, 9f);
+        cardCanvas.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+        var hand = SceneKit.Obj("Hand", cardCanvas.transform).transform;
+        var fly = SceneKit.Obj("Fly", cardCanvas.transform).transform;
+        var world = SceneKit.Obj("WorldEvent").transform;
+
+        // ---- Func's helpers (Func is a plain singleton; the scene file held these)
+        var cocos = Make<CocosFunc>("CocosFunc");
+        Func.Instance.cocos2d = cocos;
+        var col = Make<Collector>("Collector");
+        Func.Instance._collector = col;
+        SetIf(col, "Obj_UICanvas", uiCanvas);
+        SetIf(col, "Obj_CardCanvas", cardCanvas);
+        SetIf(col, "Obj_WorldEvent", world.gameObject);
+        SetIf(col, "m_AdvisorDB", SceneKit.Table<Advisor_DB3>("Advisor_DB3"));
+        SetIf(col, "m_ToolTipDB", SceneKit.Table<ToolTip_DB1>("ToolTip_DB1"));
+        int kinds = Enum.GetValues(typeof(UnitKind)).Cast<object>().Select(v => Math.Abs(Convert.ToInt32(v))).Max() + 1;
+        foreach (var f in typeof(Collector).GetFields(Inst))
+            if (f.FieldType == typeof(Material[]) && !f.IsStatic)
+                f.SetValue(col, Enumerable.Range(0, kinds).Select(_ => NewAsset<Material>()).ToArray());
+
+        // ---- sound and text
+        var sfx = Make<SfxMgr>("SfxMgr");
+        int sfxCount = new[] { 344, EnumSize("Sfx"), EnumSize("SfxIdx"), EnumSize("SfxIndex"), EnumSize("SfxEffect"), EnumSize("Clip_Sfx"),
+                               EnumSize("SoundList"), EnumSize("EFFECT_SFX"), EnumSize("e_SfxSound_Index") }.Max();
+        sfx.EffectSoundClip = Enumerable.Range(0, sfxCount).Select(_ => NewAsset<AudioClip>()).ToArray();
+        var bgm = Make<BGMMgr>("BGMMgr");
+        SceneKit.Set(bgm, "AudioClips", Enumerable.Range(0, Math.Max(8, EnumSize("BgmSound_Index"))).Select(_ => NewAsset<AudioClip>()).ToArray());
+        var trans = Make<GameTransMgr>("GameTransMgr");
+        trans.m_HeroDB = SceneKit.Table<Hero_DB>("Hero_DB");
+        trans.m_MainDB = SceneKit.Table<MainWord_DB>("MainWord_DB");
+        var titleTrans = Make<TransMgr>("TransMgr");
+        titleTrans.m_HeroDB = trans.m_HeroDB;
+        titleTrans.m_TitleW_DB = SceneKit.Table<TitleWord_DB>("TitleWord_DB");
+
+        // ---- events (EventMgr's parts become its children through Fill)
+        var eventMgr = Make<EventMgr>("EventMgr");
+        var startEvent = Make<StartEvent>("StartEvent", eventMgr.transform);
+        SceneKit.Set(startEvent, "EventActive", true);
+        SceneKit.Set(startEvent, "Obj_UICanvas", uiCanvas);
+        var fixEvent = Make<EventFrame>("EventFrame", eventMgr.transform);
+        SetIf(fixEvent, "m_FixEventDB", SceneKit.Table<FixEvent_DB3>("FixEvent_DB3"));
+        SetTables(fixEvent);
+
+        // ---- camera, input, effects, environment
+        var scroll = Make<ScreenScroll>("ScreenScroll");
+        Make<ScreenZoom>("ScreenZoom");
+        Make<CursorMgr>("CursorMgr");
+        Make<KeyMap>("KeyMap");
+        Make<DarkFowSys>("DarkFowSys");
+        Make<BEffectMgr>("BEffectMgr");
+        Make<EnvMgr>("EnvMgr");
+        Make<AlarmMgr>("AlarmMgr");
+        Make<UnitCanvasMgr>("UnitCanvasMgr");
+        Make<UnitUIMgr>("UnitUIMgr");
+        var buildUI = Make<BuildUIMgr>("BuildUIMgr");
+        Make<MonsterInfoBox>("MonsterInfoBox");
+
+        // ---- economy, rewards, slots, card effects
+        Make<GoldUI>("GoldUI");
+        Make<PopulationUI>("PopulationUI");
+        Make<ExitButtonUI>("ExitButtonUI");
+        Make<OptionUI>("OptionUI");
+        Make<GameOverUI>("GameOverUI");
+        Make<RewardUI>("RewardUI");
+        Make<SlotMgr>("SlotMgr");
+        Make<ProductMgr>("ProductMgr");
+        Make<AdminMgr>("AdminMgr");
+        Make<DisturbMgr>("DisturbMgr");
+
+        // ---- buildings, walls, tiles (GroundTileMgr starts before DeckMgr and WaveMgr)
+        var buildingMgr = Make<BuildingMgr>("BuildingMgr");
+        buildingMgr.Tf_Build = SceneKit.Obj("Buildings").transform;
+        buildingMgr.m_Building = BuildingProtos();
+        var wallMgr = Make<WallMgr>("WallMgr");
+        SceneKit.Set(wallMgr, "pf_Wall", WallProto());
+        SceneKit.Set(wallMgr, "pf_WallReady", WallReadyProto());
+        Make<PoolMgr>("PoolMgr");
+        var tiles = Make<GroundTileMgr>("GroundTileMgr");
+        SceneKit.Set(tiles, "pf_GroundTile", TileProto());
+        SceneKit.Set(tiles, "TileNum", 80);
+        tiles.m_MapThema = MapThema.Random;
+        var tutorial = Make<TutorialMgr>("TutorialMgr");
+        tutorial.m_TutoDB = SceneKit.Table<Tutorial_DB3>("Tutorial_DB3");
+        tutorial.m_TutorialOff = true;
+        tutorial.m_STutoOff = true;
+        SceneKit.Set(startEvent, "m_TutorialMgr", tutorial);
+
+        // ---- deck
+        var deckMgr = Make<DeckMgr>("DeckMgr");
+        deckMgr.m_Card_DB = SceneKit.Table<Card_DB8>("Card_DB8");
+        var curDeck = Make<CurDeck>("CurDeck", cardCanvas.transform);
+        curDeck.Tf_Hand = hand;
+        curDeck.Tf_Fly = fly;
+        curDeck.CardNums = StartDeck;
+        curDeck.m_DrawCardNum = 5;
+        curDeck.Mat_Font = Enumerable.Range(0, 4).Select(_ => NewAsset<Material>()).ToArray();
+        Make<DropDeck>("DropDeck", cardCanvas.transform);
+        Make<DeckViewMgr>("DeckViewMgr");
+        Make<CardToolTip>("CardToolTip");
+
+        // ---- advisors, random events, leader (AdvisorUI reads DeckMgr's unlock list in Awake)
+        var advisor = Make<AdvisorUI>("AdvisorUI");
+        advisor.m_AdvisorDB = SceneKit.Table<Advisor_DB3>("Advisor_DB3");
+        SceneKit.Set(advisor, "Obj_Pf_AdIcon", Finish(AddTo<AdvisorIcon>(Proto("AdvisorIcon"))));
+        Make<AdvisorChoice>("AdvisorChoice");
+        var rand = Make<RandEvent>("RandEvent");
+        rand.m_Rand_DB = SceneKit.Table<RandEvent_DB2>("RandEvent_DB2");
+        Make<HeroAbility>("HeroAbility");
+
+        // ---- waves
+        var wave = Make<WaveMgr>("WaveMgr");
+        wave.m_WaveDB = SceneKit.Table<Wave_DB4>("Wave_DB4");
+        wave.m_EnemyDB = SceneKit.Table<Enemy_DB3>("Enemy_DB3");
+        SceneKit.Set(wave, "WaveActive", true);
+
+        // ---- the city hall (a Building with index 999 registers itself in Start)
+        var hall = Finish(BuildingObj("CityHall", null, 999));
+        hall.transform.position = new Vector3(0f, -1.45f, 0f);
+        SceneComps.Add(hall.GetComponent<Building>());
+
+        // ---- prefabs the UI managers instantiate
+        SetIf(buildUI, "pf_BuildUI", Finish(AddTo<BuildUI>(Proto("BuildUI"))).GetComponent<BuildUI>());
+        SetIf(buildUI, "pf_RepairUI", Finish(AddTo<RepairUI>(Proto("RepairUI"))).GetComponent<RepairUI>());
+        SetIf(buildUI, "pf_BuildInfo", Finish(AddTo<BuildInfoUI>(Proto("BuildInfoUI"))).GetComponent<BuildInfoUI>());
+        SetIf(buildUI, "pf_WallUI", Finish(AddTo<WallUI>(Proto("WallUI"))).GetComponent<WallUI>());
+        SetPrefab(FindComp<UnitCanvasMgr>(), "Pf_Enemy6HP", typeof(EnemyHP));
+        SetPrefab(FindComp<UnitUIMgr>(), "pf_NPCIcon", typeof(NPCicon));
+
+        // ---- references the scene file held, then pools for every manager that has them
+        for (int i = 0; i < SceneComps.Count; i++)
+        {
+            var c = SceneComps[i];
+            if (c == null) continue;
+            SetCameras(c);
+            SetTables(c);
+            Fill(c, false);
+        }
+        foreach (var c in SceneComps.ToList())
+            if (c != null) Pools(c);
+    }
+
+    // ---------- small helpers ----------
+    static T FindComp<T>() where T : Component => SceneComps.OfType<T>().FirstOrDefault();
+
+    static GameObject AddTo<T>(GameObject go) where T : Component { go.AddComponent<T>(); return go; }
+
+    static void SetIf(object target, string field, object value)
+    {
+        try { if (SceneKit.Get(target, field) is var v && (v == null || v is UnityEngine.Object o && o == null)) SceneKit.Set(target, field, value); }
+        catch (MissingFieldException) { }
+    }
+
+    // a prefab field typed as a component or GameObject gets a template of the given script
+    static void SetPrefab(Component owner, string field, Type script)
+    {
+        if (owner == null) return;
+        var f = owner.GetType().GetField(field, Inst);
+        if (f == null) return;
+        var go = Proto(field);
+        go.AddComponent(script);
+        Finish(go);
+        f.SetValue(owner, f.FieldType == typeof(GameObject) ? (object)go : go.GetComponent(f.FieldType));
+    }
+
+    static T NewAsset<T>() where T : class => (T)NewAsset<object>(typeof(T));
+
+    static T NewAsset<T>(Type t) where T : class
+    {
+        try { return (T)Activator.CreateInstance(t, true); } catch { return null; }
+    }
+
+    static void SetCameras(Component c)
+    {
+        foreach (var f in SerFields(c.GetType()).Concat(c.GetType().GetFields(Inst)))
+            if (f.FieldType == typeof(Camera) && (Camera)f.GetValue(c) == null)
+                f.SetValue(c, f.Name.Contains("Water") ? WaterCam : MainCam);
+    }
+
+    // data tables a component holds, loaded from data/<Type>.json when left unset
+    static void SetTables(Component c)
+    {
+        for (var t = c.GetType(); t != null && t.Assembly == GameAsm; t = t.BaseType)
+            foreach (var f in t.GetFields(Inst))
+                if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && (ScriptableObject)f.GetValue(c) == null
+                    && System.IO.File.Exists(System.IO.Path.Combine(SceneKit.Root, "data", f.FieldType.Name + ".json")))
+                    f.SetValue(c, typeof(SceneKit).GetMethod("Table").MakeGenericMethod(f.FieldType).Invoke(null, new object[] { f.FieldType.Name }));
+    }
+
+    // ---------- building / wall / tile templates ----------
+    // card index -> BuildingMgr.m_Building slot (BuildingMgr.BuildC)
+    static readonly int[,] BuildSlots =
+    {
+        { 3, 0 }, { 14, 5 }, { 17, 2 }, { 19, 1 }, { 20, 3 }, { 22, 7 }, { 27, 4 }, { 36, 8 }, { 38, 11 }, { 39, 6 },
+        { 44, 21 }, { 46, 9 }, { 47, 10 }, { 51, 12 }, { 52, 13 }, { 53, 16 }, { 60, 15 }, { 61, 14 }, { 66, 17 }, { 67, 18 },
+        { 70, 19 }, { 75, 22 }, { 82, 20 }, { 83, 33 }, { 88, 26 }, { 100, 28 }, { 101, 29 }, { 107, 32 }, { 118, 23 }, { 119, 24 },
+        { 122, 27 }, { 129, 25 }, { 135, 30 }, { 139, 31 }, { 148, 34 }, { 149, 35 }, { 150, 36 }, { 155, 38 }, { 158, 37 },
+    };
+
+    static GameObject BuildingObj(string name, Transform parent, int index)
+    {
+        var go = SceneKit.Obj(name, parent);
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(1.8f, 2f);
+        box.offset = new Vector2(0f, 1f);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Animator>();
+        var b = go.AddComponent<Building>();
+        b.m_BuildIndex = index;
+        b.Spr_Building = go.GetComponent<SpriteRenderer>();
+        b.m_Animator = go.GetComponent<Animator>();
+        return go;
+    }
+
+    static Building[] BuildingProtos()
+    {
+        var arr = new Building[39];
+        for (int i = 0; i < BuildSlots.GetLength(0); i++)
+        {
+            var go = Finish(BuildingObj("Building" + BuildSlots[i, 0], Prefabs, BuildSlots[i, 0]));
+            arr[BuildSlots[i, 1]] = go.GetComponent<Building>();
+        }
+        for (int i = 0; i < arr.Length; i++)
+            if (arr[i] == null) arr[i] = Finish(BuildingObj("BuildingSlot" + i, Prefabs, 0)).GetComponent<Building>();
+        return arr;
+    }
+
+    static GameObject WallProto()
+    {
+        var go = Proto("Wall");
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(1f, 3f);
+        box.offset = new Vector2(0f, 1.5f);
+        go.AddComponent<SpriteRenderer>();
+        go.AddComponent<Wall>();
+        return Finish(go);
+    }
+
+    static GameObject WallReadyProto()
+    {
+        var go = Proto("WallReady");
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(1.5f, 3f);
+        go.AddComponent<WallReady>();
+        return Finish(go);
+    }
+
+    static GameObject TileProto()
+    {
+        var go = Proto("GroundTile");
+        var box = go.AddComponent<BoxCollider2D>();
+        box.size = new Vector2(0.9f, 0.9f);
+        var t = go.AddComponent<GroundTile>();
+        t.m_BoxCollider = box;
+        return Finish(go);
+    }
+}

@@ -1,0 +1,212 @@
+// The player's host: registers the scene set-ups, loads the title and runs typed command lines.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Host
+{
+    const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+    public static void Start(string saveDir)
+    {
+        Directory.CreateDirectory(saveDir);
+        Application.SetPaths(saveDir, saveDir);
+        SceneManager.Register("TitleScene", TitleScene.Setup);
+        SceneManager.Register("GameScene", GameScene.Setup);
+        SceneManager.LoadScene("TitleScene");
+        EngineHost.Step(1 / 60f);
+    }
+
+    // Runs one typed line; false on `quit`.
+    public static bool Command(string line)
+    {
+        var parts = (line ?? "").Trim().Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length == 0 || parts[0].StartsWith("#")) return true;
+        try
+        {
+            switch (parts[0].ToLowerInvariant())
+            {
+                case "quit":
+                case "exit":
+                    return false;
+                case "click":
+                    Click(parts[1], parts.Length > 2 ? parts[2] : null);
+                    break;
+                case "key":
+                {
+                    var k = (KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true);
+                    Input.HostKey(k, true);
+                    EngineHost.Step(1 / 60f);
+                    Input.HostKey(k, false);
+                    EngineHost.Step(1 / 60f);
+                    break;
+                }
+                case "mouse":
+                {
+                    var a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                    var pos = new Vector3(F(a[1]), F(a[2]), 0f);
+                    Input.HostMousePosition(pos);
+                    string act = a.Length > 3 ? a[3].ToLowerInvariant() : "move";
+                    if (act == "down") Input.HostMouseButton(0, true);
+                    else if (act == "up") Input.HostMouseButton(0, false);
+                    EngineHost.Step(1 / 60f);
+                    break;
+                }
+                case "wait":
+                    EngineHost.Run(F(parts[1]));
+                    break;
+                case "scene":
+                    Console.WriteLine("scene: " + SceneManager.ActiveScene);
+                    break;
+                case "set":
+                    SetField(parts[1], parts.Length > 2 ? parts[2] : "");
+                    break;
+                case "get":
+                    Console.WriteLine(parts[1] + " = " + Show(GetField(parts[1])));
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + parts[0] + "  (click Type[#i].Method [arg] | key Name | mouse X Y down|up|move | wait S | set Type[#i].field value | get Type[#i].field | scene | quit)");
+                    break;
+            }
+        }
+        catch (Exception e)
+        {
+            if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
+            Console.WriteLine("[" + line.Trim() + "] " + e.GetType().Name + ": " + e.Message);
+            Console.WriteLine(e.StackTrace);
+        }
+        return true;
+    }
+
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+    // "Type", "Type#i" (i = 0-based index among the live components of that class, in creation order).
+    public static Component Find(string spec)
+    {
+        int index = -1;
+        int hash = spec.IndexOf('#');
+        if (hash >= 0)
+        {
+            index = int.Parse(spec.Substring(hash + 1));
+            spec = spec.Substring(0, hash);
+        }
+        var all = EngineHost.Live<Component>().Where(c => c != null && c.GetType().Name == spec).ToList();
+        if (all.Count == 0)
+            all = EngineHost.Live<Component>().Where(c => c != null && IsA(c.GetType(), spec)).ToList();
+        if (all.Count == 0) throw new Exception("no live component " + spec);
+        if (index >= 0)
+        {
+            if (index >= all.Count) throw new Exception(spec + "#" + index + ": only " + all.Count + " live");
+            return all[index];
+        }
+        // The first active one; a button may also call into a hidden panel (as a uGUI listener can), so else the first live one.
+        return all.FirstOrDefault(c => c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) ?? all[0];
+    }
+
+    static bool IsA(Type t, string name)
+    {
+        for (; t != null; t = t.BaseType) if (t.Name == name) return true;
+        return false;
+    }
+
+    static (Component, string) Split(string spec)
+    {
+        int dot = spec.LastIndexOf('.');
+        if (dot < 0) throw new Exception("expected Type.Member, got " + spec);
+        return (Find(spec.Substring(0, dot)), spec.Substring(dot + 1));
+    }
+
+    static void Click(string spec, string arg)
+    {
+        var (target, name) = Split(spec);
+        int argc = arg == null ? 0 : 1;
+        MethodInfo m = null;
+        for (var t = target.GetType(); t != null && m == null; t = t.BaseType)
+            m = t.GetMethods(Flags | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argc);
+        if (m == null) throw new Exception(target.GetType().Name + " has no method " + name + " with " + argc + " parameter(s)");
+        var args = argc == 0 ? null : new[] { Parse(arg, m.GetParameters()[0].ParameterType) };
+        object r = m.Invoke(target, args);
+        if (r is System.Collections.IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+        EngineHost.Step(1 / 60f);
+    }
+
+    static object Parse(string s, Type t)
+    {
+        if (t == typeof(string)) return s;
+        if (t == typeof(int)) return int.Parse(s, CultureInfo.InvariantCulture);
+        if (t == typeof(float)) return F(s);
+        if (t == typeof(double)) return double.Parse(s, CultureInfo.InvariantCulture);
+        if (t == typeof(bool)) return bool.Parse(s);
+        if (t.IsEnum) return Enum.Parse(t, s, true);
+        return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+    }
+
+    static FieldInfo Field(Type t, string name)
+    {
+        for (; t != null; t = t.BaseType)
+        {
+            var f = t.GetField(name, Flags | BindingFlags.DeclaredOnly);
+            if (f != null) return f;
+        }
+        return null;
+    }
+
+    // `set Type.field value`: a field holding a widget sets the widget's text (InputField, Text) or value (Scrollbar, Slider);
+    // otherwise the field itself gets the parsed value.
+    static void SetField(string spec, string value)
+    {
+        var (target, name) = Split(spec);
+        var f = Field(target.GetType(), name) ?? throw new Exception(target.GetType().Name + " has no field " + name);
+        var cur = f.GetValue(target);
+        if (cur is Component)
+        {
+            var p = cur.GetType().GetProperty("text", typeof(string)) ?? cur.GetType().GetProperty("value", typeof(float));
+            if (p == null) throw new Exception(name + " holds a " + cur.GetType().Name + " with no text or value");
+            p.SetValue(cur, Parse(value, p.PropertyType));
+        }
+        else f.SetValue(target, Parse(value, f.FieldType));
+    }
+
+    // `get A.b.c`: A is a live component (Type or Type#i) or a type of the game (static members); then fields/properties.
+    static object GetField(string spec)
+    {
+        var parts = spec.Split('.');
+        object cur;
+        Type t = typeof(TitleMgr).Assembly.GetType(parts[0].Split('#')[0]);
+        bool live = EngineHost.Live<Component>().Any(c => c != null && c.GetType().Name == parts[0].Split('#')[0]);
+        if (live || t == null) { cur = Find(parts[0]); t = cur.GetType(); }
+        else cur = null;
+        for (int i = 1; i < parts.Length; i++)
+        {
+            var flags = Flags | BindingFlags.Static;
+            var f = Field(t, parts[i]) ?? t.GetField(parts[i], flags);
+            if (f != null) cur = f.GetValue(cur);
+            else
+            {
+                var p = t.GetProperty(parts[i], flags) ?? throw new Exception(t.Name + " has no member " + parts[i]);
+                cur = p.GetValue(cur);
+            }
+            if (cur == null) return null;
+            t = cur.GetType();
+        }
+        return cur;
+    }
+
+    static string Show(object v)
+    {
+        if (v == null) return "null";
+        if (v is string s) return "\"" + s + "\"";
+        var textProp = v.GetType().GetProperty("text", typeof(string));
+        if (textProp != null) return "\"" + textProp.GetValue(v) + "\"";
+        if (v is Component c) return c.name + (c.gameObject.activeInHierarchy ? " (active)" : " (inactive)");
+        if (v is System.Collections.IEnumerable e)
+            return "[" + string.Join(", ", e.Cast<object>().Select(Show)) + "]";
+        if (v is GameObject go) return go.name + (go.activeInHierarchy ? " (active)" : " (inactive)");
+        return Convert.ToString(v, CultureInfo.InvariantCulture);
+    }
+}

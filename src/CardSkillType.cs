@@ -1,0 +1,10 @@
+/// <summary>
+/// Kind of extra skill effect shown on a card.
+/// </summary>
+public enum CardSkillType
+{
+    OneSkill,
+    Upgrade,
+    Reinforce,
+    Defense
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// What the hand is doing.
+/// </summary>
+public enum CurDeckState
+{
+    Stand,
+    Draw,
+    SwapDraw
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Mouse cursor look.
+/// </summary>
+public enum CursorState
+{
+    Point,
+    Grab,
+    Mining
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// One event seen during the run: its title and FixEvent/RandEvent row.
+/// </summary>
+public class EventRecord
+{
+    public string Txt_Name;
+    public int Index;
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// How a run ended.
+/// </summary>
+public enum GameResult
+{
+    Lose,
+    GiveUp
+}

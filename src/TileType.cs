@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of ground tile.
+/// </summary>
+public enum TileType
+{
+    Ground
+}

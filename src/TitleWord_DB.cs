@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class TitleWord_DB : ScriptableObject
+{
+    public List<Sheet> sheets = new List<Sheet>();
+
+    [System.Serializable]
+    public class Sheet
+    {
+        public string name = string.Empty;
+        public List<Param> list = new List<Param>();
+    }
+
+    [System.Serializable]
+    public class Param
+    {
+    }
+}

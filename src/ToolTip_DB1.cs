@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ToolTip_DB1 : ScriptableObject
+{
+    public List<Sheet> sheets = new List<Sheet>();
+
+    [System.Serializable]
+    public class Sheet
+    {
+        public string name = string.Empty;
+        public List<Param> list = new List<Param>();
+    }
+
+    [System.Serializable]
+    public class Param
+    {
+        public string Name;
+        public string Description;
+    }
+}

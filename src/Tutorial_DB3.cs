@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Tutorial_DB3 : ScriptableObject
+{
+    public List<Sheet> sheets = new List<Sheet>();
+
+    [System.Serializable]
+    public class Sheet
+    {
+        public string name = string.Empty;
+        public List<Param> list = new List<Param>();
+    }
+
+    [System.Serializable]
+    public class Param
+    {
+        public string Script;
+    }
+}

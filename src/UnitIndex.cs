@@ -1,0 +1,12 @@
+/// <summary>
+/// Side or role of a unit.
+/// </summary>
+public enum UnitIndex
+{
+    Enemy,
+    Team,
+    Citizen,
+    Soldier,
+    GigantBoss,
+    Character
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Side(s) a wave comes from.
+/// </summary>
+public enum WaveDir
+{
+    AllDir,
+    Left,
+    Right
+}

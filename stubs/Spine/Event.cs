@@ -1,0 +1,7 @@
+// Stand-in for Spine.Event (spine-csharp animation event); src only aliases the type name.
+namespace Spine
+{
+    public class Event
+    {
+    }
+}

@@ -1,0 +1,22 @@
+// Stand-in for Spine.TrackEntry (spine-csharp): one animation playing on one track of an AnimationState.
+namespace Spine
+{
+    public class TrackEntry
+    {
+        internal bool startPending = true;
+        internal bool completedOnce;
+
+        internal TrackEntry(int trackIndex, Animation animation, bool loop)
+        {
+            TrackIndex = trackIndex;
+            Animation = animation;
+            Loop = loop;
+        }
+
+        public Animation Animation { get; private set; }
+        public int TrackIndex { get; private set; }
+        public bool Loop { get; set; }
+        public float TimeScale { get; set; } = 1f;
+        public float TrackTime { get; set; }
+    }
+}

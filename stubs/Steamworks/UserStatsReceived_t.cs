@@ -1,0 +1,9 @@
+// Stand-in for Steamworks.UserStatsReceived_t (Steamworks.NET): the answer to SteamUserStats.RequestCurrentStats.
+namespace Steamworks
+{
+    public struct UserStatsReceived_t
+    {
+        public ulong m_nGameID;
+        public EResult m_eResult;
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for TMPro.TextMeshProUGUI (canvas TextMesh Pro text).
+namespace TMPro
+{
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+}
