@@ -23,8 +23,6 @@ public static class TitleScene
         var bgm = SceneKit.Add<BGMMgr>("BGMMgr", tf);
         SceneKit.Set(bgm, "AudioClips", Clips(Math.Max(MaxConst("BGM_Infor") + 1, 5)));
         var trans = SceneKit.Add<TransMgr>("TransMgr", tf);
-        trans.m_HeroDB = SceneKit.Table<Hero_DB>("Hero_DB");
-        trans.m_TitleW_DB = SceneKit.Table<TitleWord_DB>("TitleWord_DB");
         int types = Enum.GetValues(typeof(CardType)).Cast<object>().Max(v => Convert.ToInt32(v));
         trans.m_CardType = Enumerable.Range(1, types).Select(i => Label("CardType" + i, tf, ((CardType)i).ToString())).ToArray();
         var cocos = SceneKit.Add<CocosFunc>("CocosFunc", tf);
@@ -148,6 +146,17 @@ public static class TitleScene
         var rank = SceneKit.Add<RankBoard>("RankBoard", tf);
         rank.m_LeaderBox = Enumerable.Range(0, 4).Select(i => Leader("RankLeader" + i, rank.transform, true, false)).ToArray();
         SceneKit.Add<LapinerTools.Steam.UI.SteamLeaderboardsUI>("SteamLeaderboardsUI", rank.transform);
+
+        // Records panel: a run's cards and advisors, and the achievement grid (one icon per table row).
+        var stats = SceneKit.Add<Statistics>("Statistics", tf);
+        stats.Obj_Statistics = SceneKit.Obj("Obj_Statistics", stats.transform, false);
+        var page = stats.Obj_Statistics.transform;
+        stats.m_Card = Enumerable.Range(0, 40).Select(i => MakeCard("RecordCard" + i, page)).ToArray();
+        stats.m_AdvisorIcon = Enumerable.Range(0, 12).Select(i => SceneKit.Add<AdvisorIcon>("RecordAdvisor" + i, page, false)).ToArray();
+        var ach = SceneKit.Add<Statis_Ach>("Statis_Ach", tf);
+        ach.m_AchDB = SceneKit.Table<Ach_DB>("Ach_DB");
+        int rows = Math.Min(ach.m_AchDB.sheets[0].list.Count, 50);
+        ach.m_AchIcon = Enumerable.Range(0, rows).Select(i => SceneKit.Add<Ach_Icon>("AchIcon" + i, page, false)).ToArray();
     }
 
     static void Settings(Transform tf)

@@ -99,7 +99,8 @@ public class Statistics : MonoBehaviour
         TitleDic dic = Mgr.Instance._titledic;
         for (int i = 0; i < m_Card.Length; i++)
         {
-            CardInfo info = null;
+            CardInfo info = new CardInfo();
+            bool found = false;
             bool upgrade = false;
             if (gr != null && dic != null && i < gr.List_Card.Count)
             {
@@ -109,10 +110,11 @@ public class Statistics : MonoBehaviour
                 if (cr.ATT_Index >= 0 && cr.ATT_Index < list.Count)
                 {
                     info = list[cr.ATT_Index];
+                    found = true;
                 }
             }
-            m_Card[i].gameObject.SetActive(info != null);
-            if (info != null)
+            m_Card[i].gameObject.SetActive(found);
+            if (found)
             {
                 m_Card[i].SetInfo_ForStatis(info, upgrade);
             }
