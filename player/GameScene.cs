@@ -45,8 +45,8 @@ public static partial class GameScene
         SetIf(col, "Obj_UICanvas", uiCanvas);
         SetIf(col, "Obj_CardCanvas", cardCanvas);
         SetIf(col, "Obj_WorldEvent", world.gameObject);
-        SetIf(col, "m_AdvisorDB", SceneKit.Table<Advisor_DB3>("Advisor_DB3"));
-        SetIf(col, "m_ToolTipDB", SceneKit.Table<ToolTip_DB1>("ToolTip_DB1"));
+        SetIf(col, "m_AdvisorDB", Tab<Advisor_DB3>("Advisor_DB3"));
+        SetIf(col, "m_ToolTipDB", Tab<ToolTip_DB1>("ToolTip_DB1"));
         int kinds = Enum.GetValues(typeof(UnitKind)).Cast<object>().Select(v => Math.Abs(Convert.ToInt32(v))).Max() + 1;
         foreach (var f in typeof(Collector).GetFields(Inst))
             if (f.FieldType == typeof(Material[]) && !f.IsStatic)
@@ -60,11 +60,11 @@ public static partial class GameScene
         var bgm = Make<BGMMgr>("BGMMgr");
         SceneKit.Set(bgm, "AudioClips", Enumerable.Range(0, Math.Max(8, EnumSize("BgmSound_Index"))).Select(_ => NewAsset<AudioClip>()).ToArray());
         var trans = Make<GameTransMgr>("GameTransMgr");
-        trans.m_HeroDB = SceneKit.Table<Hero_DB>("Hero_DB");
-        trans.m_MainDB = SceneKit.Table<MainWord_DB>("MainWord_DB");
+        trans.m_HeroDB = Tab<Hero_DB>("Hero_DB");
+        trans.m_MainDB = Tab<MainWord_DB>("MainWord_DB");
         var titleTrans = Make<TransMgr>("TransMgr");
         titleTrans.m_HeroDB = trans.m_HeroDB;
-        titleTrans.m_TitleW_DB = SceneKit.Table<TitleWord_DB>("TitleWord_DB");
+        titleTrans.m_TitleW_DB = Tab<TitleWord_DB>("TitleWord_DB");
 
         // ---- events (EventMgr's parts become its children through Fill)
         var eventMgr = Make<EventMgr>("EventMgr");
@@ -72,7 +72,7 @@ public static partial class GameScene
         SceneKit.Set(startEvent, "EventActive", true);
         SceneKit.Set(startEvent, "Obj_UICanvas", uiCanvas);
         var fixEvent = Make<EventFrame>("EventFrame", eventMgr.transform);
-        SetIf(fixEvent, "m_FixEventDB", SceneKit.Table<FixEvent_DB3>("FixEvent_DB3"));
+        SetIf(fixEvent, "m_FixEventDB", Tab<FixEvent_DB3>("FixEvent_DB3"));
         SetTables(fixEvent);
 
         // ---- camera, input, effects, environment
@@ -114,14 +114,14 @@ public static partial class GameScene
         SceneKit.Set(tiles, "TileNum", 80);
         tiles.m_MapThema = MapThema.Random;
         var tutorial = Make<TutorialMgr>("TutorialMgr");
-        tutorial.m_TutoDB = SceneKit.Table<Tutorial_DB3>("Tutorial_DB3");
+        tutorial.m_TutoDB = Tab<Tutorial_DB3>("Tutorial_DB3");
         tutorial.m_TutorialOff = true;
         tutorial.m_STutoOff = true;
         SceneKit.Set(startEvent, "m_TutorialMgr", tutorial);
 
         // ---- deck
         var deckMgr = Make<DeckMgr>("DeckMgr");
-        deckMgr.m_Card_DB = SceneKit.Table<Card_DB8>("Card_DB8");
+        deckMgr.m_Card_DB = Tab<Card_DB8>("Card_DB8");
         var curDeck = Make<CurDeck>("CurDeck", cardCanvas.transform);
         curDeck.Tf_Hand = hand;
         curDeck.Tf_Fly = fly;
@@ -134,17 +134,17 @@ public static partial class GameScene
 
         // ---- advisors, random events, leader (AdvisorUI reads DeckMgr's unlock list in Awake)
         var advisor = Make<AdvisorUI>("AdvisorUI");
-        advisor.m_AdvisorDB = SceneKit.Table<Advisor_DB3>("Advisor_DB3");
+        advisor.m_AdvisorDB = Tab<Advisor_DB3>("Advisor_DB3");
         SceneKit.Set(advisor, "Obj_Pf_AdIcon", Finish(AddTo<AdvisorIcon>(Proto("AdvisorIcon"))));
         Make<AdvisorChoice>("AdvisorChoice");
         var rand = Make<RandEvent>("RandEvent");
-        rand.m_Rand_DB = SceneKit.Table<RandEvent_DB2>("RandEvent_DB2");
+        rand.m_Rand_DB = Tab<RandEvent_DB2>("RandEvent_DB2");
         Make<HeroAbility>("HeroAbility");
 
         // ---- waves
         var wave = Make<WaveMgr>("WaveMgr");
-        wave.m_WaveDB = SceneKit.Table<Wave_DB4>("Wave_DB4");
-        wave.m_EnemyDB = SceneKit.Table<Enemy_DB3>("Enemy_DB3");
+        wave.m_WaveDB = Tab<Wave_DB4>("Wave_DB4");
+        wave.m_EnemyDB = Tab<Enemy_DB3>("Enemy_DB3");
         SceneKit.Set(wave, "WaveActive", true);
 
         // ---- the city hall (a Building with index 999 registers itself in Start)
@@ -158,7 +158,7 @@ public static partial class GameScene
         SetIf(buildUI, "pf_BuildInfo", Finish(AddTo<BuildInfoUI>(Proto("BuildInfoUI"))).GetComponent<BuildInfoUI>());
         SetIf(buildUI, "pf_WallUI", Finish(AddTo<WallUI>(Proto("WallUI"))).GetComponent<WallUI>());
         SetPrefab(FindComp<UnitCanvasMgr>(), "Pf_Enemy6HP", typeof(EnemyHP));
-        SetPrefab(FindComp<UnitUIMgr>(), "pf_NPCIcon", typeof(NPCicon));
+        SetPrefab(FindComp<UnitUIMgr>(), "pf_NPCIcon", typeof(NPCIcon));
 
         // ---- references the scene file held, then pools for every manager that has them
         for (int i = 0; i < SceneComps.Count; i++)
@@ -174,6 +174,14 @@ public static partial class GameScene
     }
 
     // ---------- small helpers ----------
+    // a data table, or null (logged) while its file is missing
+    static T Tab<T>(string name) where T : ScriptableObject
+    {
+        if (System.IO.File.Exists(System.IO.Path.Combine(SceneKit.Root, "data", name + ".json"))) return SceneKit.Table<T>(name);
+        Debug.LogError("GameScene: data/" + name + ".json missing");
+        return null;
+    }
+
     static T FindComp<T>() where T : Component => SceneComps.OfType<T>().FirstOrDefault();
 
     static GameObject AddTo<T>(GameObject go) where T : Component { go.AddComponent<T>(); return go; }

@@ -172,16 +172,23 @@ public static class Host
         else f.SetValue(target, Parse(value, f.FieldType));
     }
 
-    // `get A.b.c`: A is a live component (Type or Type#i) or a type of the game (static members); then fields/properties.
+    // `get A.b.c`: A is a live component (Type or Type#i) or a type, namespaced or not (static members); then fields/properties.
     static object GetField(string spec)
     {
         var parts = spec.Split('.');
-        object cur;
-        Type t = typeof(TitleMgr).Assembly.GetType(parts[0].Split('#')[0]);
-        bool live = EngineHost.Live<Component>().Any(c => c != null && c.GetType().Name == parts[0].Split('#')[0]);
-        if (live || t == null) { cur = Find(parts[0]); t = cur.GetType(); }
-        else cur = null;
-        for (int i = 1; i < parts.Length; i++)
+        string first = parts[0].Split('#')[0];
+        object cur = null;
+        Type t = null;
+        int next = 1;
+        if (!EngineHost.Live<Component>().Any(c => c != null && c.GetType().Name == first))
+            for (int k = parts.Length - 1; k >= 1 && t == null; k--)
+            {
+                string name = string.Join(".", parts, 0, k);
+                t = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(name)).FirstOrDefault(x => x != null);
+                next = k;
+            }
+        if (t == null) { cur = Find(parts[0]); t = cur.GetType(); next = 1; }
+        for (int i = next; i < parts.Length; i++)
         {
             var flags = Flags | BindingFlags.Static;
             var f = Field(t, parts[i]) ?? t.GetField(parts[i], flags);

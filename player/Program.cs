@@ -32,6 +32,7 @@ public static class Program
             {
                 Console.WriteLine("> " + line);
                 if (!Host.Command(line)) return 0;
+                if (Application.QuitRequested) { Console.WriteLine("Application.Quit"); return 0; }
             }
             if (lines.IsCompleted) return 0;
             double now = clock.Elapsed.TotalSeconds;

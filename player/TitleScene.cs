@@ -35,10 +35,11 @@ public static class TitleScene
         var objTitle = SceneKit.Obj("Obj_Title", tf);
         var notice = SceneKit.Obj("Obj_Notice", tf);
         var opening = SceneKit.Add<OpeningShow>("Obj_Opening", tf, false);
-        var openAnim = opening.gameObject.AddComponent<Animator>();
-        openAnim.AddEvent("Opening", OpeningLength, "OpeningEnd");
-        var titleAnim = SceneKit.Add<Animator>("TitleAnimation", objTitle.transform);
-        titleAnim.AddEvent("Title", TitleIntroLength, "TitleDescriptFadeIn");
+        // The opening film ends with OpeningEnd; the title intro calls TitleDescriptFadeIn (clip events).
+        DefaultState.Add(opening.gameObject, "Opening").AddEvent("Opening", OpeningLength, "OpeningEnd");
+        // An animation event reaches only its own object's scripts, so the title intro animates TitleMgr's object;
+        // StartTitleAnimation turns it off and on, which restarts the intro.
+        DefaultState.Add(title.gameObject, "Title").AddEvent("Title", TitleIntroLength, "TitleDescriptFadeIn");
         var btns = new[] { "Btn_GameStart", "Btn_Dictionary", "Btn_Statistics", "Btn_Rank", "Btn_SetUp", "Btn_Quit" }
             .Select(n => SceneKit.Obj(n, tf)).ToArray();
         var back = SceneKit.Obj("Obj_Back", tf);
@@ -83,7 +84,7 @@ public static class TitleScene
         title.m_TutoBox = tuto;
         title.m_BgmMgr = bgm;
         title.m_SfxMgr = sfx;
-        title.TitleAnimation = titleAnim.gameObject;
+        title.TitleAnimation = title.gameObject;
         title.m_HeroDescript = hero;
         title.m_MakeIDBox = makeId;
 
@@ -171,6 +172,20 @@ public static class TitleScene
         others.Obj_KeyMap = SceneKit.Obj("Obj_KeyMap", others.transform, false);
         SceneKit.Set(others, "Obj_Scroll", SceneKit.Obj("Obj_Scroll", others.transform, false));
         SceneKit.Set(graphic, "Obj_Scroll", SceneKit.Obj("Obj_Scroll", graphic.transform, false));
+    }
+
+    // Unity's Animator plays its default state each time its object is enabled; the stand-in plays only on Play.
+    public class DefaultState : MonoBehaviour
+    {
+        public string State;
+        void OnEnable() { GetComponent<Animator>().Play(State); }
+
+        public static Animator Add(GameObject go, string state)
+        {
+            var anim = go.AddComponent<Animator>();
+            go.AddComponent<DefaultState>().State = state;
+            return anim;
+        }
     }
 
     // A leader portrait box: portrait, glow, lock overlay and (on the choice strip) its hover hint.

@@ -3,7 +3,6 @@
 /// </summary>
 public enum LeaderKind
 {
-    None = -1,
     Merchant = 0,
     General = 1,
     Builder = 2,

@@ -35,7 +35,7 @@ public class WinEvent : MonoBehaviour
         // achievements. Achievements 11 and 5 only unlock on Steam here.
         if (SteamManager.m_SteamEnable)
         {
-            if (!SteamAchievements.Instance.IsAchComplete(1) && SaveData.LeaderIndex == LeaderKind.None)
+            if (!SteamAchievements.Instance.IsAchComplete(1) && SaveData.LeaderIndex == LeaderKind.Merchant)
             {
                 SaveData.Instance.m_SaveData.AchievmentLock[1] = false;
                 SteamAchievements.Instance.UnLockAch(1);
@@ -71,7 +71,7 @@ public class WinEvent : MonoBehaviour
         else
         {
             // With Steam off, the win is recorded by clearing the saved lock flags instead.
-            if (SaveData.Instance.m_SaveData.AchievmentLock[1] && SaveData.LeaderIndex == LeaderKind.None)
+            if (SaveData.Instance.m_SaveData.AchievmentLock[1] && SaveData.LeaderIndex == LeaderKind.Merchant)
             {
                 SaveData.Instance.m_SaveData.AchievmentLock[1] = false;
             }
