@@ -89,17 +89,6 @@ public static partial class GameScene
         var buildUI = Make<BuildUIMgr>("BuildUIMgr");
         Make<MonsterInfoBox>("MonsterInfoBox");
 
-        // ---- economy, rewards, slots, card effects
-        Make<GoldUI>("GoldUI");
-        Make<PopulationUI>("PopulationUI");
-        Make<ExitButtonUI>("ExitButtonUI");
-        Make<OptionUI>("OptionUI");
-        Make<GameOverUI>("GameOverUI");
-        Make<RewardUI>("RewardUI");
-        Make<SlotMgr>("SlotMgr");
-        Make<ProductMgr>("ProductMgr");
-        Make<AdminMgr>("AdminMgr");
-        Make<DisturbMgr>("DisturbMgr");
 
         // ---- buildings, walls, tiles (GroundTileMgr starts before DeckMgr and WaveMgr)
         var buildingMgr = Make<BuildingMgr>("BuildingMgr");
@@ -140,6 +129,18 @@ public static partial class GameScene
         var rand = Make<RandEvent>("RandEvent");
         rand.m_Rand_DB = Tab<RandEvent_DB2>("RandEvent_DB2");
         Make<HeroAbility>("HeroAbility");
+
+        // ---- economy, rewards, slots, card effects
+        Make<GoldUI>("GoldUI");
+        Make<PopulationUI>("PopulationUI");
+        Make<ExitButtonUI>("ExitButtonUI");
+        Make<OptionUI>("OptionUI");
+        Make<GameOverUI>("GameOverUI");
+        Make<RewardUI>("RewardUI");
+        Make<SlotMgr>("SlotMgr");
+        Make<ProductMgr>("ProductMgr");
+        Make<AdminMgr>("AdminMgr");
+        Make<DisturbMgr>("DisturbMgr");
 
         // ---- waves
         var wave = Make<WaveMgr>("WaveMgr");
@@ -273,7 +274,10 @@ public static partial class GameScene
         box.size = new Vector2(1f, 3f);
         box.offset = new Vector2(0f, 1.5f);
         go.AddComponent<SpriteRenderer>();
-        go.AddComponent<Wall>();
+        var wall = go.AddComponent<Wall>();
+        // the two tiles beside the wall belong to the prefab
+        wall.LeftTile = TileObj("LeftTile", go.transform, -0.9f);
+        wall.RightTile = TileObj("RightTile", go.transform, 0.9f);
         return Finish(go);
     }
 
@@ -286,13 +290,17 @@ public static partial class GameScene
         return Finish(go);
     }
 
-    static GameObject TileProto()
+    static GameObject TileProto() => Finish(TileObj("GroundTile", Prefabs, 0f).gameObject);
+
+    static GroundTile TileObj(string name, Transform parent, float x)
     {
-        var go = Proto("GroundTile");
+        var go = SceneKit.Obj(name, parent);
+        go.transform.localPosition = new Vector3(x, 0f, 0f);
         var box = go.AddComponent<BoxCollider2D>();
         box.size = new Vector2(0.9f, 0.9f);
         var t = go.AddComponent<GroundTile>();
         t.m_BoxCollider = box;
-        return Finish(go);
+        Fill(t, true);
+        return t;
     }
 }

@@ -22,6 +22,7 @@ public static partial class GameScene
     {
         var c = SceneKit.Add<T>(name, parent, active);
         SceneComps.Add(c);
+        if (typeof(T).Assembly == GameAsm) OwnParts(c.gameObject, typeof(T));
         return c;
     }
 
@@ -53,14 +54,46 @@ public static partial class GameScene
         else
         {
             var go = SceneKit.Obj(name, owner.transform);
-            c = t == typeof(Transform) ? go.transform : go.AddComponent(t);
+            c = typeof(Transform).IsAssignableFrom(t) ? (go.GetComponent(t) ?? go.AddComponent(t)) : go.AddComponent(t);
         }
+        if (c is UnityEngine.UI.Image && c.GetComponent<UnityEngine.UI.Button>() == null) c.gameObject.AddComponent<UnityEngine.UI.Button>();
         if (c is Component && t.Assembly == GameAsm)
         {
+            OwnParts(c.gameObject, t);
             if (!prefab) SceneComps.Add(c);
             Fill(c, prefab, depth - 1);
         }
         return c;
+    }
+
+    // what a script fetches from its own object with GetComponent<T>() (read from its source), added beside it
+    static readonly Dictionary<Type, List<Type>> OwnCache = new Dictionary<Type, List<Type>>();
+    static readonly System.Text.RegularExpressions.Regex OwnGet =
+        new System.Text.RegularExpressions.Regex(@"(?<![\w\.\]\)])(?:this\.)?(?:gameObject\.)?GetComponent<(\w+)>\(\)");
+
+    public static void OwnParts(GameObject go, Type t)
+    {
+        if (!OwnCache.TryGetValue(t, out var list))
+        {
+            list = new List<Type>();
+            for (var bt = t; bt != null && bt.Assembly == GameAsm; bt = bt.BaseType)
+            {
+                var path = System.IO.Path.Combine(SceneKit.Root, "src", bt.Name + ".cs");
+                if (!System.IO.File.Exists(path)) continue;
+                foreach (System.Text.RegularExpressions.Match m in OwnGet.Matches(System.IO.File.ReadAllText(path)))
+                {
+                    var name = m.Groups[1].Value;
+                    var ct = GameAsm.GetType(name) ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(x => x.Name == name)
+                             ?? typeof(SkeletonAnimation).Assembly.GetTypes().FirstOrDefault(x => x.Name == name);
+                    if (ct == typeof(Collider2D)) ct = typeof(BoxCollider2D);
+                    if (ct == null || ct.IsAbstract || !typeof(Component).IsAssignableFrom(ct) || ct.IsAssignableFrom(t) || Entity(ct) || ct == typeof(Card)) continue;
+                    if (!list.Contains(ct)) list.Add(ct);
+                }
+            }
+            OwnCache[t] = list;
+        }
+        foreach (var ct in list)
+            if (go.GetComponent(ct) == null) go.AddComponent(ct);
     }
 
     static bool Usable(Type t) => !t.IsAbstract && !t.IsGenericType && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject))
@@ -77,49 +110,61 @@ public static partial class GameScene
         var owner = c.gameObject;
         foreach (var f in SerFields(c.GetType()))
         {
+            try { FillField(c, f, owner, prefab, depth); }
+            catch (Exception e) { Debug.LogError("GameScene fill " + c.GetType().Name + "." + f.Name + ": " + e.Message); }
+        }
+    }
+
+    // fields a prefab leaves empty on purpose
+    static readonly HashSet<(Component, string)> Skip = new HashSet<(Component, string)>();
+
+    static void FillField(Component c, FieldInfo f, GameObject owner, bool prefab, int depth)
+    {
+        if (Skip.Contains((c, f.Name))) return;
+        {
             var ft = f.FieldType;
             var cur = f.GetValue(c);
             if (ft.IsArray)
             {
                 var et = ft.GetElementType();
-                if (cur is Array a0 && a0.Length > 0) continue;
+                if (cur is Array a0 && a0.Length > 0) return;
                 if (et == typeof(Material) || et == typeof(Sprite) || et == typeof(AudioClip))
                 {
                     var assets = Array.CreateInstance(et, ArrayLen(c.GetType(), f.Name));
                     for (int i = 0; i < assets.Length; i++) assets.SetValue(NewAsset<object>(et), i);
                     f.SetValue(c, assets);
-                    continue;
+                    return;
                 }
-                if (!Usable(et) && et != typeof(Card)) continue;
+                if (!Usable(et) && et != typeof(Card)) return;
                 int n = ArrayLen(c.GetType(), f.Name);
                 var arr = Array.CreateInstance(et, n);
                 for (int i = 0; i < n; i++)
                 {
                     if (et == typeof(GameObject)) arr.SetValue(SceneKit.Obj(f.Name + i, owner.transform), i);
-                    else if (et == typeof(Card)) arr.SetValue(CardObj(f.Name + i, owner.transform, prefab), i);
+                    else if (et == typeof(Card)) arr.SetValue(CardObj(f.Name + i, owner.transform, prefab).GetComponent<Card>(), i);
                     else arr.SetValue(NewPart(et, f.Name + i, owner, prefab, depth), i);
                 }
                 f.SetValue(c, arr);
-                continue;
+                return;
             }
-            if (cur is UnityEngine.Object uo ? uo != null : cur != null) continue;
-            if (ft == typeof(Card)) { f.SetValue(c, CardObj(f.Name, owner.transform, prefab).GetComponent<Card>()); continue; }
-            if (!Usable(ft)) continue;
+            if (cur is UnityEngine.Object uo ? uo != null : cur != null) return;
+            if (ft == typeof(Card)) { f.SetValue(c, CardObj(f.Name, owner.transform, prefab).GetComponent<Card>()); return; }
+            if (!Usable(ft)) return;
             if (ft == typeof(GameObject))
             {
-                if (prefab) f.SetValue(c, SceneKit.Obj(f.Name, owner.transform));
-                continue;
+                f.SetValue(c, SceneKit.Obj(f.Name, owner.transform));
+                return;
             }
             if (ft.Assembly == GameAsm)
             {
                 if (!prefab)
                 {
                     var live = SceneComps.FirstOrDefault(x => x != null && ft.IsInstanceOfType(x) && x != c);
-                    if (live != null) { f.SetValue(c, live); continue; }
+                    if (live != null) { f.SetValue(c, live); return; }
                 }
                 f.SetValue(c, NewPart(ft, f.Name, owner, prefab, depth));
             }
-            else if (prefab || SameObject(ft, f.Name))
+            else if (ft != typeof(Camera))
                 f.SetValue(c, NewPart(ft, f.Name, owner, prefab, depth));
         }
     }
@@ -161,7 +206,7 @@ public static partial class GameScene
     static GameObject Finish(GameObject go)
     {
         foreach (var c in go.GetComponents<Component>().ToList())
-            if (c.GetType().Assembly == GameAsm) Fill(c, true);
+            if (c.GetType().Assembly == GameAsm) { OwnParts(go, c.GetType()); Fill(c, true); }
         return go;
     }
 
@@ -198,14 +243,19 @@ public static partial class GameScene
         go.AddComponent<MeshRenderer>();
         go.AddComponent<SkeletonAnimation>();
         var u = (GameUnit)go.AddComponent(t);
-        var rangeGo = SceneKit.Obj("AttackRange", go.transform);
-        var rbox = rangeGo.AddComponent<BoxCollider2D>();
-        rbox.size = new Vector2(1.5f, 3f);
-        var range = rangeGo.AddComponent<AttackRange>();
-        range.m_BoxCollider = rbox;
-        range.m_AttackRange = Ranged.Contains(t.Name) ? 6f : 1.2f;
-        range.m_MoveRange = range.m_AttackRange + 2f;
-        u.m_AttackRange = range;
+        float reach = Ranged.Contains(t.Name) ? 6f : 1.2f;
+        if (SrcMentions(t, "m_AttackRange."))
+        {
+            var rangeGo = SceneKit.Obj("AttackRange", go.transform);
+            var rbox = rangeGo.AddComponent<BoxCollider2D>();
+            rbox.size = new Vector2(1.5f, 3f);
+            var range = rangeGo.AddComponent<AttackRange>();
+            range.m_BoxCollider = rbox;
+            range.m_AttackRange = reach;
+            range.m_MoveRange = reach + 2f;
+            u.m_AttackRange = range;
+        }
+        else Skip.Add((u, "m_AttackRange"));
         // a unit that never reached a prefab stat keeps the code's own fallback (MoveSpeed 0 -> 1 and so on)
         for (var bt = t; bt != typeof(GameUnit); bt = bt.BaseType)
             foreach (var f in bt.GetFields(Inst))
@@ -216,8 +266,24 @@ public static partial class GameScene
                 else if (f.Name == "MoveSpeed" || f.Name == "m_Speed" || f.Name == "Speed") f.SetValue(u, 1f);
             }
         Finish(go);
+        foreach (var r2 in go.GetComponentsInChildren<AttackRange2>(true))
+        {
+            r2.m_AttackRange = reach;
+            r2.m_MoveRange = reach + 2f;
+            if (r2.m_BoxCollider != null) r2.m_BoxCollider.size = new Vector2(1.5f, 3f);
+        }
         Protos[t] = go;
         return go;
+    }
+
+    static bool SrcMentions(Type t, string text)
+    {
+        for (var bt = t; bt != null && bt != typeof(GameUnit) && bt.Assembly == GameAsm; bt = bt.BaseType)
+        {
+            var path = System.IO.Path.Combine(SceneKit.Root, "src", bt.Name + ".cs");
+            if (System.IO.File.Exists(path) && System.IO.File.ReadAllText(path).Contains(text)) return true;
+        }
+        return false;
     }
 
     // Any other pooled object: the script (and what it reaches on its own object) plus filled parts.

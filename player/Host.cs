@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 public static class Host
@@ -70,15 +71,15 @@ public static class Host
                     Console.WriteLine(parts[1] + " = " + Show(GetField(parts[1])));
                     break;
                 default:
-                    Console.WriteLine("unknown command: " + parts[0] + "  (click Type[#i].Method [arg] | key Name | mouse X Y down|up|move | wait S | set Type[#i].field value | get Type[#i].field | scene | quit)");
+                    Console.WriteLine("unknown command: " + parts[0] + "  (click Type[#i].Method [arg] | key Name | mouse X Y down|up|move | wait S | set Type[#i].inputField|slider value | get Type[#i].field | scene | quit)");
                     break;
             }
         }
         catch (Exception e)
         {
-            if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
-            Console.WriteLine("[" + line.Trim() + "] " + e.GetType().Name + ": " + e.Message);
-            Console.WriteLine(e.StackTrace);
+            // An exception out of the game's own handler is logged like the engine logs one; a bad command is just printed.
+            if (e is TargetInvocationException t && t.InnerException != null) Debug.LogException(t.InnerException);
+            else Console.WriteLine("[" + line.Trim() + "] " + e.GetType().Name + ": " + e.Message);
         }
         return true;
     }
@@ -162,14 +163,12 @@ public static class Host
     {
         var (target, name) = Split(spec);
         var f = Field(target.GetType(), name) ?? throw new Exception(target.GetType().Name + " has no field " + name);
+        // Only what a user can type or drag: an input field's text, a slider's or scrollbar's value.
         var cur = f.GetValue(target);
-        if (cur is Component)
-        {
-            var p = cur.GetType().GetProperty("text", typeof(string)) ?? cur.GetType().GetProperty("value", typeof(float));
-            if (p == null) throw new Exception(name + " holds a " + cur.GetType().Name + " with no text or value");
-            p.SetValue(cur, Parse(value, p.PropertyType));
-        }
-        else f.SetValue(target, Parse(value, f.FieldType));
+        var p = cur is InputField || cur is Slider || cur is Scrollbar
+            ? cur.GetType().GetProperty("text", typeof(string)) ?? cur.GetType().GetProperty("value", typeof(float)) : null;
+        if (p == null) throw new Exception(name + " is not an input field, slider or scrollbar");
+        p.SetValue(cur, Parse(value, p.PropertyType));
     }
 
     // `get A.b.c`: A is a live component (Type or Type#i) or a type, namespaced or not (static members); then fields/properties.
@@ -190,14 +189,19 @@ public static class Host
         if (t == null) { cur = Find(parts[0]); t = cur.GetType(); next = 1; }
         for (int i = next; i < parts.Length; i++)
         {
+            // "name[i]" indexes an array or list.
+            string member = parts[i];
+            int index = -1, br = member.IndexOf('[');
+            if (br > 0) { index = int.Parse(member.Substring(br + 1).TrimEnd(']')); member = member.Substring(0, br); }
             var flags = Flags | BindingFlags.Static;
-            var f = Field(t, parts[i]) ?? t.GetField(parts[i], flags);
+            var f = Field(t, member) ?? t.GetField(member, flags);
             if (f != null) cur = f.GetValue(cur);
             else
             {
-                var p = t.GetProperty(parts[i], flags) ?? throw new Exception(t.Name + " has no member " + parts[i]);
+                var p = t.GetProperty(member, flags) ?? throw new Exception(t.Name + " has no member " + member);
                 cur = p.GetValue(cur);
             }
+            if (cur != null && index >= 0) cur = ((System.Collections.IList)cur)[index];
             if (cur == null) return null;
             t = cur.GetType();
         }

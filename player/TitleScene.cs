@@ -64,8 +64,10 @@ public static class TitleScene
         hero.Img_UnlockCards = Enumerable.Range(0, 3).Select(i => SceneKit.Add<Image>("Img_UnlockCard" + i, hero.transform)).ToArray();
         hero.Obj_PassiveIcons = Enumerable.Range(0, leaders).Select(i => SceneKit.Obj("PassiveIcon" + i, hero.transform, false)).ToArray();
         hero.Obj_ActiveIcons = Enumerable.Range(0, leaders).Select(i => SceneKit.Obj("ActiveIcon" + i, hero.transform, false)).ToArray();
-        // The hidden per-leader labels (localized art text).
-        foreach (var f in new[] { "Txt_LeaderName", "Txt_LeaderActiveCoolTime", "Txt_LeaderPassive", "Txt_LeaderPassiveDescript",
+        // The hidden per-leader labels (localized art text; the names stand in as the leader kinds).
+        hero.Txt_LeaderName = Enumerable.Range(0, leaders)
+            .Select(i => Label("Txt_LeaderName" + i, hero.transform, Enum.IsDefined(typeof(LeaderKind), i) ? ((LeaderKind)i).ToString() : "")).ToArray();
+        foreach (var f in new[] { "Txt_LeaderActiveCoolTime", "Txt_LeaderPassive", "Txt_LeaderPassiveDescript",
                                   "Txt_LeaderPassiveCoolTime", "Txt_LeaderActiveName", "Txt_LeaderActiveDescript", "Txt_LeaderInfoDescript" })
             SceneKit.Set(hero, f, Enumerable.Range(0, leaders).Select(i => Label(f + i, hero.transform, "")).ToArray());
 
@@ -110,7 +112,7 @@ public static class TitleScene
         dic.m_Card = Enumerable.Range(0, 9).Select(i => MakeCard("DicCard" + i, cardTab.transform)).ToArray();
         dic.m_SelectCard = MakeCard("SelectCard", cardTab.transform);
         dic.m_CategoryBtn = Enumerable.Range(0, 5).Select(i => Page("Category" + i, cardTab.transform)).ToArray();
-        dic.m_PageBtn = Enumerable.Range(0, 16).Select(i => Page("Page" + (i + 1), cardTab.transform)).ToArray();
+        dic.m_PageBtn = Enumerable.Range(0, 15).Select(i => Page("Page" + (i + 1), cardTab.transform)).ToArray();
         SceneKit.Set(dic, "Obj_Reinforce", SceneKit.Obj("Obj_Reinforce", cardTab.transform, false));
         var check = SceneKit.Add<Image>("Img_ReinforceCheck", cardTab.transform);
         check.enabled = false;
