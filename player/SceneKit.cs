@@ -47,6 +47,8 @@ public static class SceneKit
         return f.GetValue(target);
     }
 
+    static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
+
     static string _root;
     public static string Root
     {
@@ -55,11 +57,7 @@ public static class SceneKit
             if (_root != null) return _root;
             var d = new DirectoryInfo(AppContext.BaseDirectory);
             while (d != null && !File.Exists(Path.Combine(d.FullName, "Game.csproj"))) d = d.Parent;
-            if (d == null)
-            {
-                d = new DirectoryInfo(Directory.GetCurrentDirectory());
-                while (d != null && !File.Exists(Path.Combine(d.FullName, "Game.csproj"))) d = d.Parent;
-            }
+            if (d == null) d = new DirectoryInfo(Path.GetDirectoryName(Source())).Parent;
             _root = d?.FullName ?? throw new DirectoryNotFoundException("no folder holding Game.csproj above " + AppContext.BaseDirectory);
             return _root;
         }
