@@ -13,6 +13,9 @@ public static partial class GameScene
     public static void Setup()
     {
         SceneComps.Clear();
+        Made.Clear();
+        Skip.Clear();
+        GoneCache.Clear();
         Protos.Clear();
         Prefabs = SceneKit.Obj("Prefabs", null, false).transform;
 
@@ -59,12 +62,8 @@ public static partial class GameScene
         sfx.EffectSoundClip = Enumerable.Range(0, sfxCount).Select(_ => NewAsset<AudioClip>()).ToArray();
         var bgm = Make<BGMMgr>("BGMMgr");
         SceneKit.Set(bgm, "AudioClips", Enumerable.Range(0, Math.Max(8, EnumSize("BgmSound_Index"))).Select(_ => NewAsset<AudioClip>()).ToArray());
-        var trans = Make<GameTransMgr>("GameTransMgr");
-        trans.m_HeroDB = Tab<Hero_DB>("Hero_DB");
-        trans.m_MainDB = Tab<MainWord_DB>("MainWord_DB");
-        var titleTrans = Make<TransMgr>("TransMgr");
-        titleTrans.m_HeroDB = trans.m_HeroDB;
-        titleTrans.m_TitleW_DB = Tab<TitleWord_DB>("TitleWord_DB");
+        Make<GameTransMgr>("GameTransMgr");
+        Make<TransMgr>("TransMgr");
 
         // ---- events (EventMgr's parts become its children through Fill)
         var eventMgr = Make<EventMgr>("EventMgr");
@@ -72,11 +71,10 @@ public static partial class GameScene
         SceneKit.Set(startEvent, "EventActive", true);
         SceneKit.Set(startEvent, "Obj_UICanvas", uiCanvas);
         var fixEvent = Make<EventFrame>("EventFrame", eventMgr.transform);
-        SetIf(fixEvent, "m_FixEventDB", Tab<FixEvent_DB3>("FixEvent_DB3"));
         SetTables(fixEvent);
 
         // ---- camera, input, effects, environment
-        var scroll = Make<ScreenScroll>("ScreenScroll");
+        Make<ScreenScroll>("ScreenScroll");
         Make<ScreenZoom>("ScreenZoom");
         Make<CursorMgr>("CursorMgr");
         Make<KeyMap>("KeyMap");
@@ -111,11 +109,13 @@ public static partial class GameScene
         // ---- deck
         var deckMgr = Make<DeckMgr>("DeckMgr");
         deckMgr.m_Card_DB = Tab<Card_DB8>("Card_DB8");
+        Make<CardCraftEffect>("CardCraftEffect", cardCanvas.transform);
         var curDeck = Make<CurDeck>("CurDeck", cardCanvas.transform);
         curDeck.Tf_Hand = hand;
         curDeck.Tf_Fly = fly;
         curDeck.CardNums = StartDeck;
         curDeck.m_DrawCardNum = 5;
+        curDeck.m_Shuffle = true;
         curDeck.Mat_Font = Enumerable.Range(0, 4).Select(_ => NewAsset<Material>()).ToArray();
         Make<DropDeck>("DropDeck", cardCanvas.transform);
         Make<DeckViewMgr>("DeckViewMgr");
@@ -136,7 +136,25 @@ public static partial class GameScene
         Make<ExitButtonUI>("ExitButtonUI");
         Make<OptionUI>("OptionUI");
         Make<GameOverUI>("GameOverUI");
-        Make<RewardUI>("RewardUI");
+        var reward = Make<RewardUI>("RewardUI");
+        var merchantList = Make<MerchantListUI>("MerchantListUI");
+        var marketList = Make<MerchantListUI>("MarketListUI");
+        foreach (var l in new[] { merchantList, marketList }) l.m_BuyLimit = 8;
+        reward.m_Merchant = Make<Merchant>("Merchant");
+        reward.m_MerchantBoat = Make<Merchant>("MerchantBoat");
+        foreach (var m in new[] { reward.m_Merchant, reward.m_MerchantBoat })
+        {
+            m.Cycle = 3;
+            m.m_MerchantUI = merchantList;
+            m.m_MarketUI = marketList;
+        }
+        merchantList.m_Merchant = reward.m_Merchant;
+        marketList.m_Merchant = reward.m_Merchant;
+        reward.m_TreasureAlarm_Left = Make<TreasureAlarm>("TreasureAlarm_Left");
+        reward.m_TreasureAlarm_Right = Make<TreasureAlarm>("TreasureAlarm_Right");
+        var keyMap = FindComp<KeyMap>();
+        SceneKit.Set(keyMap, "m_MerchantListBox", merchantList);
+        SceneKit.Set(keyMap, "m_MarketListBox", marketList);
         Make<SlotMgr>("SlotMgr");
         Make<ProductMgr>("ProductMgr");
         Make<AdminMgr>("AdminMgr");
@@ -147,6 +165,8 @@ public static partial class GameScene
         wave.m_WaveDB = Tab<Wave_DB4>("Wave_DB4");
         wave.m_EnemyDB = Tab<Enemy_DB3>("Enemy_DB3");
         SceneKit.Set(wave, "WaveActive", true);
+        wave.m_WaveAlarm_left = Make<WaveAlarm>("WaveAlarm_Left");
+        wave.m_WaveAlarm_right = Make<WaveAlarm>("WaveAlarm_Right");
 
         // ---- the city hall (a Building with index 999 registers itself in Start)
         var hall = Finish(BuildingObj("CityHall", null, 999));
@@ -162,14 +182,10 @@ public static partial class GameScene
         SetPrefab(FindComp<UnitUIMgr>(), "pf_NPCIcon", typeof(NPCIcon));
 
         // ---- references the scene file held, then pools for every manager that has them
-        for (int i = 0; i < SceneComps.Count; i++)
-        {
-            var c = SceneComps[i];
-            if (c == null) continue;
-            SetCameras(c);
-            SetTables(c);
-            Fill(c, false);
-        }
+        foreach (var c in SceneComps.ToList())
+            if (c != null) Fill(c, false);
+        foreach (var c in SceneComps.ToList())
+            if (c != null) { SetCameras(c); SetTables(c); }
         foreach (var c in SceneComps.ToList())
             if (c != null) Pools(c);
     }
@@ -260,6 +276,7 @@ public static partial class GameScene
         for (int i = 0; i < BuildSlots.GetLength(0); i++)
         {
             var go = Finish(BuildingObj("Building" + BuildSlots[i, 0], Prefabs, BuildSlots[i, 0]));
+            foreach (var r in go.GetComponentsInChildren<BuildingRange>(true)) r.m_AttackRange = 8f;
             arr[BuildSlots[i, 1]] = go.GetComponent<Building>();
         }
         for (int i = 0; i < arr.Length; i++)

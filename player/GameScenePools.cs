@@ -17,11 +17,14 @@ public static partial class GameScene
 
     // Scene objects that are filled one by one (pool templates are not in it).
     static readonly List<Component> SceneComps = new List<Component>();
+    // the scene's named objects (managers and shared UI), which other scripts' fields refer to
+    static readonly HashSet<Component> Made = new HashSet<Component>();
 
     public static T Make<T>(string name, Transform parent = null, bool active = true) where T : Component
     {
         var c = SceneKit.Add<T>(name, parent, active);
         SceneComps.Add(c);
+        Made.Add(c);
         if (typeof(T).Assembly == GameAsm) OwnParts(c.gameObject, typeof(T));
         return c;
     }
@@ -96,6 +99,23 @@ public static partial class GameScene
             if (go.GetComponent(ct) == null) go.AddComponent(ct);
     }
 
+    // what a script fetches with `Field.GetComponent<T>()` from the object one of its fields points to
+    static void FieldParts(GameObject go, FieldInfo f)
+    {
+        var path = System.IO.Path.Combine(SceneKit.Root, "src", f.DeclaringType.Name + ".cs");
+        if (!System.IO.File.Exists(path)) return;
+        var rx = new System.Text.RegularExpressions.Regex(@"\b" + f.Name + @"\s*\.\s*(?:gameObject\s*\.\s*)?GetComponent<(\w+)>");
+        foreach (System.Text.RegularExpressions.Match m in rx.Matches(System.IO.File.ReadAllText(path)))
+        {
+            var name = m.Groups[1].Value;
+            var ct = GameAsm.GetType(name) ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(x => x.Name == name)
+                     ?? typeof(SkeletonAnimation).Assembly.GetTypes().FirstOrDefault(x => x.Name == name);
+            if (ct == null || ct.IsAbstract || !typeof(Component).IsAssignableFrom(ct) || go.GetComponent(ct) != null) continue;
+            var added = go.AddComponent(ct);
+            if (ct.Assembly == GameAsm) Fill(added, true, 2);
+        }
+    }
+
     static bool Usable(Type t) => !t.IsAbstract && !t.IsGenericType && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject))
                                   && !Entity(t) && t != typeof(Card);
 
@@ -108,11 +128,68 @@ public static partial class GameScene
     {
         if (depth <= 0 || c == null) return;
         var owner = c.gameObject;
+        SelfRefs(c);
         foreach (var f in SerFields(c.GetType()))
         {
             try { FillField(c, f, owner, prefab, depth); }
             catch (Exception e) { Debug.LogError("GameScene fill " + c.GetType().Name + "." + f.Name + ": " + e.Message); }
         }
+    }
+
+    static readonly HashSet<string> SelfTf = new HashSet<string> { "Tf", "m_Tf", "tf", "m_tf", "m_Transform" };
+    static readonly HashSet<string> SelfGo = new HashSet<string> { "obj", "gobj", "Obj", "m_Obj", "Gobj", "m_obj", "m_GameObject" };
+
+    /// <summary>
+    /// Serialized references the scripts fill lazily with their own transform, object or components
+    /// (`if (Tf == null) Tf = transform;`): the engine would give every null one a blank placeholder (hidden
+    /// fields too), so they get what the script would have taken.
+    /// </summary>
+    static void SelfRefs(Component c)
+    {
+        for (var t = c.GetType(); t != null && t.Assembly == GameAsm; t = t.BaseType)
+            foreach (var f in t.GetFields(Inst))
+            {
+                if (f.IsStatic || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                if (f.GetValue(c) != null) continue;
+                var ft = f.FieldType;
+                if (ft.Assembly != GameAsm && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && !ft.IsAbstract
+                    && LazyNames(c.GetType()).Contains(f.Name))
+                    f.SetValue(c, Gone(ft));
+                else if (typeof(Transform).IsAssignableFrom(ft) && SelfTf.Contains(f.Name)) f.SetValue(c, c.transform);
+                else if (ft == typeof(GameObject) && SelfGo.Contains(f.Name)) f.SetValue(c, c.gameObject);
+                else if (f.IsDefined(typeof(HideInInspector), false) && typeof(Component).IsAssignableFrom(ft) && ft.Assembly != GameAsm
+                         && !typeof(Transform).IsAssignableFrom(ft) && c.GetComponent(ft) is Component own && own != null)
+                    f.SetValue(c, own);
+            }
+    }
+
+    // Fields a script fills itself on first use (`if (Tf == null) { obj = gameObject; Tf = transform; }`). A prefab
+    // holds null there; the engine would put a placeholder in, so they get a destroyed object instead, which the
+    // scripts' `== null` sees as null and Instantiate copies as it is.
+    static readonly Dictionary<Type, HashSet<string>> LazyCache = new Dictionary<Type, HashSet<string>>();
+    static readonly Dictionary<Type, UnityEngine.Object> GoneCache = new Dictionary<Type, UnityEngine.Object>();
+
+    static HashSet<string> LazyNames(Type t)
+    {
+        if (LazyCache.TryGetValue(t, out var set)) return set;
+        set = new HashSet<string>();
+        var rx = new System.Text.RegularExpressions.Regex(@"if\s*\(\s*(?:this\.)?(\w+)\s*==\s*null\s*\)");
+        for (var bt = t; bt != null && bt.Assembly == GameAsm; bt = bt.BaseType)
+        {
+            var path = System.IO.Path.Combine(SceneKit.Root, "src", bt.Name + ".cs");
+            if (!System.IO.File.Exists(path)) continue;
+            foreach (System.Text.RegularExpressions.Match m in rx.Matches(System.IO.File.ReadAllText(path))) set.Add(m.Groups[1].Value);
+        }
+        return LazyCache[t] = set;
+    }
+
+    static UnityEngine.Object Gone(Type t)
+    {
+        if (GoneCache.TryGetValue(t, out var o)) return o;
+        var go = new GameObject("Gone_" + t.Name);
+        o = t == typeof(GameObject) ? go : (UnityEngine.Object)(go.GetComponent(t) ?? go.AddComponent(t));
+        UnityEngine.Object.DestroyImmediate(go);
+        return GoneCache[t] = o;
     }
 
     // fields a prefab leaves empty on purpose
@@ -152,20 +229,26 @@ public static partial class GameScene
             if (!Usable(ft)) return;
             if (ft == typeof(GameObject))
             {
-                f.SetValue(c, SceneKit.Obj(f.Name, owner.transform));
+                var child = SceneKit.Obj(f.Name, owner.transform);
+                FieldParts(child, f);
+                f.SetValue(c, child);
                 return;
             }
             if (ft.Assembly == GameAsm)
             {
                 if (!prefab)
                 {
-                    var live = SceneComps.FirstOrDefault(x => x != null && ft.IsInstanceOfType(x) && x != c);
+                    var live = SceneComps.FirstOrDefault(x => x != null && Made.Contains(x) && ft.IsInstanceOfType(x) && x != c);
                     if (live != null) { f.SetValue(c, live); return; }
                 }
                 f.SetValue(c, NewPart(ft, f.Name, owner, prefab, depth));
             }
             else if (ft != typeof(Camera))
-                f.SetValue(c, NewPart(ft, f.Name, owner, prefab, depth));
+            {
+                var part = NewPart(ft, f.Name, owner, prefab, depth);
+                if (part != null && part.gameObject != owner) FieldParts(part.gameObject, f);
+                f.SetValue(c, part);
+            }
         }
     }
 
@@ -175,7 +258,7 @@ public static partial class GameScene
         ["MerchantListUI.m_Card"] = 8, ["MerchantListUI.Txt_CardPrice"] = 8, ["MerchantListUI.Btn_Card"] = 8, ["MerchantListUI.m_SoldOut"] = 8,
         ["RandEvent.m_EventBtn"] = 3, ["EventFrame.m_EventBtn"] = 8, ["AdvisorChoice.m_AdvisorBtn"] = 3,
         ["RewardCardUI.m_Card"] = 4, ["ExtendUI.m_Card"] = 3, ["RewardListUI.m_ButtonInfo"] = 8,
-        ["GroundTileMgr.Obj_MapThema"] = 2, ["CardToolTipMgr.m_CardTooltip"] = 4, ["CurDeck.Mat_Font"] = 4, ["WallUI.Txt_UnitNum"] = 20,
+        ["GroundTileMgr.Obj_MapThema"] = 2, ["DeckViewMgr.Obj_Category"] = 5, ["CardToolTipMgr.m_CardTooltip"] = 4, ["CurDeck.Mat_Font"] = 4, ["WallUI.Txt_UnitNum"] = 20,
     };
 
     static int ArrayLen(Type t, string field)
@@ -215,7 +298,7 @@ public static partial class GameScene
     {
         var go = SceneKit.Obj(name, parent);
         var box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(240f, 340f);
+        box.size = new Vector2(240f, 440f);
         var card = go.AddComponent<Card>();
         if (!prefab) SceneComps.Add(card);
         card.m_Collider = box;
@@ -251,6 +334,7 @@ public static partial class GameScene
             rbox.size = new Vector2(1.5f, 3f);
             var range = rangeGo.AddComponent<AttackRange>();
             range.m_BoxCollider = rbox;
+            rbox.enabled = false; // AttackRangeSet turns the sensor on
             range.m_AttackRange = reach;
             range.m_MoveRange = reach + 2f;
             u.m_AttackRange = range;
@@ -270,8 +354,10 @@ public static partial class GameScene
         {
             r2.m_AttackRange = reach;
             r2.m_MoveRange = reach + 2f;
-            if (r2.m_BoxCollider != null) r2.m_BoxCollider.size = new Vector2(1.5f, 3f);
+            if (r2.m_BoxCollider != null) { r2.m_BoxCollider.size = new Vector2(1.5f, 3f); r2.m_BoxCollider.enabled = false; }
         }
+        foreach (var s1 in go.GetComponentsInChildren<ShieldRange>(true)) if (s1.m_collider != null) s1.m_collider.enabled = false;
+        foreach (var s2 in go.GetComponentsInChildren<ShieldRange2>(true)) if (s2.m_collider != null) s2.m_collider.enabled = false;
         Protos[t] = go;
         return go;
     }
@@ -294,7 +380,8 @@ public static partial class GameScene
         go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
         if (t == typeof(TreasureShip) || t == typeof(Vine)) go.AddComponent<Animator>();
         go.AddComponent<SpriteRenderer>();
-        go.AddComponent(t);
+        var comp = go.AddComponent(t);
+        if (comp is BeeMgr bee) { bee.m_StunTime = 1f; bee.m_ActTime = 5f; }
         Finish(go);
         Protos[t] = go;
         return go;
@@ -349,6 +436,18 @@ public static partial class GameScene
     static GameObject TemplateFor(string typeName)
     {
         if (typeName == "Card") return CardProto();
+        if (typeName == "Butterfly")
+        {
+            // the butterfly sits on the first child of the pooled object (PoolMgr.MakeButterfly)
+            var root = Proto("Butterfly");
+            var body = SceneKit.Obj("Body", root.transform);
+            body.AddComponent<CircleCollider2D>();
+            var fly = body.AddComponent<Butterfly>();
+            fly.Obj = root; // the pooled object
+            fly.m_Tf = root.transform;
+            Finish(body);
+            return root;
+        }
         var t = GameAsm.GetType(typeName);
         if (t == null) return null;
         return typeof(GameUnit).IsAssignableFrom(t) ? UnitProto(t) : ThingProto(t);

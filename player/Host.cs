@@ -19,6 +19,7 @@ public static class Host
         Application.SetPaths(saveDir, saveDir);
         SceneManager.Register("TitleScene", TitleScene.Setup);
         SceneManager.Register("GameScene", GameScene.Setup);
+        Input.HostMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f)); // the pointer rests mid-screen
         SceneManager.LoadScene("TitleScene");
         EngineHost.Step(1 / 60f);
     }

@@ -144,6 +144,7 @@ public class TitleMgr : MonoBehaviour
         if (Mgr.Instance.m_FirstLoad)
         {
             Mgr.Instance.m_FirstLoad = false;
+            QualitySettings.vSyncCount = SaveData.Instance.m_SaveData.VSync ? 1 : 0;
             // Index 0 gives 1920x1080, 1 gives 1600x900, 2 gives 1280x720. Any other index keeps
             // the current resolution.
             if(SaveData.Instance.m_SaveData.ResolutionIndex == 0)

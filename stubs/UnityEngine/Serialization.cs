@@ -107,7 +107,8 @@ namespace UnityEngine
                     if (IsPlainSerializableClass(v.GetType()) && depth < 7) FillDefaults(v, placeholders, depth + 1);
                     continue;
                 }
-                var nv = DefaultFor(f.FieldType, f.Name, placeholders, depth);
+                // A [HideInInspector] field can't be set in a scene, so it keeps null there: no placeholder.
+                var nv = DefaultFor(f.FieldType, f.Name, placeholders && !f.IsDefined(typeof(HideInInspector), true), depth);
                 if (nv != null) f.SetValue(target, nv);
             }
         }
