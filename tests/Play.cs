@@ -23,6 +23,9 @@ public static class Play
         foreach (var t in new[] { typeof(Mgr), typeof(SaveData), typeof(GameMgr), typeof(Func) })
             t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         SaveData.m_LoadData = new RatData();
+        // a new process also starts with Func's static sprite caches empty
+        foreach (var f in new[] { "Dic_Resource", "Dic_Texture" })
+            ((System.Collections.IDictionary)typeof(Func).GetField(f, BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).Clear();
         if (!hooked) { hooked = true; Application.logMessageReceived += (m, s, type) => { lock (Log) Log.Add(type + ": " + m); }; }
         lock (Log) Log.Clear();
         Host.Start(save ?? Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N")));

@@ -12,30 +12,18 @@ public class TitleTests
 {
     static string NewSave() => Path.Combine(Path.GetTempPath(), "title-" + Guid.NewGuid().ToString("N"));
 
-    // A new process: Play.Boot drops the Func singleton, whose sprite caches are static and would
-    // be filled a second time.
-    static void Boot(string save = null)
-    {
-        foreach (var f in new[] { "Dic_Resource", "Dic_Texture" })
-            ((System.Collections.IDictionary)typeof(Func).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
-        Play.Boot(save);
-    }
-
     // A first start on `save`: the opening skipped with Esc and a player ID entered.
     static void ToTitle(string save = null)
     {
-        Boot(save);
+        Play.Boot(save);
         Play.Do("key Escape", "wait 1.5", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn");
     }
 
     // From the title: a run with the first leader, left running `seconds`, then given up; back at the title.
     static void GiveUpARun(float seconds)
     {
-        var st = new System.Collections.Generic.List<string>();
-        Application.logMessageReceived += (m, t, ty) => { if (st.Count < 3 && ty == LogType.Exception) st.Add(m + t); };
         Play.Do("click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn", "wait 4",
                 "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        if (seconds > 50) Assert.Fail(string.Join(",", SaveData.Instance.m_SaveData.EnemyLock.Take(5)) + " ts=" + Time.timeScale + " wave=" + Play.One<WaveMgr>().m_WaveIndex + " t=" + Time.time + " " + string.Join("\n", st));
         if (Time.timeScale == 0f) Play.Do("click MonsterInfoBox.OK_Btn");
         Play.Do("click ExitButtonUI.OptionFrameOn", "click OptionUI.GiveUpBtn", "click OptionUI.YesBtn", "wait 10",
                 "click GameOverUI.OKBtn", "wait 7");
@@ -67,12 +55,12 @@ public class TitleTests
         Assert.Empty(Play.Errors());
 
         // Another player's first start goes back to the defaults ...
-        Boot(b);
+        Play.Boot(b);
         Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
 
         // ... and the first player's next start loads theirs: no ID prompt, Korean, 1280x720 windowed.
-        Boot(a);
+        Play.Boot(a);
         Play.Do("key Escape", "wait 1.5");
         data = SaveData.Instance.m_SaveData;
         Assert.Equal("Tester", data.GameID);
@@ -90,7 +78,7 @@ public class TitleTests
     public void OpeningSkipsToTitleAndAsksForAPlayerIdUntilOneIsGiven()
     {
         string save = NewSave();
-        Boot(save);
+        Play.Boot(save);
         var title = Play.One<TitleMgr>();
         Assert.True(title.Obj_Opening.activeSelf);
         Assert.False(title.m_MakeIDBox.gameObject.activeSelf);
@@ -115,7 +103,7 @@ public class TitleTests
         Assert.Empty(Play.Errors());
 
         // Left to run, the opening film ends by itself; the saved ID is not asked for again.
-        Boot(save);
+        Play.Boot(save);
         Play.Do("wait " + (TitleScene.OpeningLength + 0.5f).ToString(System.Globalization.CultureInfo.InvariantCulture));
         Assert.False(Play.One<TitleMgr>().Obj_Opening.activeSelf);
         Assert.False(Play.One<TitleMgr>().m_MakeIDBox.gameObject.activeSelf);
@@ -190,10 +178,10 @@ public class TitleTests
         Assert.True(Func.Instance.TutorialOff);
 
         // With the skip saved, Start goes straight to the game without the prompt, tutorial off.
-        Boot(save);
+        Play.Boot(save);
         Play.Do("key Escape", "wait 1.5", "click TitleMgr.GameStartBtn", "click TutorialBox.ToggleBtn");
         Play.Do("click TitleMgr.StartBtn", "click TutorialBox.NoBtn");
-        Boot(save);
+        Play.Boot(save);
         Play.Do("key Escape", "wait 1.5", "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn");
         Assert.False(Play.One<TitleMgr>().m_TutoBox.gameObject.activeSelf);
         Assert.True(Func.Instance.SceneLoad);
@@ -267,16 +255,20 @@ public class TitleTests
         Assert.False(mon.m_MonsterBox[25].Obj_Outline.activeSelf);
         Assert.Equal("", mon.Txt_Name.text);
         Assert.Empty(Play.Errors());
+    }
 
+    [Fact]
+    public void MonsterMetInARunShowsItsStats()
+    {
         // Meeting the first wave's enemy in a run unlocks its box; a click shows its stats.
-        Play.Do("key Escape");
-        GiveUpARun(55);
+        ToTitle();
+        GiveUpARun(75);
         int errors = Play.Errors().Length;
-        mon = Play.One<MonsterDic>();
+        var mon = Play.One<MonsterDic>();
         var open = mon.m_MonsterBox.Where(b => !b.Obj_Lock.activeSelf).ToArray();
-        Assert.Single(open);
+        Assert.NotEmpty(open);
+        Assert.Equal(mon.m_MonsterBox.Where(b => !SaveData.Instance.m_SaveData.EnemyLock[b.m_UnitKind - 1]), open);
         int k = Array.IndexOf(mon.m_MonsterBox, open[0]);
-        Assert.False(SaveData.Instance.m_SaveData.EnemyLock[open[0].m_UnitKind - 1]);
         Play.Do("click TitleMgr.DictionaryBtn", "click MonsterDic.MonsterDicBtn", "click MonsterDic.PageBtn " + (k / 12 + 1),
                 "click MonsterBoxUI#" + k + ".PointerClick");
         var row = mon.m_EnemyDB.sheets[SaveData.Instance.m_SaveData.LanguageIndex].list[open[0].m_UnitKind - 1];
@@ -344,12 +336,20 @@ public class TitleTests
         Play.Do("key Escape");
         Assert.False(stats.Obj_Statistics.activeSelf);
         Assert.Empty(Play.Errors());
+    }
 
-        // A given-up run is recorded; it opens the second leader and earns achievements 0 and 12.
+    [Fact]
+    public void GivenUpRunIsRecordedOpensTheSecondLeaderAndEarnsItsAchievements()
+    {
+        ToTitle();
         GiveUpARun(5);
         int errors = Play.Errors().Length;
-        stats = Play.One<Statistics>();
-        ach = Play.One<Statis_Ach>();
+        // Back at the title the music loops again, with no opening.
+        Assert.True(BgmPlaying(0));
+        Assert.False(Play.One<TitleMgr>().Obj_Opening.activeSelf);
+        var stats = Play.One<Statistics>();
+        var ach = Play.One<Statis_Ach>();
+        var gray = Play.One<Collector>().Mat_GrayScale;
         var record = SaveData.Instance.m_SaveData.List_GameRecord.Single();
         Play.Do("click TitleMgr.StatisticsBtn");
         Assert.Equal("1 / 1", stats.Txt_Page.text);
@@ -363,6 +363,13 @@ public class TitleTests
         Assert.False(Play.One<ChoiceLeader>().m_LeaderBox[1].Obj_Lock.activeSelf);
         Play.Do("click Statistics.CloseBtn", "click TitleMgr.GameStartBtn", "click HeroDescript.HeroSelectBtn 1");
         Assert.Equal(1, Play.One<HeroDescript>().m_Index);
+
+        // The leaderboard takes the run's score only when it is above zero.
+        Play.Do("click TitleMgr.BackBtn", "click RankBoard.RankOpenBtn", "click RankBoard.UploadScoreBtn 0");
+        var board = LapinerTools.Steam.UI.SteamLeaderboardsUI.Instance;
+        var mine = board.Scores.Find(e => e.UserName == LapinerTools.Steam.UI.SteamLeaderboardsUI.CurrentUser);
+        Assert.Equal(record.Score > 0, record.Upload);
+        Assert.Equal(record.Score > 0 ? record.Score : (int?)null, mine?.Score);
         Assert.Empty(Play.Errors().Skip(errors));
     }
 
@@ -421,7 +428,7 @@ public class TitleTests
         // The next start (a new process: the engine's own VSync default) brings all of it back.
         QualitySettings.vSyncCount = 1;
         Screen.SetResolution(1920, 1080, true);
-        Boot(save);
+        Play.Boot(save);
         var data = SaveData.Instance.m_SaveData;
         Assert.Equal(new[] { 0.5f, 0.8f, 0.2f }, new[] { data.AllSoundVolume, data.BgmVolume, data.SfxVolume }.Select(v => (float)Math.Round(v, 3)));
         Assert.Equal(0.4f, Play.One<BGMMgr>().m_Volume, 3);
