@@ -5,8 +5,9 @@ using UnityEngine;
 
 public static partial class GameScene
 {
-    // the starting deck the scene's CurDeck holds (card indexes of the base table)
-    static readonly int[] StartDeck = { 1, 1, 4, 12, 12, 2, 3, 18, 5, 40 };
+    // the starting deck the scene's CurDeck holds (card indexes of the base table); the tutorial draws the first
+    // five unshuffled and needs a Product third, then an Army and a Build card among them
+    static readonly int[] StartDeck = { 1, 1, 4, 12, 3, 12, 2, 18, 5, 40 };
 
     public static Camera MainCam, WaterCam;
 
@@ -100,7 +101,7 @@ public static partial class GameScene
         SceneKit.Set(tiles, "pf_GroundTile", TileProto());
         SceneKit.Set(tiles, "TileNum", 80);
         tiles.m_MapThema = MapThema.Random;
-        var tutorial = Make<TutorialMgr>("TutorialMgr");
+        var tutorial = Make<TutorialMgr>("TutorialMgr", cardCanvas.transform); // its fade, boxes and lifted cards are UI
         tutorial.m_TutoDB = Tab<Tutorial_DB3>("Tutorial_DB3");
         tutorial.m_TutorialOff = true;
         tutorial.m_STutoOff = true;
@@ -165,8 +166,10 @@ public static partial class GameScene
         wave.m_WaveDB = Tab<Wave_DB4>("Wave_DB4");
         wave.m_EnemyDB = Tab<Enemy_DB3>("Enemy_DB3");
         SceneKit.Set(wave, "WaveActive", true);
-        wave.m_WaveAlarm_left = Make<WaveAlarm>("WaveAlarm_Left");
-        wave.m_WaveAlarm_right = Make<WaveAlarm>("WaveAlarm_Right");
+        // the side warnings stay hidden until a wave is announced on their side (WaveAlarm.AlarmUpdate shows them)
+        wave.m_WaveAlarm_left = Make<WaveAlarm>("WaveAlarm_Left", null, false);
+        wave.m_WaveAlarm_right = Make<WaveAlarm>("WaveAlarm_Right", null, false);
+        SceneKit.Set(wave.m_WaveAlarm_right, "m_Right", true); // a click on it glides to the right wall
 
         // ---- the city hall (a Building with index 999 registers itself in Start)
         var hall = Finish(BuildingObj("CityHall", null, 999));
@@ -177,7 +180,13 @@ public static partial class GameScene
         SetIf(buildUI, "pf_BuildUI", Finish(AddTo<BuildUI>(Proto("BuildUI"))).GetComponent<BuildUI>());
         SetIf(buildUI, "pf_RepairUI", Finish(AddTo<RepairUI>(Proto("RepairUI"))).GetComponent<RepairUI>());
         SetIf(buildUI, "pf_BuildInfo", Finish(AddTo<BuildInfoUI>(Proto("BuildInfoUI"))).GetComponent<BuildInfoUI>());
-        SetIf(buildUI, "pf_WallUI", Finish(AddTo<WallUI>(Proto("WallUI"))).GetComponent<WallUI>());
+        var wallUI = Finish(AddTo<WallUI>(Proto("WallUI"))).GetComponent<WallUI>();
+        foreach (var dir in new[] { wallUI.Obj_LeftDir, wallUI.Obj_RightDir }) // arrow buttons (the tutorial greys the left one)
+        {
+            if (dir.GetComponent<UnityEngine.UI.Image>() == null) dir.AddComponent<UnityEngine.UI.Image>();
+            if (dir.GetComponent<UnityEngine.UI.Button>() == null) dir.AddComponent<UnityEngine.UI.Button>();
+        }
+        SetIf(buildUI, "pf_WallUI", wallUI);
         SetPrefab(FindComp<UnitCanvasMgr>(), "Pf_Enemy6HP", typeof(EnemyHP));
         SetPrefab(FindComp<UnitUIMgr>(), "pf_NPCIcon", typeof(NPCIcon));
 
@@ -188,6 +197,42 @@ public static partial class GameScene
             if (c != null) { SetCameras(c); SetTables(c); }
         foreach (var c in SceneComps.ToList())
             if (c != null) Pools(c);
+
+        // ---- panels the scene holds hidden until the game shows them
+        foreach (var box in tutorial.TutoBoxArr.Concat(tutorial.TutoBoxArr2)) { box.Obj_Arrow.SetActive(false); box.gameObject.SetActive(false); }
+        tutorial.Img_Fade.gameObject.SetActive(false);
+        var option = FindComp<OptionUI>();
+        foreach (var panel in new[] { option.Obj_ReCheckUI, option.m_SetUpUI.gameObject, option.gameObject }) panel.SetActive(false);
+        FindComp<GameOverUI>().gameObject.SetActive(false);
+        var infoBox = FindComp<MonsterInfoBox>();
+        foreach (var f in new[] { "m_Animator", "Obj_Fade" }) (SceneKit.Get(infoBox, f) is Component c ? c.gameObject : (GameObject)SceneKit.Get(infoBox, f)).SetActive(false);
+        var envMgr = FindComp<EnvMgr>();
+        foreach (var fog in envMgr.m_FogSystem.m_FogControl) fog.gameObject.SetActive(false);
+        ((GameObject)SceneKit.Get(envMgr.m_Rain, "Obj_Rain")).SetActive(false);
+        var cheat = eventMgr.m_CheatBox;
+        foreach (var panel in new[] { cheat.Obj_WaveBox, cheat.Obj_CheatBox, cheat.Obj_SpBox, cheat.Obj_TimeBox, cheat.gameObject }) panel.SetActive(false);
+        // event, advisor, reward and merchant dialogs; the visitors and their side alarms
+        var adChoice = FindComp<AdvisorChoice>();
+        foreach (var panel in new[] { fixEvent.gameObject, ((Component)SceneKit.Get(fixEvent, "Img_Fade")).gameObject, rand.Obj_Main, rand.Img_Fade.gameObject,
+                                      rand.m_roulette.gameObject, adChoice.Obj_Main, (GameObject)SceneKit.Get(adChoice, "Obj_Fade"),
+                                      reward.m_RewardList.gameObject, reward.m_RewardCardUI.gameObject, reward.m_TreasureAlarm_Left.gameObject,
+                                      reward.m_TreasureAlarm_Right.gameObject, merchantList.Obj_MerchantBox, merchantList.Img_Fade.gameObject,
+                                      marketList.Obj_MerchantBox, marketList.Img_Fade.gameObject })
+            panel.SetActive(false);
+        foreach (var m in new[] { reward.m_Merchant, reward.m_MerchantBoat })
+        {
+            m.m_MerchantIcon.AddComponent<BoxCollider2D>();
+            m.m_MerchantIcon.AddComponent<MerchantIcon>();
+            m.m_MerchantIcon.SetActive(false);
+            m.gameObject.SetActive(false);
+        }
+        // the deck viewer's list, hidden until SetCurDeckView opens it
+        ((GameObject)SceneKit.Get(FindComp<DeckViewMgr>(), "Obj_ScrollRect")).SetActive(false);
+        // the middle alarm's lines (localized text in the scene file): each named after its Mid_Alarm
+        var midAlarm = (UnityEngine.UI.Text[])SceneKit.Get(FindComp<AlarmMgr>(), "Ref_MidAlarm");
+        for (int i = 0; i < midAlarm.Length; i++) midAlarm[i].text = ((Mid_Alarm)i).ToString();
+        // the draw button sits in a group of its own, which the deck viewer hides (not CurDeck itself)
+        curDeck.Obj_DrawBtn.transform.SetParent(SceneKit.Obj("DrawButtonGroup", cardCanvas.transform).transform, false);
     }
 
     // ---------- small helpers ----------
@@ -277,11 +322,26 @@ public static partial class GameScene
         {
             var go = Finish(BuildingObj("Building" + BuildSlots[i, 0], Prefabs, BuildSlots[i, 0]));
             foreach (var r in go.GetComponentsInChildren<BuildingRange>(true)) r.m_AttackRange = 8f;
+            if (BuildSlots[i, 0] == 100) WharfBoat(go.transform);
             arr[BuildSlots[i, 1]] = go.GetComponent<Building>();
         }
         for (int i = 0; i < arr.Length; i++)
             if (arr[i] == null) arr[i] = Finish(BuildingObj("BuildingSlot" + i, Prefabs, 0)).GetComponent<Building>();
         return arr;
+    }
+
+    // the wharf's boat: its dock clip loops arrive (Start_Key, then Arrive_Key) and under sea (UnderSea_Key)
+    static void WharfBoat(Transform wharf)
+    {
+        var go = SceneKit.Obj("WharfBoat", wharf);
+        go.AddComponent<Spine.Unity.SkeletonAnimation>();
+        var anim = TitleScene.DefaultState.Add(go, "Arrive_Ani");
+        anim.AddEvent("Arrive_Ani", 0f, "Start_Key");
+        anim.AddEvent("Arrive_Ani", 3f, "Arrive_Key");
+        anim.AddEvent("UnderSeaAni", 3f, "UnderSea_Key");
+        var boat = go.AddComponent<WharfBoat>();
+        SceneKit.Set(boat, "m_Animator", anim);
+        boat.m_SpineAni = go.GetComponent<Spine.Unity.SkeletonAnimation>();
     }
 
     static GameObject WallProto()

@@ -257,7 +257,7 @@ public static partial class GameScene
         ["TutorialMgr.TutoBoxArr"] = 17, ["TutorialMgr.TutoBoxArr2"] = 8,
         ["MerchantListUI.m_Card"] = 8, ["MerchantListUI.Txt_CardPrice"] = 8, ["MerchantListUI.Btn_Card"] = 8, ["MerchantListUI.m_SoldOut"] = 8,
         ["RandEvent.m_EventBtn"] = 3, ["EventFrame.m_EventBtn"] = 8, ["AdvisorChoice.m_AdvisorBtn"] = 3,
-        ["RewardCardUI.m_Card"] = 4, ["ExtendUI.m_Card"] = 3, ["RewardListUI.m_ButtonInfo"] = 8,
+        ["RewardCardUI.m_Card"] = 4, ["ExtendUI.m_Card"] = 3, ["RewardListUI.m_ButtonInfo"] = 9,
         ["GroundTileMgr.Obj_MapThema"] = 2, ["DeckViewMgr.Obj_Category"] = 5, ["CardToolTipMgr.m_CardTooltip"] = 4, ["CurDeck.Mat_Font"] = 4, ["WallUI.Txt_UnitNum"] = 20,
     };
 
@@ -340,6 +340,7 @@ public static partial class GameScene
             u.m_AttackRange = range;
         }
         else Skip.Add((u, "m_AttackRange"));
+        if (u is EventNPC) Skip.Add((u, "m_NPCIcon")); // made on its first visit, under the unit UI
         // a unit that never reached a prefab stat keeps the code's own fallback (MoveSpeed 0 -> 1 and so on)
         for (var bt = t; bt != typeof(GameUnit); bt = bt.BaseType)
             foreach (var f in bt.GetFields(Inst))
@@ -383,6 +384,14 @@ public static partial class GameScene
         var comp = go.AddComponent(t);
         if (comp is BeeMgr bee) { bee.m_StunTime = 1f; bee.m_ActTime = 5f; }
         Finish(go);
+        if (comp is TreasureShip)
+        {
+            // the ship's clips: sail in (arrive, unload), sail out (back to the pool)
+            var anim = go.GetComponent<Animator>();
+            anim.AddEvent("GoCItyAni", 0f, "StartKey");
+            anim.AddEvent("GoCItyAni", 4f, "MakeBoxKey");
+            anim.AddEvent("GoSeaAni", 4f, "EndKey");
+        }
         Protos[t] = go;
         return go;
     }

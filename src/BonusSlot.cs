@@ -264,7 +264,7 @@ public class BonusSlot : MonoBehaviour
             // slot is still removed, pooled and the remaining slots lined up again.
             if (m_Effect != null && !m_SlotOver)
             {
-                if (m_card != null) m_Effect(m_card);
+                m_Effect(m_card); // an event slot holds no card and its callback gets null
                 m_Effect = null;
             }
             GameMgr.Instance._SfxMgr.PlaySfx(SoundList._BonusSlot);

@@ -98,6 +98,8 @@ namespace UnityEngine
                 var nc = (Component)Serialization.NewInstance(c.GetType());
                 nc._gameObject = go;
                 if (c is Behaviour b) ((Behaviour)nc)._enabled = b._enabled;
+                if (c is Animator an) ((Animator)nc)._clock.CopyEvents(an._clock);
+                else if (c is Animation am) ((Animation)nc)._clock.CopyEvents(am._clock);
                 go.components.Add(nc);
                 map[c] = nc;
             }

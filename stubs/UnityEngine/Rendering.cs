@@ -53,7 +53,9 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled { get; set; } = true;
-        public Material material { get; set; }
+        Material _material;
+        // a renderer has the default material until one is set (Unity never gives null here)
+        public Material material { get => _material ??= new Material { name = "Default" }; set => _material = value; }
         public Material sharedMaterial { get => material; set => material = value; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
@@ -167,6 +169,8 @@ namespace UnityEngine
             l.Sort((a, b) => a.time.CompareTo(b.time));
         }
         public bool HasEvents => _events.Count > 0;
+        // a copy of the object (Instantiate) keeps the clips, and so their events
+        public void CopyEvents(StateClock from) { foreach (var kv in from._events) _events[kv.Key] = new List<(float, string)>(kv.Value); }
         public void Play(string st) { state = st; t = 0; _next = 0; playing = true; }
         public void Tick(float dt, GameObject go)
         {
