@@ -19,6 +19,7 @@ public static partial class GameScene
         GoneCache.Clear();
         Protos.Clear();
         Prefabs = SceneKit.Obj("Prefabs", null, false).transform;
+        Physics2D.IgnoreLayerCollision(FighterLayer, WreckLayer); // project settings: fighters pass wrecks
 
         // ---- cameras and canvases
         MainCam = SceneKit.Add<Camera>("Main Camera");
@@ -178,6 +179,7 @@ public static partial class GameScene
 
         // ---- prefabs the UI managers instantiate
         SetIf(buildUI, "pf_BuildUI", Finish(AddTo<BuildUI>(Proto("BuildUI"))).GetComponent<BuildUI>());
+        if (SceneKit.Get(buildUI, "pf_BuildUI") is BuildUI bui && bui.m_GoldObj != null) bui.m_GoldObj.SetActive(false); // the collect icon shows when production is full (IconOn)
         SetIf(buildUI, "pf_RepairUI", Finish(AddTo<RepairUI>(Proto("RepairUI"))).GetComponent<RepairUI>());
         SetIf(buildUI, "pf_BuildInfo", Finish(AddTo<BuildInfoUI>(Proto("BuildInfoUI"))).GetComponent<BuildInfoUI>());
         var wallUI = Finish(AddTo<WallUI>(Proto("WallUI"))).GetComponent<WallUI>();

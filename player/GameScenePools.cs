@@ -359,8 +359,23 @@ public static partial class GameScene
         }
         foreach (var s1 in go.GetComponentsInChildren<ShieldRange>(true)) if (s1.m_collider != null) s1.m_collider.enabled = false;
         foreach (var s2 in go.GetComponentsInChildren<ShieldRange2>(true)) if (s2.m_collider != null) s2.m_collider.enabled = false;
+        SetLayer(go, FighterLayer);
         Protos[t] = go;
         return go;
+    }
+
+    // The project's layers: units, enemies and their shots on one layer; a broken wall or wrecked building goes to
+    // layer 10 (Wall.SetHP, Building.BuildingStop), which the project's collision matrix keeps apart from them.
+    public const int FighterLayer = 8, WreckLayer = 10;
+    static readonly HashSet<string> Shots = new HashSet<string>
+    {
+        "LizardArrow", "SpitterBall", "WeaselSpear", "Grenade", "WatchSpear", "BowArrow", "Balt", "Stone3",
+    };
+
+    static void SetLayer(GameObject go, int layer)
+    {
+        go.layer = layer;
+        foreach (Transform c in go.transform) SetLayer(c.gameObject, layer);
     }
 
     static bool SrcMentions(Type t, string text)
@@ -384,6 +399,7 @@ public static partial class GameScene
         var comp = go.AddComponent(t);
         if (comp is BeeMgr bee) { bee.m_StunTime = 1f; bee.m_ActTime = 5f; }
         Finish(go);
+        if (Shots.Contains(t.Name)) SetLayer(go, FighterLayer);
         if (comp is TreasureShip)
         {
             // the ship's clips: sail in (arrive, unload), sail out (back to the pool)

@@ -59,6 +59,10 @@ public static class Host
                     EngineHost.Step(1 / 60f);
                     break;
                 }
+                case "wheel":
+                    Input.HostAxis("Wheel", F(parts[1])); // one notch for a frame
+                    EngineHost.Step(1 / 60f);
+                    break;
                 case "wait":
                     EngineHost.Run(F(parts[1]));
                     break;
@@ -72,7 +76,7 @@ public static class Host
                     Console.WriteLine(parts[1] + " = " + Show(GetField(parts[1])));
                     break;
                 default:
-                    Console.WriteLine("unknown command: " + parts[0] + "  (click Type[#i].Method [arg] | key Name | mouse X Y down|up|move | wait S | set Type[#i].inputField|slider value | get Type[#i].field | scene | quit)");
+                    Console.WriteLine("unknown command: " + parts[0] + "  (click Type[#i].Method [arg] | key Name | mouse X Y down|up|move | wheel N | wait S | set Type[#i].inputField|slider value | get Type[#i].field | scene | quit)");
                     break;
             }
         }

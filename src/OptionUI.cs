@@ -19,6 +19,9 @@ public class OptionUI : MonoBehaviour
     //종료 버튼
     public void OptionOff_Btn()
     {
+        // Closing leaves no choice pending, as NoBtn does.
+        m_GiveUp = false;
+        m_GameExit = false;
         Obj_ReCheckUI.SetActive(false);
         gameObject.SetActive(false);
 
