@@ -197,9 +197,9 @@ public class Grenade : MonoBehaviour
         GameUnit unit = collision.gameObject.GetComponent<GameUnit>();
         if (unit != null)
         {
-            if (unit.m_UnitIndex == UnitIndex.Enemy && unit.m_HP > 0)
+            if (unit.m_UnitIndex == UnitIndex.Team && unit.m_HP > 0)
             {
-                // Touching another enemy still detonates it; the AoE in SpearDestroy is what deals
+                // Touching a team unit detonates it; the AoE in SpearDestroy is what deals
                 // the damage.
                 SpearDestroy();
             }

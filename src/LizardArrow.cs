@@ -209,7 +209,7 @@ public class LizardArrow : MonoBehaviour
         GameUnit unit = collision.gameObject.GetComponent<GameUnit>();
         if (unit != null)
         {
-            if (unit.m_UnitIndex == UnitIndex.Enemy && unit.m_HP > 0)
+            if (unit.m_UnitIndex == UnitIndex.Team && unit.m_HP > 0)
             {
                 // Only a hit that BeAttacked reports as successful consumes the arrow. It also
                 // clears the target from the master's range list and current enemy.

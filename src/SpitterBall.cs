@@ -176,7 +176,7 @@ public class SpitterBall : MonoBehaviour
         GameUnit _GameUnit = collision.gameObject.GetComponent<GameUnit>();
         if (_GameUnit != null)
         {
-            if (_GameUnit.m_UnitIndex == UnitIndex.Soldier && _GameUnit.m_HP > 0)
+            if (_GameUnit.m_UnitIndex == UnitIndex.Team && _GameUnit.m_HP > 0)
             {
                 if (_GameUnit.BeAttacked(m_Master))
                 {

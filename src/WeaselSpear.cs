@@ -151,9 +151,9 @@ public class WeaselSpear : MonoBehaviour
         GameUnit unit = collision.gameObject.GetComponent<GameUnit>();
         if (unit != null)
         {
-            // A character that accepts the hit is dropped from the hunter's range list and current
+            // A team unit that accepts the hit is dropped from the hunter's range list and current
             // target, so the hunter stops tracking it; the spear is consumed either way.
-            if (unit.m_UnitIndex == UnitIndex.Character && unit.m_HP > 0)
+            if (unit.m_UnitIndex == UnitIndex.Team && unit.m_HP > 0)
             {
                 if (unit.BeAttacked(m_Master) == true)
                 {

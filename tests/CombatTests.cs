@@ -1,0 +1,392 @@
+// Base, wave and combat jobs of the battle scene: production and collecting, building and wall damage
+// and repair, waves, enemies and their shots, units, citizens, gold and population, the leader ability
+// and losing a run; each from the title with typed commands (mouse drags for cards).
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+    // From the title: a first start, the ID, the first leader, no tutorial; the battle is running.
+    static void StartRun()
+    {
+        foreach (var f in new[] { "Dic_Resource", "Dic_Texture" })
+            ((System.Collections.IDictionary)typeof(Func).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
+        Play.Boot();
+        Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
+                "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn");
+        WaitFor(() => UnityEngine.SceneManagement.SceneManager.ActiveScene == "GameScene", 10);
+        Play.Do("wait 5.5"); // the hand is dealt and the keys answer (5 s after the scene starts)
+    }
+
+    static string Px(Vector3 world)
+    {
+        var s = Camera.main.WorldToScreenPoint(world);
+        return ((int)s.x).ToString(CultureInfo.InvariantCulture) + " " + ((int)s.y).ToString(CultureInfo.InvariantCulture);
+    }
+
+    static int Gold => Play.One<GoldUI>().m_GoldValue;
+    static int Tax => (int)SceneKit.Get(Play.One<GoldUI>(), "m_ShowTaxValue"); // the +N tax the gold panel shows
+    static WaveMgr Waves => Play.One<WaveMgr>();
+    static PoolMgr Pools => Play.One<PoolMgr>();
+    static Wall WallAt(bool right) => Play.One<BuildingMgr>().List_Wall.OrderBy(w => w.transform.position.x).ElementAt(right ? Play.One<BuildingMgr>().List_Wall.Count - 1 : 0);
+
+    // The hand card with this index, redrawing (Space) until one shows.
+    static Card InHand(int index)
+    {
+        for (int i = 0; i < 8; i++)
+        {
+            var c = Play.One<CurDeck>().ShowCardList.FirstOrDefault(x => x.m_Info.Index == index && x.m_State == CardState.Show);
+            if (c != null) return c;
+            Play.Do("key Space", "wait 3");
+        }
+        throw new Exception("card " + index + " never came to hand");
+    }
+
+    // Drags a hand card from its resting point and drops it on a world point, as the mouse does.
+    static void PlayCard(int index, Vector3 world)
+    {
+        var card = InHand(index);
+        for (int i = 0; i < 3 && Time.timeScale != 0.2f; i++)
+        {
+            Play.Do("mouse " + Px(card.transform.position) + " move", "wait 0.3", "mouse " + Px(card.transform.position) + " down", "wait 0.1");
+            if (Time.timeScale != 0.2f) Play.Do("mouse " + Px(card.transform.position) + " up", "wait 0.3");
+        }
+        Assert.Equal(0.2f, Time.timeScale); // picked up: bullet time while dragging
+        Play.Do("mouse " + Px(world) + " move", "wait 0.2", "mouse " + Px(world) + " up", "wait 0.5");
+    }
+
+    // `click Type#i.Method` on this very component.
+    static void ClickOn(Component c, string method)
+    {
+        var same = UnityEngine.EngineHost.Live<Component>().Where(x => x != null && x.GetType() == c.GetType()).ToList();
+        Play.Do("click " + c.GetType().Name + "#" + same.IndexOf(c) + "." + method);
+    }
+
+    // Waits (in steps) until the condition holds, at most `seconds` of game time.
+    static void WaitFor(Func<bool> done, float seconds, float step = 0.25f)
+    {
+        for (float t = 0; t < seconds && !done(); t += step) Play.Do("wait " + step.ToString(CultureInfo.InvariantCulture));
+        Assert.True(done(), "not reached in " + seconds + " s (t=" + Time.time + ")");
+    }
+
+    // The side of the first wave, known once its enemies are pre-spawned (3 s after the start).
+    static bool WaveRight() => Waves.List_ReadyEnemy[0].transform.position.x > 0;
+
+    [Fact]
+    public void AWaveIsReadFromTheTablePreSpawnedCountedDownAndReleased()
+    {
+        StartRun();
+        var wm = Waves;
+        Assert.Equal(0, wm.m_WaveIndex);
+        Play.Do("wait 30"); // 3 s + 40 s countdown: the warnings show in the last 15 s
+        var row = wm.m_WaveDB.sheets[wm.m_SheetNum].list[0];
+        Assert.InRange(wm.m_SheetNum, (int)Play.One<GroundTileMgr>().m_MapThema * 3, (int)Play.One<GroundTileMgr>().m_MapThema * 3 + 2);
+        Assert.Equal(row.SpawnA_Num, wm.List_ReadyEnemy.Count);
+        var stats = wm.m_EnemyDB.sheets[0].list[row.SpawnA_Enemy - 1];
+        bool right = WaveRight();
+        foreach (var e in wm.List_ReadyEnemy)
+        {
+            Assert.False(e.gameObject.activeSelf);
+            Assert.Equal((stats.HitPoint, stats.AttackDamage, stats.Reward), (e.m_HP, e.m_Attack, e.m_Cost));
+            Assert.Equal(right, e.transform.position.x > 0);
+        }
+        var alarm = right ? wm.m_WaveAlarm_right : wm.m_WaveAlarm_left;
+        var other = right ? wm.m_WaveAlarm_left : wm.m_WaveAlarm_right;
+        Assert.True(alarm.gameObject.activeSelf);
+        Assert.InRange(alarm.Img_Gauge.fillAmount, 0.2f, 0.8f);
+        Assert.False(other.gameObject.activeSelf && other.Img_Gauge.fillAmount > 0, "other " + other.name + " " + other.Img_Gauge.fillAmount + " this " + alarm.name + " " + alarm.Img_Gauge.fillAmount + " same gauge " + ReferenceEquals(alarm.Img_Gauge, other.Img_Gauge));
+        var wave = wm.List_ReadyEnemy.ToList();
+
+        WaitFor(() => wm.List_ReadyEnemy.Count == 0, 12); // released
+        Assert.Equal(1, wm.m_WaveIndex);
+        Assert.Equal("WAVE 1/30", wm.Txt_WaveTxt.text);
+        Assert.False(alarm.gameObject.activeSelf);
+        Play.Do("wait 4"); // each shows up within 3 s and walks in; the next cycle pre-spawns wave 2 from row 1
+        Assert.All(wave, e => Assert.True(e.gameObject.activeSelf && e.m_State == UnitState.Walk && Math.Abs(e.transform.position.x) < 22.5f, e.m_State + " " + e.transform.position.x));
+        Assert.Equal(wm.m_WaveDB.sheets[wm.m_SheetNum].list[1].SpawnA_Num, wm.List_ReadyEnemy.Count);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void EnemiesWalkToTheWallHitItOnEachSwingAndPayGoldOnDeath()
+    {
+        StartRun();
+        Play.Do("wait 30");
+        bool right = WaveRight();
+        var wall = WallAt(right);
+        var far = WallAt(!right);
+        var wave = Waves.List_ReadyEnemy.ToList();
+        int atk = wave[0].m_Attack;
+        try { WaitFor(() => wall.m_WallUI.m_HP < wall.m_WallUI.m_MaxHP, 40); }
+        catch (Exception) { Assert.Fail("wall " + wall.transform.position.x + " " + wall.m_WallUI.m_HP + "/" + wall.m_WallUI.m_MaxHP + " far " + far.m_WallUI.m_HP + " enemies " + string.Join(",", wave.Select(e => e.transform.position.x + ":" + e.m_State + ":" + e.gameObject.activeSelf + ":" + (e.m_Wall == null ? "-" : e.m_Wall.transform.position.x.ToString())))); }
+        WaitFor(() => wave.All(e => e.m_State == UnitState.Attack), 5); // the later ones arrive up to 3 s after
+        Assert.All(wave, e => Assert.Same(wall, e.m_Wall));
+        Play.Do("wait 3");
+        float lost = wall.m_WallUI.m_MaxHP - wall.m_WallUI.m_HP;
+        Assert.True(lost >= 2 * atk && lost % atk == 0, "lost " + lost);
+        Assert.Equal(far.m_WallUI.m_MaxHP, far.m_WallUI.m_HP);
+
+        // Two swordsmen at that wall kill them: each death pays hunt bonus + reward, counts and pools the body.
+        int kills = Play.One<EventMgr>().m_EnemyKillNum;
+        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        WaitFor(() => Waves.List_Enemy.Count == 0, 30);
+        int pay = Play.One<ProductMgr>().m_HuntBonusValue + wave[0].m_Cost;
+        Assert.Equal(wave.Count * pay, Play.One<GoldUI>().ATT_EnemyPlus); // the result screen's hunting gold
+        Play.Do("wait 2.5");
+        Assert.All(wave, e => Assert.False(e.gameObject.activeSelf)); // back in the pool
+        Assert.Equal(kills + wave.Count, Play.One<EventMgr>().m_EnemyKillNum);
+        Assert.Empty(Play.Errors());
+    }
+
+    // Each ranged enemy's shot lands on the player's side (a unit at the wall, or the wall), never on its own side.
+    [Theory]
+    [InlineData(18)] // LizardBow: LizardArrow
+    [InlineData(10)] // Spitter: SpitterBall
+    [InlineData(12)] // Hunter: WeaselSpear
+    [InlineData(31)] // D_LizardFireMan: Grenade
+    public void EnemyShotsHitThePlayersSide(int code)
+    {
+        StartRun();
+        bool right = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
+        var wall = WallAt(right);
+        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        var sword = Pools.List_OurUnit.Single();
+        Waves.MakeEnemyBtn(code - 1); // a late-wave enemy, from the game's own spawn button
+        var shooter = Waves.List_Enemy.Last();
+        int hp = shooter.m_HP;
+        WaitFor(() => sword.m_HP < sword.m_MaxHP || wall.m_WallUI.m_HP < wall.m_WallUI.m_MaxHP, 40);
+        WaitFor(() => sword.m_HP < sword.m_MaxHP, 15);
+        Assert.True(shooter.m_HP == hp || Pools.List_OurUnit.Contains(sword) && sword.m_State == UnitState.Attack,
+                    "the shooter lost HP to its own shot");
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void UnitsWanderAtTheirWallFallBackWhenAWaveComesAndFight()
+    {
+        StartRun();
+        var pop = Play.One<PopulationUI>();
+        int gold = Gold, popNow = pop.m_CurPopNum;
+        Play.Do("wait 28");
+        bool right = WaveRight();
+        var wall = WallAt(right);
+        gold = Gold;
+        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        var sword = (SwordM)Pools.List_OurUnit.Single();
+        Assert.Equal(UnitIndex.Team, sword.m_UnitIndex);
+        Assert.True(Math.Abs(sword.transform.position.x) > Math.Abs(wall.transform.position.x) + 1f); // the outer side
+        Assert.Equal(popNow + 2, pop.m_CurPopNum);
+        Assert.InRange(gold - Gold, 25 - 5, 25); // the card's cost (a tax may land meanwhile)
+        Play.Do("wait 2");
+        Assert.Equal(UnitState.FreeMove, sword.m_State);
+
+        var enemy = Waves.List_ReadyEnemy[0];
+        WaitFor(() => enemy.gameObject.activeSelf, 15);
+        Play.Do("wait 0.1");
+        Assert.NotEqual(UnitState.FreeMove, sword.m_State); // called back to its wall
+        WaitFor(() => enemy.m_HP < enemy.m_MaxHP, 30, 1 / 60f);
+        Assert.Equal(enemy.m_MaxHP - sword.m_Attack, enemy.m_HP);
+        WaitFor(() => Waves.List_Enemy.Count == 0, 30);
+        Assert.Contains(sword, Pools.List_OurUnit);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void CitizensSpawnUnderTheCapAndRunHomeWhenAWallFalls()
+    {
+        StartRun();
+        var pop = Play.One<PopulationUI>();
+        Play.Do("wait 12");
+        Assert.NotEmpty(Pools.List_Citizen);
+        Play.Do("wait 30");
+        Assert.Equal(pop.m_MaxPopNum, Pools.List_Citizen.Count + pop.m_CurPopNum);
+        float left = Play.One<WallMgr>().m_LeftLimit, right = Play.One<WallMgr>().m_RightLimit;
+        Assert.All(Pools.List_Citizen, c => Assert.InRange(c.transform.position.x, left, right));
+
+        // a wall falls: everyone runs into the city hall (x 0) and leaves the field
+        bool side = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
+        var wall = WallAt(side);
+        LateEnemy(15);
+        WaitFor(() => wall.m_WallUI.m_HP <= 0, 40);
+        var fled = Pools.List_Citizen.ToList();
+        Assert.NotEmpty(fled);
+        Play.Do("wait 0.5");
+        Assert.All(fled, c => Assert.True(Math.Abs(c.transform.position.x) < 9f));
+        Play.Do("wait 5");
+        Assert.All(fled, c => Assert.DoesNotContain(c, Pools.List_Citizen));
+        Assert.All(fled, c => Assert.False(c.gameObject.activeSelf));
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void TaxPaysEveryFiveSecondsAndAHouseRaisesTaxAndMaxPopulation()
+    {
+        StartRun();
+        var goldUI = Play.One<GoldUI>();
+        var pop = Play.One<PopulationUI>();
+        int tax = Tax, gold = Gold;
+        Assert.Equal(5, tax);
+        Play.Do("wait 10");
+        Assert.Equal(gold + 2 * tax, Gold);
+        int max = pop.m_MaxPopNum;
+        var tile = UnityEngine.EngineHost.Live<GroundTile>().Where(t => t.gameObject.activeInHierarchy && t.m_BuildEnable && !t.m_BuildingCheck)
+                                          .OrderBy(t => Math.Abs(t.transform.position.x - 4f)).First();
+        PlayCard(3, tile.transform.position + Vector3.up * 0.5f);
+        Play.Do("wait 4.5");
+        var info = Play.One<DeckMgr>().List_CardDB[3];
+        Assert.Equal(max + info.Effect_ValueB, pop.m_MaxPopNum);
+        Assert.Equal(tax + info.Effect_ValueA, Tax);
+        Assert.Contains((max + info.Effect_ValueB).ToString(), pop.Txt_PopNum.text);
+        gold = Gold;
+        Play.Do("wait 5");
+        Assert.Equal(gold + tax + info.Effect_ValueA, Gold);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void TheMerchantLeaderAbilityPaysGoldThenCoolsDown()
+    {
+        StartRun();
+        var hero = Play.One<HeroAbility>();
+        Assert.Equal(LeaderKind.Merchant, SaveData.LeaderIndex);
+        Assert.Equal(0f, hero.Img_FadeBox.fillAmount);
+        int hand = Play.One<CurDeck>().ShowCardList.Count, gold = Gold;
+        Play.Do("key R", "wait 1");
+        int expect = (int)(1f * gold * hand * 3 * 0.01f);
+        Assert.True(Gold - gold >= expect && Gold - gold <= expect + Tax, "paid " + (Gold - gold) + " expected " + expect + " hand " + hand + " now " + Play.One<CurDeck>().ShowCardList.Count + " fill " + hero.Img_FadeBox.fillAmount + " cor " + string.Join(",", Play.One<CurDeck>().List_CorCheck) + " upd " + Play.One<KeyMap>().m_UdpateCheck + " gm " + GameMgr.Instance._KeyMap.m_UdpateCheck + " n " + UnityEngine.EngineHost.Live<KeyMap>().Count() + " tut " + Play.One<TutorialMgr>().m_TutorialOff + " t " + Time.time);
+        Assert.True(hero.Img_FadeBox.fillAmount > 0.9f, "fill " + hero.Img_FadeBox.fillAmount + " cool " + hero.m_CoolTime);
+        Play.Do("wait 30");
+        Assert.InRange(hero.Img_FadeBox.fillAmount, 0.4f, 0.6f);
+        gold = Gold;
+        Play.Do("click HeroAbility.HeroAbilityBtn"); // refused while cooling down
+        Assert.InRange(Gold - gold, 0, 5);
+        Play.Do("wait 31");
+        Assert.Equal(0f, hero.Img_FadeBox.fillAmount);
+        Assert.Empty(Play.Errors());
+    }
+
+    // A free ground tile near x, inside the walls.
+    static GroundTile FreeTile(float x) =>
+        UnityEngine.EngineHost.Live<GroundTile>().Where(t => t.gameObject.activeInHierarchy && t.m_BuildEnable && !t.m_BuildingCheck)
+                  .OrderBy(t => Math.Abs(t.transform.position.x - x)).First();
+
+    static Building Built(int index) => UnityEngine.EngineHost.Live<Building>().Single(b => b.m_BuildIndex == index && b.gameObject.activeInHierarchy);
+
+    // A late-wave enemy, from the game's own spawn button (a user meets one only after many waves); it comes on the cheat box's side.
+    static GameUnit LateEnemy(int code)
+    {
+        Waves.MakeEnemyBtn(code - 1);
+        return Waves.List_Enemy.Last();
+    }
+
+    [Fact]
+    public void AFarmFillsItsTimerRaisesItsIconAndPaysWhenCollected()
+    {
+        StartRun();
+        Play.One<CurDeck>().SendAddCard(17); // a farm card won into the deck (as a card reward does)
+        Play.Do("wait 2");
+        PlayCard(17, FreeTile(-4f).transform.position + Vector3.up * 0.5f);
+        Play.Do("wait 4");
+        var farm = Built(17);
+        var ui = farm.m_BuildUI;
+        var info = Play.One<DeckMgr>().List_CardDB[17];
+        Play.Do("wait " + (info.Effect_ValueC - 2));
+        Assert.False(ui.m_GoldObj.activeSelf);
+        Play.Do("wait 2.5");
+        Assert.True(ui.m_GoldObj.activeSelf); // full: the icon shows
+        int gold = Play.One<GoldUI>().ATT_BuildPlus;
+        ClickOn(ui, "GoldRewardBtn");
+        Assert.Equal(gold + info.Effect_ValueA, Play.One<GoldUI>().ATT_BuildPlus);
+        Assert.Equal(info.Effect_ValueA, farm.ATT_Gold);
+        Assert.False(ui.m_GoldObj.activeSelf);
+        Play.Do("wait 2");
+        Assert.False(ui.m_GoldObj.activeSelf); // the timer runs again from zero
+
+        // a click on the building opens its info panel
+        var panel = (BuildInfoUI)SceneKit.Get(farm, "m_BuildInfo");
+        Assert.False(panel.gameObject.activeSelf);
+        var at = farm.transform.position + Vector3.up * 1f;
+        Play.Do("mouse " + Px(at) + " move", "mouse " + Px(at) + " down", "mouse " + Px(at) + " up");
+        Assert.True(panel.gameObject.activeSelf);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void ABuildingIsWreckedAfterThreeHitsAndWithdrawsItsEffect()
+    {
+        StartRun();
+        bool right = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
+        var pop = Play.One<PopulationUI>();
+        int max = pop.m_MaxPopNum, tax = Tax;
+        PlayCard(3, FreeTile(right ? 6f : -6f).transform.position + Vector3.up * 0.5f);
+        Play.Do("wait 4");
+        var house = Built(3);
+        var info = Play.One<DeckMgr>().List_CardDB[3];
+        Assert.Equal(max + info.Effect_ValueB, pop.m_MaxPopNum);
+        var enemy = LateEnemy(15); // through the wall, then at the house
+        try { WaitFor(() => house.gameObject.layer == 10, 60); }
+        catch (Exception) { Assert.Fail("house " + house.transform.position + " coll " + house.GetComponent<BoxCollider2D>().enabled + house.GetComponent<BoxCollider2D>().bounds.min + house.GetComponent<BoxCollider2D>().bounds.max + " act " + house.gameObject.activeInHierarchy + " balls " + string.Join(",", UnityEngine.EngineHost.Live<SpitterBall>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.transform.position + "/" + b.GetComponent<BoxCollider2D>().enabled + b.GetComponent<BoxCollider2D>().bounds.size)) + " enemy " + enemy.transform.position.x + " enemy " + enemy.transform.position.x + " " + enemy.m_State + " walls " + string.Join(",", Play.One<BuildingMgr>().List_Wall.Select(w => w.transform.position.x + ":" + w.m_WallUI.m_HP)) + " count " + SceneKit.Get(house, "m_BuildingCount") + " layer " + house.gameObject.layer + " tgt " + (enemy.m_Building == null ? "-" : enemy.m_Building.name)); }
+        Assert.Equal(max, pop.m_MaxPopNum);
+        Assert.Equal(tax, Tax);
+        Assert.False(house.m_RepairUI.gameObject.activeSelf); // no repair while no wall stands beyond it
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void AWallBreaksLeavesTheLineAndRepairIsRefusedWhileEnemiesAreInsideAndUnitsMoveToTheNextWall()
+    {
+        StartRun();
+        var bm = Play.One<BuildingMgr>();
+        var left = WallAt(false);
+        var right = WallAt(true);
+        PlayCard(12, left.transform.position + Vector3.up * 1.5f);
+        var sword = Pools.List_OurUnit.Single();
+        ClickOn(left.m_WallUI, "RightBtn"); // its units go to the next wall
+        WaitFor(() => sword.transform.position.x > 0, 20);
+        Assert.Same(right, sword.m_Wall);
+
+        bool side = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
+        var wall = side ? right : left;
+        var enemy = LateEnemy(15);
+        WaitFor(() => wall.m_WallUI.m_HP <= 0, 40);
+        Assert.Equal(10, wall.gameObject.layer);
+        Assert.DoesNotContain(wall, bm.List_Wall);
+        Assert.Contains(wall, bm.List_BrokenWall);
+        Assert.True(wall.m_WallUI.m_RepairUI.gameObject.activeSelf);
+        WaitFor(() => Math.Abs(enemy.transform.position.x) < Math.Abs(wall.transform.position.x) - 1f, 15);
+        ClickOn(wall.m_WallUI.m_RepairUI, "PointerDown"); // refused while the enemy is inside
+        Play.Do("wait 4");
+        Assert.Contains(wall, bm.List_BrokenWall);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void TheCityHallsThirdHitLosesTheRun()
+    {
+        StartRun();
+        var hall = Built(999);
+        LateEnemy(15);
+        var em = Play.One<EventMgr>();
+        WaitFor(() => em.m_GameOver, 80, 0.5f);
+        Assert.Equal(GameResult.Lose, SaveData.Instance.m_GameResult);
+        Assert.Equal(0, (int)SceneKit.Get(hall, "m_CityHallCount"));
+        Play.Do("wait 6");
+        Assert.True(Play.One<GameOverUI>().gameObject.activeInHierarchy);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void GivingUpEndsTheRun()
+    {
+        StartRun();
+        Play.Do("click ExitButtonUI.OptionFrameOn", "click ExitButtonUI.GameOverBtn", "click OptionUI.YesBtn", "wait 8");
+        Assert.Equal(GameResult.GiveUp, SaveData.Instance.m_GameResult);
+        Assert.True(Play.One<EventMgr>().m_GameOver);
+        Assert.True(Play.One<GameOverUI>().gameObject.activeInHierarchy);
+        Assert.Empty(Play.Errors());
+    }
+}
