@@ -6,7 +6,5 @@ public enum UnitIndex
     Enemy,
     Team,
     Citizen,
-    Soldier,
-    GigantBoss,
-    Character
+    GigantBoss
 }

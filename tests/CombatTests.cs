@@ -12,8 +12,6 @@ public class CombatTests
     // From the title: a first start, the ID, the first leader, no tutorial; the battle is running.
     static void StartRun()
     {
-        foreach (var f in new[] { "Dic_Resource", "Dic_Texture" })
-            ((System.Collections.IDictionary)typeof(Func).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
         Play.Boot();
         Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
                 "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn");

@@ -12,9 +12,6 @@ public class EventTests
     // A new run from the title with the first leader and the tutorial declined, left until the first hand is dealt.
     static void StartRun()
     {
-        // A new process: Play.Boot drops the Func singleton, whose sprite caches are static.
-        foreach (var f in new[] { "Dic_Resource", "Dic_Texture" })
-            ((System.Collections.IDictionary)typeof(Func).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
         Play.Boot();
         UnityEngine.Random.InitState(7);
         Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",

@@ -14,18 +14,10 @@ public class PlayTests
 {
     static GameMgr G => GameMgr.Instance;
 
-    // A new process: Play.Boot drops the Func singleton, whose sprite caches are static.
-    static void Boot(string save)
-    {
-        foreach (var f in new[] { "Dic_Resource", "Dic_Texture" })
-            ((System.Collections.IDictionary)typeof(Func).GetField(f, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
-        Play.Boot(save);
-    }
-
     // A first start, a player ID, then Start with the first leader; the tutorial answered Yes or No.
     static void StartRun(bool tutorial, string save = null)
     {
-        Boot(save);
+        Play.Boot(save);
         UnityEngine.Random.InitState(7); // the same waves every time
         Play.Do("key Escape", "wait 1.5", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
                 "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", tutorial ? "click TutorialBox.YesBtn" : "click TutorialBox.NoBtn", "wait 4");
@@ -406,7 +398,7 @@ public class PlayTests
         Assert.Equal("TitleScene", SceneManager.ActiveScene);
         Assert.Empty(Play.Errors());
         // the next start loads the record and the General
-        Boot(save);
+        Play.Boot(save);
         Assert.Single(SaveData.Instance.m_SaveData.List_GameRecord);
         Assert.False(SaveData.Instance.m_SaveData.Lock_Leader[1]);
         Assert.Equal(3, SaveData.Instance.m_SaveData.Score[0]);
