@@ -326,6 +326,9 @@ public static partial class GameScene
         go.AddComponent<MeshRenderer>();
         go.AddComponent<SkeletonAnimation>();
         var u = (GameUnit)go.AddComponent(t);
+        // IsRight: the art faces right, so flipX faces it left (as their AttackSet turns them); the wall jumpers
+        // leap the way flipX faces, and unset they would leap back from the wall and walk into it again
+        u.IsRight = t.Name == "Enemy3" || t.Name == "Enemy_Noctune";
         float reach = Ranged.Contains(t.Name) ? 6f : 1.2f;
         if (SrcMentions(t, "m_AttackRange."))
         {

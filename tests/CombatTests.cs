@@ -13,6 +13,7 @@ public class CombatTests
     static void StartRun()
     {
         Play.Boot();
+        UnityEngine.Random.InitState(7); // the same waves every time (the first one walks up to the walls)
         Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
                 "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn");
         WaitFor(() => UnityEngine.SceneManagement.SceneManager.ActiveScene == "GameScene", 10);

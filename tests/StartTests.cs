@@ -9,6 +9,7 @@ public class StartTests
     public void TitleToBattleDealsTheHandAndTheFirstWaveFightsWithoutAnException()
     {
         Play.Boot();
+        UnityEngine.Random.InitState(7); // the same waves every time (the first one walks up to the walls)
         Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
                 "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn", "wait 90");
         Assert.Equal("GameScene", SceneManager.ActiveScene);
