@@ -95,25 +95,12 @@ public class CocosFunc : MonoBehaviour
         return info;
     }
 
-    public MoveInfo T_MoveTo_Loop_PosX(Vector2 velocity, float time, out GameObject obj)
-    {
-        // The out slot is the caller's own obj field (GunM); it keeps its value.
-        Unsafe.SkipInit(out obj);
-        return T_MoveTo_Loop_PosX(velocity, time, ref obj);
-    }
-
     /// <summary>
     /// Move to pos.x over time (posXY 1); y is left alone. end turns true on arrival.
     /// </summary>
     public MoveInfo T_MoveByPosX<T>(Vector2 pos, float time, ref T target)
     {
         return T_MoveTarget(pos, time, 1, ref target);
-    }
-
-    public MoveInfo T_MoveByPosX(Vector2 pos, float time, out GameObject obj)
-    {
-        Unsafe.SkipInit(out obj);
-        return T_MoveByPosX(pos, time, ref obj);
     }
 
     /// <summary>
@@ -225,21 +212,9 @@ public class CocosFunc : MonoBehaviour
         return Bezier(time, p0, p1, p2, p3, true, acc, false, false, ref target).Handle;
     }
 
-    public CoroutineHandle BezierMove(float time, Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, int acc, out GameObject obj)
-    {
-        Unsafe.SkipInit(out obj);
-        return BezierMove(time, p0, p1, p2, p3, acc, ref obj);
-    }
-
     public BezierInfo T_BezierMove<T>(float time, Vector3 p0, Vector3 p1, Vector3 p2, ref T target)
     {
         return Bezier(time, p0, p1, p2, p2, false, 0, false, false, ref target).Info;
-    }
-
-    public BezierInfo T_BezierMove(float time, Vector3 p0, Vector3 p1, Vector3 p2, out GameObject obj)
-    {
-        Unsafe.SkipInit(out obj);
-        return T_BezierMove(time, p0, p1, p2, ref obj);
     }
 
     public CoroutineHandle BezierMoveLocal<T>(float time, Vector3 p0, Vector3 p1, Vector3 p2, ref T target)
@@ -693,7 +668,7 @@ public class CocosFunc : MonoBehaviour
         CoroutineHandle mark = Timing.RunCoroutine(MarkC());
         slot = mark;
         Transform found = null;
-        foreach (MonoBehaviour mb in EngineHost.Live<MonoBehaviour>())
+        foreach (MonoBehaviour mb in FindObjectsOfType<MonoBehaviour>())
         {
             FieldInfo[] fields = HandleFields(mb.GetType());
             for (int i = 0; i < fields.Length; i++)

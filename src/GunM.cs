@@ -125,14 +125,14 @@ public class GunM : GameUnit {
                     m_Tf.position,
                     new Vector3(m_Tf.position.x - _range, m_Tf.position.y + _range, m_Tf.position.z),
                     new Vector3(m_Tf.position.x - (_range * 2), m_Tf.position.y, m_Tf.position.z),
-                    out obj);
+                    ref obj);
             else
                 m_BezInfo = Func.Instance.cocos2d.T_BezierMove
                     (time,
                     m_Tf.position,
                     new Vector3(m_Tf.position.x + _range, m_Tf.position.y + _range, m_Tf.position.z),
                     new Vector3(m_Tf.position.x + (_range * 2), m_Tf.position.y, m_Tf.position.z),
-                    out obj);
+                    ref obj);
             // The target is dropped after a knock-back because the unit no longer stands next to
             // it.
             if (m_AttackRange.List_AttackUnit.Contains(m_Enemy))
@@ -152,14 +152,14 @@ public class GunM : GameUnit {
                          m_Tf.position,
                          new Vector3(m_Tf.position.x - _range, m_Tf.position.y + 0.8f, m_Tf.position.z),
                          new Vector3(m_Tf.position.x - (_range * 2), m_Tf.position.y, m_Tf.position.z),
-                         out obj);
+                         ref obj);
                 else
                     m_BezInfo = Func.Instance.cocos2d.T_BezierMove
                         (time,
                          m_Tf.position,
                          new Vector3(m_Tf.position.x + _range, m_Tf.position.y + 0.8f, m_Tf.position.z),
                          new Vector3(m_Tf.position.x + (_range * 2), m_Tf.position.y, m_Tf.position.z),
-                         out obj);
+                         ref obj);
             }
             else if (_unit.m_State == UnitState.Attack)
             {
@@ -170,14 +170,14 @@ public class GunM : GameUnit {
                          m_Tf.position,
                          new Vector3(m_Tf.position.x - _range, m_Tf.position.y + _range, m_Tf.position.z),
                          new Vector3(m_Tf.position.x - (_range * 2), m_Tf.position.y, m_Tf.position.z),
-                         out obj);
+                         ref obj);
                 else
                     m_BezInfo = Func.Instance.cocos2d.T_BezierMove
                         (time,
                         m_Tf.position,
                         new Vector3(m_Tf.position.x + _range, m_Tf.position.y + _range, m_Tf.position.z),
                         new Vector3(m_Tf.position.x + (_range * 2), m_Tf.position.y, m_Tf.position.z),
-                        out obj);
+                        ref obj);
             }
 
             if (m_AttackRange.List_AttackUnit.Contains(m_Enemy))
@@ -286,7 +286,7 @@ public class GunM : GameUnit {
         // takes 2 seconds.
         float time = Func.Instance.Abs(Pos_Save.x - m_Tf.position.x);
         time /= m_MoveSpeed * m_Buff.GetSpdValue();
-        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(Pos_Save.x, m_Tf.position.y), time, out obj);
+        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(Pos_Save.x, m_Tf.position.y), time, ref obj);
         // The loop waits for the move itself to end, because stuns and speed changes may replace
         // or end it early.
         while (m_MoveInfo != null && !m_MoveInfo.end)
@@ -342,7 +342,7 @@ public class GunM : GameUnit {
         m_SpineAni.skeleton.flipX = xpos > m_Tf.position.x ? false : true;
         float time = Func.Instance.Abs(xpos - m_Tf.position.x);
         time /= m_MoveSpeed * m_Buff.GetSpdValue();
-        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(xpos, m_Tf.position.y), time, out obj);
+        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(new Vector2(xpos, m_Tf.position.y), time, ref obj);
         yield return Timing.WaitForSeconds(time);
         // The coroutine starts itself again, so strolling goes on until it is killed.
         _corFreeFunc = Timing.RunCoroutine(FreeMoveC());
@@ -373,7 +373,7 @@ public class GunM : GameUnit {
                         m_MoveInfo.end = true;
                         float time = Func.Instance.Abs(Pos_Save.x - m_Tf.position.x);
                         time /= m_MoveSpeed * m_Buff.GetSpdValue();
-                        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, out obj);
+                        m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref obj);
                     }
                 }
             }
@@ -395,7 +395,7 @@ public class GunM : GameUnit {
             Timing.KillCoroutines(_corFreeFunc);
             m_State = UnitState.Walk;
             m_SpineAni.AnimationState.SetAnimation(0, GameMgr.Instance.UnitMove, true);
-            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1.0f, out obj);
+            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1.0f, ref obj);
         }
     }
 
@@ -415,7 +415,7 @@ public class GunM : GameUnit {
             // stops it.
             m_SpineAni.skeleton.flipX = m_Tf.position.x > _unit.m_Tf.position.x ? true : false;
             m_SpineAni.AnimationState.SetAnimation(0, Defines.run, true);
-            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1.0f, out obj);
+            m_MoveInfo = Func.Instance.cocos2d.T_MoveTo_Loop_PosX(new Vector2(m_SpineAni.skeleton.flipX ? (m_MoveSpeed * m_Buff.GetSpdValue()) * -1 : (m_MoveSpeed * m_Buff.GetSpdValue()), 0), 1.0f, ref obj);
         }
     }
     #endregion
@@ -459,7 +459,7 @@ public class GunM : GameUnit {
             time /= m_MoveSpeed * m_Buff.GetSpdValue();
             m_State = UnitState.Walk;
             m_SpineAni.AnimationState.SetAnimation(0, GameMgr.Instance.UnitMove, true);
-            m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, out obj);
+            m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref obj);
 
             yield return Timing.WaitForSeconds(time);
 
@@ -653,7 +653,7 @@ public class GunM : GameUnit {
             // point, so the path bends like an S.
             Vector3 p1 = new Vector3(m_Tf.position.x + (length.x * 0.33f), p3.y + 0.4f, p3.z);
             Vector3 p2 = new Vector3(m_Tf.position.x + (length.x * 0.66f), p3.y - 0.4f, p3.z);
-            Func.Instance.cocos2d.BezierMove(0.5f, m_Tf.position, p1, p2, p3, 0, out obj);
+            Func.Instance.cocos2d.BezierMove(0.5f, m_Tf.position, p1, p2, p3, 0, ref obj);
             yield return Timing.WaitForSeconds(0.6f);
             // The sprite scale is restored before pooling because it was shrunk to 0.1.
             Obj_sp.transform.localScale = _scale;

@@ -120,6 +120,15 @@ namespace UnityEngine
         }
         public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
 
+        /// <summary>The live components of type T on active objects.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var l = new System.Collections.Generic.List<T>();
+            foreach (var c in EngineHost.Live<Component>())
+                if (c is T t && c.gameObject.activeInHierarchy) l.Add(t);
+            return l.ToArray();
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
