@@ -314,6 +314,14 @@ public static partial class GameScene
         b.m_BuildIndex = index;
         b.Spr_Building = go.GetComponent<SpriteRenderer>();
         b.m_Animator = go.GetComponent<Animator>();
+        if (index == 14 || index == 118)
+        {
+            // the quarry throws its stone from its sprite's object, the herb gatherer its arrow from the sprite's parent
+            var holder = SceneKit.Obj("Stone", go.transform);
+            var spr = index == 14 ? holder : SceneKit.Obj("Sprite", holder.transform);
+            holder.AddComponent<Stone>().m_CircleCol = holder.AddComponent<CircleCollider2D>();
+            b.Spr_Building = spr.AddComponent<SpriteRenderer>();
+        }
         return go;
     }
 

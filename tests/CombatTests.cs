@@ -315,6 +315,25 @@ public class CombatTests
     }
 
     [Fact]
+    public void AQuarryFillsAndItsCollectThrowsAStoneOutward()
+    {
+        StartRun();
+        Play.One<CurDeck>().SendAddCard(14); // a quarry card won into the deck
+        Play.Do("wait 2");
+        PlayCard(14, FreeTile(4f).transform.position + Vector3.up * 0.5f);
+        Play.Do("wait 4");
+        var quarry = Built(14);
+        var stone = quarry.m_Stone;
+        Assert.NotNull(stone);
+        Play.Do("wait " + Play.One<DeckMgr>().List_CardDB[14].Effect_ValueC);
+        float from = stone.transform.position.x;
+        ClickOn(quarry.m_BuildUI, "GoldRewardBtn");
+        Play.Do("wait 1.5");
+        Assert.True(stone.transform.position.x > from + 3f); // thrown out to the right, toward the enemies
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
     public void ABuildingIsWreckedAfterThreeHitsAndWithdrawsItsEffect()
     {
         StartRun();
