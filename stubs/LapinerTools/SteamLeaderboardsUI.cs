@@ -11,7 +11,6 @@ namespace LapinerTools.Steam.UI
         {
             public string UserName;
             public int Score;
-            public int GlobalRank;
         }
 
         /// <summary>The leaderboard window in the scene (set when it wakes), null when there is none.</summary>
@@ -23,7 +22,6 @@ namespace LapinerTools.Steam.UI
         static readonly Dictionary<string, Dictionary<string, int>> s_Boards = new Dictionary<string, Dictionary<string, int>>();
 
         /// <summary>What the window shows after the last download.</summary>
-        public string LeaderboardName { get; private set; }
         public readonly List<Entry> Scores = new List<Entry>();
 
         void Awake() { Instance = this; }
@@ -43,7 +41,6 @@ namespace LapinerTools.Steam.UI
         /// <summary>Fills Scores with the entries ranked within rangeAroundUser of the current user.</summary>
         public void DownloadScoresAroundUser(string leaderboardName, int rangeAroundUser)
         {
-            LeaderboardName = leaderboardName;
             Scores.Clear();
             var ranked = Ranked(leaderboardName);
             int me = ranked.FindIndex(e => e.UserName == CurrentUser);
@@ -58,7 +55,6 @@ namespace LapinerTools.Steam.UI
             if (s_Boards.TryGetValue(leaderboardName, out var board))
                 foreach (var kv in board) list.Add(new Entry { UserName = kv.Key, Score = kv.Value });
             list.Sort((x, y) => y.Score.CompareTo(x.Score));
-            for (int i = 0; i < list.Count; i++) list[i].GlobalRank = i + 1;
             return list;
         }
     }

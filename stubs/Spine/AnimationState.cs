@@ -25,7 +25,7 @@ namespace Spine
             if (animationName == null) throw new ArgumentNullException(nameof(animationName));
             if (trackIndex < 0) throw new ArgumentOutOfRangeException(nameof(trackIndex));
             if (trackIndex >= tracks.Count) tracks.Resize(trackIndex + 1);
-            var entry = new TrackEntry(trackIndex, new Animation(animationName, lengthOf(animationName)), loop);
+            var entry = new TrackEntry(new Animation(animationName, lengthOf(animationName)), loop);
             tracks.Items[trackIndex] = entry;
             return entry;
         }

@@ -6,15 +6,13 @@ namespace Spine
         internal bool startPending = true;
         internal bool completedOnce;
 
-        internal TrackEntry(int trackIndex, Animation animation, bool loop)
+        internal TrackEntry(Animation animation, bool loop)
         {
-            TrackIndex = trackIndex;
             Animation = animation;
             Loop = loop;
         }
 
         public Animation Animation { get; private set; }
-        public int TrackIndex { get; private set; }
         public bool Loop { get; set; }
         public float TimeScale { get; set; } = 1f;
         public float TrackTime { get; set; }

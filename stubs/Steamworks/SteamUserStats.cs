@@ -10,15 +10,8 @@ namespace Steamworks
         public static int AchievementCount = 23;
 
         static readonly Dictionary<string, bool> s_Achieved = new Dictionary<string, bool>();
-        static readonly HashSet<string> s_Stored = new HashSet<string>();
         static bool s_StatsLoaded;
         static bool s_RequestPending;
-
-        /// <summary>True once a RequestCurrentStats answer was delivered; until then reads fail, as on Steam.</summary>
-        public static bool StatsLoaded { get { return s_StatsLoaded; } }
-
-        /// <summary>Achievements sent to Steam by StoreStats.</summary>
-        public static IEnumerable<string> StoredAchievements { get { return s_Stored; } }
 
         static bool Known(string name)
         {
@@ -65,19 +58,16 @@ namespace Steamworks
             return true;
         }
 
-        /// <summary>Sends the local achievement state to Steam.</summary>
+        /// <summary>Sends the local achievement state to Steam (the achievements are kept in memory already).</summary>
         public static bool StoreStats()
         {
-            if (!s_StatsLoaded) return false;
-            s_Stored.Clear();
-            foreach (var kv in s_Achieved) if (kv.Value) s_Stored.Add(kv.Key);
-            return true;
+            return s_StatsLoaded;
         }
 
         public static bool ResetAllStats(bool achievementsToo)
         {
             if (!s_StatsLoaded) return false;
-            if (achievementsToo) { s_Achieved.Clear(); s_Stored.Clear(); }
+            if (achievementsToo) s_Achieved.Clear();
             return true;
         }
     }

@@ -3,7 +3,6 @@ namespace Steamworks
 {
     public struct UserStatsReceived_t
     {
-        public ulong m_nGameID;
         public EResult m_eResult;
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine.UI
         [SerializeField] float m_MaxValue = 1f;
         [SerializeField] float m_Value;
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; m_Value = Clamp(m_Value, m_MinValue, m_MaxValue); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; m_Value = Clamp(m_Value, m_MinValue, m_MaxValue); } }
         public float value { get { return m_Value; } set { m_Value = Clamp(value, m_MinValue, m_MaxValue); } }
 

@@ -9,12 +9,10 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject _gameObject;
-        internal bool _destroying;
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject?._transform;
         public override string name { get => _gameObject != null ? _gameObject.name : base.name; set { if (_gameObject != null) _gameObject.name = value; else base.name = value; } }
         public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-        public bool CompareTag(string t) => _gameObject.CompareTag(t);
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
@@ -83,10 +81,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             foreach (var c in EngineHost.coroutines) if (c.owner == this && c.methodName == methodName) c.done = true;
-        }
-        public void StopAllCoroutines()
-        {
-            foreach (var c in EngineHost.coroutines) if (c.owner == this) c.done = true;
         }
     }
 

@@ -19,12 +19,10 @@ namespace UnityEngine
 
         public static void Log(object message) => Write(LogType.Log, Str(message), "");
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, Str(message), "");
         public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, Str(message), "");
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
         public static void LogException(Exception exception, Object context) => LogException(exception);
 
@@ -52,7 +50,6 @@ namespace UnityEngine
 
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.WindowsPlayer;
         public static bool isPlaying => true;
-        public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
         /// <summary>Set by Quit(); the host ends its loop when it sees it.</summary>
         public static bool QuitRequested { get; set; }

@@ -1,4 +1,4 @@
-// Stands in for Unity's player loop (host API, not Unity's): frame stepping, script messages, coroutines, destroy queue; plus UnityEngine.Time.
+// Stands in for Unity's player loop (host API, not Unity's): frame stepping, script messages, coroutines, destroying; plus UnityEngine.Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -9,7 +9,7 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
-        public static event Action BeforeUpdate, OnFrame, AfterLateUpdate, EndOfFrame;
+        public static event Action OnFrame;
         /// <summary>True while a scene set-up runs (Awake/OnEnable are deferred until it ends).</summary>
         public static bool Loading { get; internal set; }
 
@@ -17,7 +17,6 @@ namespace UnityEngine
         internal static readonly List<Transform> roots = new List<Transform>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, double at)> s_destroyQueue = new List<(Object, double)>();
         internal static List<Component> batch;
         static bool s_dirty;
 
@@ -27,7 +26,6 @@ namespace UnityEngine
             SceneManager.ProcessPending();
             Time.Advance(dt);
             Physics2D.MouseEvents();
-            Raise(BeforeUpdate);
             foreach (var mb in behaviours.ToArray())
                 if (!mb._destroyed && mb._live && !mb._started)
                 {
@@ -45,10 +43,7 @@ namespace UnityEngine
                 if (!mb._destroyed && mb._live && mb._started && mb.Info.LateUpdate != null)
                     Call(mb._lateUpdate ??= Bind(mb, mb.Info.LateUpdate));
             Physics2D.Simulate();
-            Raise(AfterLateUpdate);
             RunCoroutines(true);
-            ProcessDestroyQueue();
-            Raise(EndOfFrame);
             Input.EndFrame();
             Compact();
         }
@@ -76,7 +71,6 @@ namespace UnityEngine
         public static void Reset()
         {
             Loading = false; batch = null;
-            s_destroyQueue.Clear();
             SceneManager.ClearPending();
             foreach (var r in roots.ToArray()) if (!r._destroyed) DestroyNow(r._gameObject);
             objects.Clear(); roots.Clear(); behaviours.Clear(); coroutines.Clear();
@@ -129,12 +123,12 @@ namespace UnityEngine
             if (Loading || c._destroyed || !(c is MonoBehaviour mb)) return;
             var go = c._gameObject;
             if (go == null) return;
-            bool active = go.activeInHierarchy && !go._destroying && !mb._destroying;
+            bool active = go.activeInHierarchy && !go._destroying;
             if (active && !mb._awoken)
             {
                 mb._awoken = true;
                 if (mb.Info.Awake != null) Invoke(mb, mb.Info.Awake, null);
-                active = go.activeInHierarchy && !go._destroying && !mb._destroying && !mb._destroyed;
+                active = go.activeInHierarchy && !go._destroying && !mb._destroyed;
             }
             bool want = active && mb._awoken && mb._enabled;
             if (want == mb._live) return;
@@ -165,39 +159,9 @@ namespace UnityEngine
             foreach (var ch in t._children.ToArray()) Collect(ch, list);
         }
 
-        internal static void QueueDestroy(Object obj, float t) => s_destroyQueue.Add((obj, Time.timeD + Math.Max(0f, t)));
-
-        static void ProcessDestroyQueue()
+        internal static void DestroyNow(GameObject go)
         {
-            if (s_destroyQueue.Count == 0) return;
-            var due = new List<Object>();
-            for (int i = 0; i < s_destroyQueue.Count; i++)
-                if (s_destroyQueue[i].at <= Time.timeD + 1e-6) { due.Add(s_destroyQueue[i].obj); s_destroyQueue.RemoveAt(i--); }
-            foreach (var o in due) DestroyNow(o);
-        }
-
-        internal static void DestroyNow(Object obj)
-        {
-            if (obj._destroyed) return;
-            if (obj is GameObject go) DestroyGameObject(go);
-            else if (obj is Transform) Debug.LogError("Destroying the transform component is not allowed.");
-            else if (obj is Component c)
-            {
-                if (c._destroying) return;
-                c._destroying = true;
-                Sync(c);
-                if (c is MonoBehaviour mb && mb._awoken && mb.Info.OnDestroy != null) Invoke(mb, mb.Info.OnDestroy, null);
-                c._destroyed = true;
-                c._gameObject?.components.Remove(c);
-                StopCoroutinesOf(c);
-                s_dirty = true;
-            }
-            else obj._destroyed = true;
-        }
-
-        static void DestroyGameObject(GameObject go)
-        {
-            if (go._destroying) return;
+            if (go._destroyed || go._destroying) return;
             var list = new List<GameObject>();
             Collect(go._transform, list);
             foreach (var g in list) g._destroying = true;
@@ -233,7 +197,6 @@ namespace UnityEngine
         {
             foreach (var r in roots.ToArray())
                 if (!r._destroyed && !r._gameObject._dontDestroy) DestroyNow(r._gameObject);
-            s_destroyQueue.RemoveAll(e => e.obj._destroyed);
             Compact();
         }
 
@@ -312,13 +275,10 @@ namespace UnityEngine
     {
         internal static double timeD, unscaledD;
         public static float time => (float)timeD;
-        public static float unscaledTime => (float)unscaledD;
-        public static float realtimeSinceStartup => (float)unscaledD;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
 
         internal static void Advance(float dt)
         {

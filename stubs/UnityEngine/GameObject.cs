@@ -47,7 +47,6 @@ namespace UnityEngine
         }
         public int layer { get => _layer; set => _layer = value; }
         public string tag { get => _tag; set => _tag = value ?? "Untagged"; }
-        public bool CompareTag(string t) => _tag == t;
         public bool isStatic { get; set; }
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));

@@ -16,9 +16,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => s_down.Contains(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonUp(int button) => s_up.Contains(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => s_axes.TryGetValue(axisName, out var v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
-        public static bool anyKey => s_held.Count > 0;
-        public static bool anyKeyDown => s_down.Count > 0;
 
         // ---- host side ----
         /// <summary>down: GetKeyDown is true for the next frame and GetKey until the key goes up.</summary>

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.Object: destroyed-is-null comparison, name, Instantiate (deep copy), Destroy, DontDestroyOnLoad.
+// Stands in for UnityEngine.Object: destroyed-is-null comparison, name, Instantiate (deep copy), DestroyImmediate, DontDestroyOnLoad.
 using System;
 using System.Collections.Generic;
 
@@ -112,13 +112,7 @@ namespace UnityEngine
         }
 
         // ---- Destroy ----
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
-        {
-            if (IsNull(obj)) return;
-            EngineHost.QueueDestroy(obj, t);
-        }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow((GameObject)obj); }
 
         /// <summary>The live components of type T on active objects.</summary>
         public static T[] FindObjectsOfType<T>() where T : Object

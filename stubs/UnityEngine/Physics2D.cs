@@ -1,4 +1,4 @@
-// Stands in for Unity's 2D physics as the scripts use it: colliders as axis-aligned boxes, trigger messages, OnMouse* messages; Rigidbody2D keeps state.
+// Stands in for Unity's 2D physics as the scripts use it: colliders as axis-aligned boxes, trigger messages, OnMouse* messages; Rigidbody2D.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
         internal virtual void LocalBox(out Vector2 center, out Vector2 size) { center = Vector2.zero; size = Vector2.zero; }
 
         /// <summary>World AABB: position + (offset + shape centre) * scale, size * |scale| (rotation ignored).</summary>
@@ -27,11 +26,6 @@ namespace UnityEngine
                 WorldBox(out var min, out var max);
                 return new Bounds(new Vector3((min.x + max.x) / 2, (min.y + max.y) / 2, transform.position.z), new Vector3(max.x - min.x, max.y - min.y, 0));
             }
-        }
-        public bool OverlapPoint(Vector2 point)
-        {
-            WorldBox(out var min, out var max);
-            return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
         }
     }
 
@@ -72,15 +66,8 @@ namespace UnityEngine
         }
     }
 
-    public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-
     public class Rigidbody2D : Component
     {
-        public Vector2 velocity { get; set; }
-        public float gravityScale { get; set; } = 1f;
-        public bool isKinematic { get; set; }
-        public bool simulated { get; set; } = true;
-        public RigidbodyType2D bodyType { get; set; }
     }
 
     public static class Physics2D
@@ -95,7 +82,6 @@ namespace UnityEngine
             long k = LayerKey(layer1, layer2);
             if (ignore) s_ignoredLayers.Add(k); else s_ignoredLayers.Remove(k);
         }
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => s_ignoredLayers.Contains(LayerKey(layer1, layer2));
         static long LayerKey(int a, int b) => a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
 
         struct Box { public Collider2D c; public Vector2 min, max; }

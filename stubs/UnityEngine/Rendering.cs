@@ -115,7 +115,6 @@ namespace UnityEngine
         double _startedAt;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
@@ -124,9 +123,6 @@ namespace UnityEngine
         public void Play() { _playing = true; _startedAt = Time.unscaledD; }
         public void Stop() { _playing = false; }
         public void Pause() { _playing = false; }
-        public void UnPause() { _playing = true; }
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     public class ParticleSystem : Component
