@@ -14,11 +14,6 @@ public class BoomEffect : BEffect
     MemoryPool m_Pool;
     CoroutineHandle _corhandle;
 
-    public override void EffectActive(Vector3 pos)
-    {
-        BoomEffectActive(pos);
-    }
-
     public void BoomEffectActive(Vector3 pos)
     {
         if (Tf == null) Tf = transform;
