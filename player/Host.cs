@@ -136,8 +136,7 @@ public static class Host
             m = t.GetMethods(Flags | BindingFlags.DeclaredOnly).FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argc);
         if (m == null) throw new Exception(target.GetType().Name + " has no method " + name + " with " + argc + " parameter(s)");
         var args = argc == 0 ? null : new[] { Parse(arg, m.GetParameters()[0].ParameterType) };
-        object r = m.Invoke(target, args);
-        if (r is System.Collections.IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+        m.Invoke(target, args);
         EngineHost.Step(1 / 60f);
     }
 
