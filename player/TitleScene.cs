@@ -36,10 +36,14 @@ public static class TitleScene
         var notice = SceneKit.Obj("Obj_Notice", tf);
         var opening = SceneKit.Add<OpeningShow>("Obj_Opening", tf, false);
         // The opening film ends with OpeningEnd; the title intro calls TitleDescriptFadeIn (clip events).
-        DefaultState.Add(opening.gameObject, "Opening").AddEvent("Opening", OpeningLength, "OpeningEnd");
+        var openingAnim = opening.gameObject.AddComponent<Animator>();
+        openingAnim.defaultState = "Opening";
+        openingAnim.AddEvent("Opening", OpeningLength, "OpeningEnd");
         // An animation event reaches only its own object's scripts, so the title intro animates TitleMgr's object;
         // StartTitleAnimation turns it off and on, which restarts the intro.
-        DefaultState.Add(title.gameObject, "Title").AddEvent("Title", TitleIntroLength, "TitleDescriptFadeIn");
+        var titleAnim = title.gameObject.AddComponent<Animator>();
+        titleAnim.defaultState = "Title";
+        titleAnim.AddEvent("Title", TitleIntroLength, "TitleDescriptFadeIn");
         var btns = new[] { "Btn_GameStart", "Btn_Dictionary", "Btn_Statistics", "Btn_Rank", "Btn_SetUp", "Btn_Quit" }
             .Select(n => SceneKit.Obj(n, tf)).ToArray();
         var back = SceneKit.Obj("Obj_Back", tf);
@@ -176,16 +180,13 @@ public static class TitleScene
         SceneKit.Set(graphic, "Obj_Scroll", SceneKit.Obj("Obj_Scroll", graphic.transform, false));
     }
 
-    // Unity's Animator plays its default state each time its object is enabled; the stand-in plays only on Play.
-    public class DefaultState : MonoBehaviour
+    // Kept only for GameScene's WharfBoat until it sets its Animator's defaultState itself.
+    public static class DefaultState
     {
-        public string State;
-        void OnEnable() { GetComponent<Animator>().Play(State); }
-
         public static Animator Add(GameObject go, string state)
         {
             var anim = go.AddComponent<Animator>();
-            go.AddComponent<DefaultState>().State = state;
+            anim.defaultState = state;
             return anim;
         }
     }

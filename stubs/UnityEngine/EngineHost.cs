@@ -120,7 +120,9 @@ namespace UnityEngine
         /// is active, then OnEnable/OnDisable as (active and enabled) changes.</summary>
         internal static void Sync(Component c)
         {
-            if (Loading || c._destroyed || !(c is MonoBehaviour mb)) return;
+            if (Loading || c._destroyed) return;
+            if (c is Animator an) { an.Sync(); return; }
+            if (!(c is MonoBehaviour mb)) return;
             var go = c._gameObject;
             if (go == null) return;
             bool active = go.activeInHierarchy && !go._destroying;

@@ -195,8 +195,17 @@ namespace UnityEngine
         internal readonly StateClock _clock = new StateClock();
         static readonly List<Behaviour> s_playing = new List<Behaviour>();
         public float speed { get; set; } = 1f;
+        /// <summary>Set-up side (the controller's default state): played each time the Animator becomes active and enabled.</summary>
+        public string defaultState;
         /// <summary>Restarts the state's clock; events added for it fire as its time passes.</summary>
         public void Play(string stateName) { _clock.Play(stateName); Track(this); }
+        internal void Sync()
+        {
+            bool want = isActiveAndEnabled && !_gameObject._destroying;
+            if (want == _live) return;
+            _live = want;
+            if (want && defaultState != null) Play(defaultState);
+        }
         public void Play(string stateName, int layer) => Play(stateName);
         public void Play(string stateName, int layer, float normalizedTime) => Play(stateName);
         /// <summary>Set-up side (the clip's animation event): sends method via SendMessage at time seconds into state.</summary>
