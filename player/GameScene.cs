@@ -43,10 +43,8 @@ public static partial class GameScene
         var world = SceneKit.Obj("WorldEvent").transform;
 
         // ---- Func's helpers (Func is a plain singleton; the scene file held these)
-        var cocos = Make<CocosFunc>("CocosFunc");
-        Func.Instance.cocos2d = cocos;
+        Make<CocosFunc>("CocosFunc");
         var col = Make<Collector>("Collector");
-        Func.Instance._collector = col;
         SetIf(col, "Obj_UICanvas", uiCanvas);
         SetIf(col, "Obj_CardCanvas", cardCanvas);
         SetIf(col, "Obj_WorldEvent", world.gameObject);
@@ -345,7 +343,8 @@ public static partial class GameScene
     {
         var go = SceneKit.Obj("WharfBoat", wharf);
         go.AddComponent<Spine.Unity.SkeletonAnimation>();
-        var anim = TitleScene.DefaultState.Add(go, "Arrive_Ani");
+        var anim = go.AddComponent<Animator>();
+        anim.defaultState = "Arrive_Ani";
         anim.AddEvent("Arrive_Ani", 0f, "Start_Key");
         anim.AddEvent("Arrive_Ani", 3f, "Arrive_Key");
         anim.AddEvent("UnderSeaAni", 3f, "UnderSea_Key");

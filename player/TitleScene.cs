@@ -180,17 +180,6 @@ public static class TitleScene
         SceneKit.Set(graphic, "Obj_Scroll", SceneKit.Obj("Obj_Scroll", graphic.transform, false));
     }
 
-    // Kept only for GameScene's WharfBoat until it sets its Animator's defaultState itself.
-    public static class DefaultState
-    {
-        public static Animator Add(GameObject go, string state)
-        {
-            var anim = go.AddComponent<Animator>();
-            anim.defaultState = state;
-            return anim;
-        }
-    }
-
     // A leader portrait box: portrait, glow, lock overlay and (on the choice strip) its hover hint.
     static LeaderBox Leader(string name, Transform parent, bool active, bool hint)
     {
