@@ -105,15 +105,33 @@ public static partial class GameScene
         var path = System.IO.Path.Combine(SceneKit.Root, "src", f.DeclaringType.Name + ".cs");
         if (!System.IO.File.Exists(path)) return;
         var rx = new System.Text.RegularExpressions.Regex(@"\b" + f.Name + @"\s*\.\s*(?:gameObject\s*\.\s*)?GetComponent<(\w+)>");
-        foreach (System.Text.RegularExpressions.Match m in rx.Matches(System.IO.File.ReadAllText(path)))
+        foreach (System.Text.RegularExpressions.Match m in rx.Matches(System.IO.File.ReadAllText(path))) AddPart(go, m.Groups[1].Value);
+    }
+
+    static void AddPart(GameObject go, string name)
+    {
+        var ct = GameAsm.GetType(name) ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(x => x.Name == name)
+                 ?? typeof(SkeletonAnimation).Assembly.GetTypes().FirstOrDefault(x => x.Name == name);
+        if (ct == null || ct.IsAbstract || !typeof(Component).IsAssignableFrom(ct) || go.GetComponent(ct) != null) return;
+        var added = go.AddComponent(ct);
+        if (ct.Assembly == GameAsm) Fill(added, true, 2);
+    }
+
+    // what a script fetches with `Field[i].GetComponent<T>()` from an entry of an array field (any script's, e.g.
+    // Building reading its BuildingParts' Obj_Effect[0]), given to every entry of such an array
+    static Dictionary<string, List<string>> IndexGets;
+
+    static void IndexParts(GameObject go, string field)
+    {
+        if (IndexGets == null)
         {
-            var name = m.Groups[1].Value;
-            var ct = GameAsm.GetType(name) ?? typeof(Component).Assembly.GetTypes().FirstOrDefault(x => x.Name == name)
-                     ?? typeof(SkeletonAnimation).Assembly.GetTypes().FirstOrDefault(x => x.Name == name);
-            if (ct == null || ct.IsAbstract || !typeof(Component).IsAssignableFrom(ct) || go.GetComponent(ct) != null) continue;
-            var added = go.AddComponent(ct);
-            if (ct.Assembly == GameAsm) Fill(added, true, 2);
+            IndexGets = new Dictionary<string, List<string>>();
+            var rx = new System.Text.RegularExpressions.Regex(@"\b(\w+)\s*\[[^\]]*\]\s*\.\s*(?:gameObject\s*\.\s*)?GetComponent<(\w+)>");
+            foreach (var path in System.IO.Directory.GetFiles(System.IO.Path.Combine(SceneKit.Root, "src"), "*.cs", System.IO.SearchOption.AllDirectories))
+                foreach (System.Text.RegularExpressions.Match m in rx.Matches(System.IO.File.ReadAllText(path)))
+                    (IndexGets.TryGetValue(m.Groups[1].Value, out var l) ? l : IndexGets[m.Groups[1].Value] = new List<string>()).Add(m.Groups[2].Value);
         }
+        if (IndexGets.TryGetValue(field, out var names)) foreach (var name in names) AddPart(go, name);
     }
 
     static bool Usable(Type t) => !t.IsAbstract && !t.IsGenericType && (typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject))
@@ -220,6 +238,7 @@ public static partial class GameScene
                     if (et == typeof(GameObject)) arr.SetValue(SceneKit.Obj(f.Name + i, owner.transform), i);
                     else if (et == typeof(Card)) arr.SetValue(CardObj(f.Name + i, owner.transform, prefab).GetComponent<Card>(), i);
                     else arr.SetValue(NewPart(et, f.Name + i, owner, prefab, depth), i);
+                    IndexParts(arr.GetValue(i) as GameObject ?? ((Component)arr.GetValue(i)).gameObject, f.Name);
                 }
                 f.SetValue(c, arr);
                 return;
