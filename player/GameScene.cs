@@ -213,6 +213,12 @@ public static partial class GameScene
         ((GameObject)SceneKit.Get(envMgr.m_Rain, "Obj_Rain")).SetActive(false);
         var cheat = eventMgr.m_CheatBox;
         foreach (var panel in new[] { cheat.Obj_WaveBox, cheat.Obj_CheatBox, cheat.Obj_SpBox, cheat.Obj_TimeBox, cheat.gameObject }) panel.SetActive(false);
+        // the end of a run's panels (shown by WinEvent.SetWinEvent, GO_Event, WinRecord.WinMovieStart, CreditUI.SetCreditUI,
+        // SurveyUI.SurveyFadeIn) and the pause text (KeyMap.SetPause)
+        var goEvent = eventMgr.m_GOevent;
+        foreach (var panel in new[] { eventMgr.m_WinEvent.gameObject, eventMgr.m_WinRecord.gameObject, goEvent.m_CreditUI.gameObject,
+                                      goEvent.m_SurveyUI.gameObject, (GameObject)SceneKit.Get(goEvent, "Obj_WinEffect"), (GameObject)SceneKit.Get(keyMap, "Obj_PauseTxt") })
+            panel.SetActive(false);
         // event, advisor, reward and merchant dialogs; the visitors and their side alarms
         var adChoice = FindComp<AdvisorChoice>();
         foreach (var panel in new[] { fixEvent.gameObject, ((Component)SceneKit.Get(fixEvent, "Img_Fade")).gameObject, rand.Obj_Main, rand.Img_Fade.gameObject,
