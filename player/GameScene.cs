@@ -120,7 +120,7 @@ public static partial class GameScene
         curDeck.m_Shuffle = true;
         curDeck.Mat_Font = Enumerable.Range(0, 4).Select(_ => NewAsset<Material>()).ToArray();
         Make<DropDeck>("DropDeck", cardCanvas.transform);
-        Make<DeckViewMgr>("DeckViewMgr");
+        Make<DeckViewMgr>("DeckViewMgr", cardCanvas.transform); // a screen panel
         Make<CardToolTip>("CardToolTip");
 
         // ---- advisors, random events, leader (AdvisorUI reads DeckMgr's unlock list in Awake)
@@ -234,8 +234,13 @@ public static partial class GameScene
             m.m_MerchantIcon.SetActive(false);
             m.gameObject.SetActive(false);
         }
-        // the deck viewer's list, hidden until SetCurDeckView opens it
-        ((GameObject)SceneKit.Get(FindComp<DeckViewMgr>(), "Obj_ScrollRect")).SetActive(false);
+        // the deck viewer's list, hidden until SetCurDeckView opens it; its content, where the cards are laid out, hangs in it
+        // with its origin at the screen's top-left; the reinforce preview card shows only with a reinforce
+        var deckView = FindComp<DeckViewMgr>();
+        var deckList = (GameObject)SceneKit.Get(deckView, "Obj_ScrollRect");
+        deckList.transform.localPosition = new Vector3(-960f, 540f, 0f);
+        ((Transform)SceneKit.Get(deckView, "Tf_Content")).SetParent(deckList.transform, false);
+        foreach (var panel in new[] { deckList, ((Card)SceneKit.Get(deckView, "m_DummyCard")).gameObject }) panel.SetActive(false);
         // the middle alarm's lines (localized text in the scene file): each named after its Mid_Alarm
         var midAlarm = (UnityEngine.UI.Text[])SceneKit.Get(FindComp<AlarmMgr>(), "Ref_MidAlarm");
         for (int i = 0; i < midAlarm.Length; i++) midAlarm[i].text = ((Mid_Alarm)i).ToString();
