@@ -244,6 +244,8 @@ public static partial class GameScene
         // the middle alarm's lines (localized text in the scene file): each named after its Mid_Alarm
         var midAlarm = (UnityEngine.UI.Text[])SceneKit.Get(FindComp<AlarmMgr>(), "Ref_MidAlarm");
         for (int i = 0; i < midAlarm.Length; i++) midAlarm[i].text = ((Mid_Alarm)i).ToString();
+        // the reward list's gold choice (localized text in the scene file): RewardUI.GoldInfoInit puts the amount for the [G]
+        reward.m_RewardList.Txt_GoldTrans.text = "Gain [G] gold";
         // the draw button sits in a group of its own, which the deck viewer hides (not CurDeck itself)
         curDeck.Obj_DrawBtn.transform.SetParent(SceneKit.Obj("DrawButtonGroup", cardCanvas.transform).transform, false);
     }
