@@ -118,7 +118,7 @@ public static partial class GameScene
         curDeck.m_Shuffle = true;
         curDeck.Mat_Font = Enumerable.Range(0, 4).Select(_ => NewAsset<Material>()).ToArray();
         Make<DropDeck>("DropDeck", cardCanvas.transform);
-        Make<DeckViewMgr>("DeckViewMgr");
+        Make<DeckViewMgr>("DeckViewMgr", cardCanvas.transform); // a screen panel
         Make<CardToolTip>("CardToolTip");
 
         // ---- advisors, random events, leader (AdvisorUI reads DeckMgr's unlock list in Awake)
@@ -211,6 +211,12 @@ public static partial class GameScene
         ((GameObject)SceneKit.Get(envMgr.m_Rain, "Obj_Rain")).SetActive(false);
         var cheat = eventMgr.m_CheatBox;
         foreach (var panel in new[] { cheat.Obj_WaveBox, cheat.Obj_CheatBox, cheat.Obj_SpBox, cheat.Obj_TimeBox, cheat.gameObject }) panel.SetActive(false);
+        // the end of a run's panels (shown by WinEvent.SetWinEvent, GO_Event, WinRecord.WinMovieStart, CreditUI.SetCreditUI,
+        // SurveyUI.SurveyFadeIn) and the pause text (KeyMap.SetPause)
+        var goEvent = eventMgr.m_GOevent;
+        foreach (var panel in new[] { eventMgr.m_WinEvent.gameObject, eventMgr.m_WinRecord.gameObject, goEvent.m_CreditUI.gameObject,
+                                      goEvent.m_SurveyUI.gameObject, (GameObject)SceneKit.Get(goEvent, "Obj_WinEffect"), (GameObject)SceneKit.Get(keyMap, "Obj_PauseTxt") })
+            panel.SetActive(false);
         // event, advisor, reward and merchant dialogs; the visitors and their side alarms
         var adChoice = FindComp<AdvisorChoice>();
         foreach (var panel in new[] { fixEvent.gameObject, ((Component)SceneKit.Get(fixEvent, "Img_Fade")).gameObject, rand.Obj_Main, rand.Img_Fade.gameObject,
@@ -226,11 +232,18 @@ public static partial class GameScene
             m.m_MerchantIcon.SetActive(false);
             m.gameObject.SetActive(false);
         }
-        // the deck viewer's list, hidden until SetCurDeckView opens it
-        ((GameObject)SceneKit.Get(FindComp<DeckViewMgr>(), "Obj_ScrollRect")).SetActive(false);
+        // the deck viewer's list, hidden until SetCurDeckView opens it; its content, where the cards are laid out, hangs in it
+        // with its origin at the screen's top-left; the reinforce preview card shows only with a reinforce
+        var deckView = FindComp<DeckViewMgr>();
+        var deckList = (GameObject)SceneKit.Get(deckView, "Obj_ScrollRect");
+        deckList.transform.localPosition = new Vector3(-960f, 540f, 0f);
+        ((Transform)SceneKit.Get(deckView, "Tf_Content")).SetParent(deckList.transform, false);
+        foreach (var panel in new[] { deckList, ((Card)SceneKit.Get(deckView, "m_DummyCard")).gameObject }) panel.SetActive(false);
         // the middle alarm's lines (localized text in the scene file): each named after its Mid_Alarm
         var midAlarm = (UnityEngine.UI.Text[])SceneKit.Get(FindComp<AlarmMgr>(), "Ref_MidAlarm");
         for (int i = 0; i < midAlarm.Length; i++) midAlarm[i].text = ((Mid_Alarm)i).ToString();
+        // the reward list's gold choice (localized text in the scene file): RewardUI.GoldInfoInit puts the amount for the [G]
+        reward.m_RewardList.Txt_GoldTrans.text = "Gain [G] gold";
         // the draw button sits in a group of its own, which the deck viewer hides (not CurDeck itself)
         curDeck.Obj_DrawBtn.transform.SetParent(SceneKit.Obj("DrawButtonGroup", cardCanvas.transform).transform, false);
     }
