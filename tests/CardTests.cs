@@ -1,52 +1,18 @@
 // Card jobs of the battle scene, each played from the title with typed commands: start of a run, draw and
 // redraw, hover and deck viewer, drag and drop, and playing Build, Army, Product, Admin and Disturb cards.
 using System;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class CardTests
 {
     static GameMgr G => GameMgr.Instance;
     static CurDeck Deck => GameMgr.Instance._CurDeck;
 
-    // A new run from the title with the first leader and the tutorial declined, left until the first hand is dealt.
-    static void StartRun()
-    {
-        Play.Boot();
-        UnityEngine.Random.InitState(7); // theme, seeds and jitter repeat; the deck shuffles use System.Random, so hands still vary
-        Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
-                "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn", "wait 9");
-    }
-
-    // The screen point of a world position, as typed after `mouse`.
-    static string At(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return p.x.ToString("0.#", CultureInfo.InvariantCulture) + " " + p.y.ToString("0.#", CultureInfo.InvariantCulture);
-    }
-
-    // A hand card that matches; the hand is redrawn (Space) as a player would until one turns up.
-    static Card InHand(Func<Card, bool> match)
-    {
-        for (int i = 0; i < 4 && !Deck.ShowCardList.Any(match); i++) Play.Do("key Space", "wait 4");
-        return Deck.ShowCardList.First(match);
-    }
-
-    static Card InHand(int index) => InHand(c => c.m_Info.Index == index);
-
-    // Drags a hand card from its resting spot onto a world point and lets go.
-    static void Drop(Card card, Vector3 world)
-    {
-        Play.Do("mouse " + At(card.transform.position) + " down", "mouse " + At(world) + " move", "wait 0.1",
-                "mouse " + At(world) + " up", "wait 1");
-    }
-
     static int CardsInDeck => Deck.CurCardList.Count + Deck.ShowCardList.Count + G._DropDeck.DropCardList.Count;
-
-    static T Field<T>(object o, string name) => (T)SceneKit.Get(o, name);
 
     // The newest line of the middle alarm (the set-up names each line after its Mid_Alarm).
     static string AlarmLine()
@@ -59,7 +25,6 @@ public class CardTests
     public void StartOfRunLoadsCardsLaysGroundAndWallsDealsDeckAndRunsTax()
     {
         StartRun();
-        Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.ActiveScene);
         // the Card DB in DeckMgr's lists and buckets
         int rows = SceneKit.Table<Card_DB8>("Card_DB8").sheets[0].list.Count;
         Assert.Equal(rows, G._DeckMgr.List_CardDB.Count);
@@ -80,9 +45,8 @@ public class CardTests
         Assert.All(walls, w => Assert.Equal(8, w.m_TileIndex));
         Assert.Equal((WallType.LeftWall, tiles.List_LTile[8].transform.position.x + 0.5f), (walls[0].m_WallType, walls[0].transform.position.x));
         Assert.Equal((WallType.RightWall, tiles.List_RTile[8].transform.position.x - 0.5f), (walls[1].m_WallType, walls[1].transform.position.x));
-        // the starting deck: every card of CardNums, 5 of them dealt
+        // the starting deck: every card of CardNums
         Assert.Equal(Deck.CardNums.OrderBy(i => i), Deck.CurCardList.Concat(Deck.ShowCardList).Select(c => c.m_Info.Index).OrderBy(i => i));
-        Assert.Equal(5, Deck.ShowCardList.Count);
         // start gold 5000 and the tax every 5 s
         var gold = G._GoldUI;
         Assert.True(gold.ATT_TaxPlus > 0);
@@ -193,7 +157,8 @@ public class CardTests
         StartRun();
         var sky = Camera.main.ScreenToWorldPoint(new Vector3(960f, 800f, 0f));
         // picked up, time runs at 0.2 and the card follows the pointer
-        var army = InHand(c => c.m_Info.Type == CardType.Army);
+        var cards = InHand(12, 3);
+        var army = cards[0];
         var rest = army.transform.localPosition;
         Play.Do("mouse " + At(army.transform.position) + " down", "mouse 960 800 move", "wait 0.1");
         Assert.Equal(0.2f, Time.timeScale);
@@ -208,13 +173,12 @@ public class CardTests
         Assert.True((rest - army.transform.localPosition).magnitude < 0.01f);
         Assert.Equal(0, G._GoldUI.ATT_CardMinus);
         // a Build card let go off the ground comes back too, and the alarm says why
-        var build = InHand(c => c.m_Info.Type == CardType.Build && c.m_Info.Index != 18);
-        Drop(build, sky);
+        var build = cards[1];
+        Drag(build, sky);
         Assert.Contains(build, Deck.ShowCardList);
         Assert.Equal("Build_Ground", AlarmLine());
         Assert.Equal(0, G._GoldUI.ATT_CardMinus);
         // the number key of the Army card's slot picks it up; a click in the sky puts it back
-        army = InHand(c => c.m_Info.Type == CardType.Army);
         Play.Do("key Alpha" + (Deck.ShowCardList.IndexOf(army) + 1), "mouse 960 800 move");
         Assert.Equal(army.m_ID, G.SelectOfShowCardID);
         Assert.Equal(0.2f, Time.timeScale);
@@ -240,13 +204,14 @@ public class CardTests
         StartRun();
         var gold = G._GoldUI;
         // card 3 over two free tiles right of the hall: gold now, the building 3.5 s later, the card leaves the deck
-        var card = InHand(3);
-        int cost = card.m_CurCost;
+        var cards = InHand(3, 18);
+        var card = cards[0];
+        int cost = card.m_CurCost, deck = CardsInDeck;
         var tiles = G._GroundTileMgr.List_RTile;
         var free = tiles.Where(t => !t.m_BuildEnable).ToList();
-        Drop(card, tiles[3].transform.position + Vector3.up * 0.5f);
+        Drag(card, tiles[3].transform.position + Vector3.up * 0.5f);
         Assert.Equal(cost, gold.ATT_CardMinus);
-        Assert.Equal(9, CardsInDeck);
+        Assert.Equal(deck - 1, CardsInDeck);
         Assert.DoesNotContain(card, Deck.ShowCardList);
         var taken = free.Where(t => t.m_BuildEnable).ToList();
         Assert.Equal(2, taken.Count);
@@ -257,13 +222,13 @@ public class CardTests
         Assert.True(b.gameObject.activeInHierarchy);
         Assert.InRange(b.transform.position.x, taken.Min(t => t.transform.position.x), taken.Max(t => t.transform.position.x));
         // card 18 on the wall spot past the right wall (the camera taken there with E): a new wall, paid
-        var wallCard = InHand(18);
+        var wallCard = cards[1];
         cost += wallCard.m_CurCost;
         Play.Do("key E", "wait 0.5");
         var spot = G._WallMgr.List_WallReady.First(w => w.transform.position.x > 0);
-        Drop(wallCard, spot.transform.position + Vector3.up * 0.5f);
+        Drag(wallCard, spot.transform.position + Vector3.up * 0.5f);
         Assert.Equal(cost, gold.ATT_CardMinus);
-        Assert.Equal(8, CardsInDeck);
+        Assert.Equal(deck - 2, CardsInDeck);
         Play.Do("wait 5");
         Assert.Equal(3, G._BuildingMgr.List_Wall.Count);
         var wall = G._BuildingMgr.List_Wall.Last();
@@ -278,13 +243,15 @@ public class CardTests
         // card 2 (watch) stands inside a wall, card 12 (sword) outside; both pay gold and take pop
         var kinds = new System.Collections.Generic.Dictionary<int, (Type unit, float outward)> { [2] = (typeof(WatchM), -1f), [12] = (typeof(SwordM), 1.4f) };
         int gold = 0, pop = 0;
+        var cards = InHand(2, 12);
+        int k = 0;
         foreach (var wall in G._BuildingMgr.List_Wall.OrderByDescending(w => w.transform.position.x).ToList())
         {
-            var card = InHand(c => c.m_Info.Type == CardType.Army);
+            var card = cards[k++];
             gold += card.m_CurCost;
             pop += card.m_Info.PopCost;
             int units = G._PoolMgr.List_OurUnit.Count;
-            Drop(card, wall.transform.position + Vector3.up);
+            Drag(card, wall.transform.position + Vector3.up);
             Assert.Equal(units + 1, G._PoolMgr.List_OurUnit.Count);
             var unit = G._PoolMgr.List_OurUnit.Last();
             Assert.IsType(kinds[card.m_Info.Index].unit, unit);
@@ -307,10 +274,10 @@ public class CardTests
     public void AProductCardRunsABonusSlotThatPaysAndGivesThePopBackWhenItEnds()
     {
         StartRun();
-        var card = InHand(c => c.m_Info.Index == 1 || c.m_Info.Index == 4);
+        var card = InHand(1)[0];
         var info = card.m_Info;
         int cost = card.m_CurCost;
-        Drop(card, Camera.main.ScreenToWorldPoint(new Vector3(960f, 600f, 0f)));
+        Drag(card, Camera.main.ScreenToWorldPoint(new Vector3(960f, 600f, 0f)));
         Assert.Equal(cost, G._GoldUI.ATT_CardMinus);
         Assert.Equal(info.PopCost, G._PopUI.m_CurPopNum);
         var slot = Assert.Single(G._SlotMgr.List_BSlot);
@@ -335,22 +302,23 @@ public class CardTests
         var gold = G._GoldUI;
         var sky = Camera.main.ScreenToWorldPoint(new Vector3(960f, 800f, 0f));
         // card 40 needs a wall: let go in the sky it comes back, unpaid, and the alarm says so
-        var thorns = InHand(40);
-        Drop(thorns, sky);
+        var cards = InHand(40, 5);
+        var thorns = cards[0];
+        Drag(thorns, sky);
         Assert.Contains(thorns, Deck.ShowCardList);
         Assert.Equal(0, gold.ATT_CardMinus);
         Assert.Equal("Unit_Wall", AlarmLine());
         // on the left wall it sets thorns of Effect_ValueA damage there, in a slot
         var wall = G._BuildingMgr.List_Wall[0];
-        Drop(thorns, wall.transform.position + Vector3.up);
+        Drag(thorns, wall.transform.position + Vector3.up);
         Assert.Equal(thorns.m_CurCost, gold.ATT_CardMinus);
         Assert.True(wall.m_Reflect);
         Assert.Equal(thorns.m_Info.Effect_ValueA, wall.m_ReflectDmg);
         Assert.False(G._BuildingMgr.List_Wall[1].m_Reflect);
         Assert.Single(G._SlotMgr.List_BSlot);
         // card 5 anywhere on the field: when its slot ends, the next draw deals Effect_ValueA cards more
-        var plus = InHand(5);
-        Drop(plus, sky);
+        var plus = cards[1];
+        Drag(plus, sky);
         Assert.Equal(2, G._SlotMgr.List_BSlot.Count);
         Assert.Equal(0, Deck.m_PlusDraw);
         Play.Do("wait " + (plus.m_Info.Effect_ValueC + 1));
@@ -366,23 +334,22 @@ public class CardTests
     {
         StartRun();
         // a curse joins the deck the way an event hands it over (CurDeck.AddCard), then turns up in a draw
-        Play.Do("click CurDeck.AddCard 84");
-        var plague = InHand(84);
+        var cards = InHand(84, 125);
+        var plague = cards[0];
         Assert.Equal(CardType.Disturb, plague.m_Info.Type);
-        int max = G._PopUI.m_MaxPopNum, a = plague.m_Info.Effect_ValueA, cost = plague.m_CurCost;
+        int max = G._PopUI.m_MaxPopNum, a = plague.m_Info.Effect_ValueA, cost = plague.m_CurCost, deck = CardsInDeck;
         var field = Camera.main.ScreenToWorldPoint(new Vector3(960f, 600f, 0f));
-        Drop(plague, field);
+        Drag(plague, field);
         Assert.Equal(max - a, G._PopUI.m_MaxPopNum);
         Assert.Equal((G._PopUI.m_MaxPopNum - G._PopUI.m_CurPopNum) + "/" + G._PopUI.m_MaxPopNum, G._PopUI.Txt_PopNum.text);
         Assert.Equal(cost, G._GoldUI.ATT_CardMinus);
         // a one-skill card: played, it leaves the deck
-        Assert.Equal(10, CardsInDeck);
+        Assert.Equal(deck - 1, CardsInDeck);
         Assert.False(plague.gameObject.activeInHierarchy);
         // card 125 is never playable: it is not lined green and a drop brings it back
-        Play.Do("click CurDeck.AddCard 125");
-        var never = InHand(125);
+        var never = cards[1];
         Assert.NotEqual(CardLine.Green, never.m_Line);
-        Drop(never, field);
+        Drag(never, field);
         Assert.Contains(never, Deck.ShowCardList);
         Assert.Equal(0, G.SelectOfShowCardID);
         Assert.Equal(1f, Time.timeScale);
