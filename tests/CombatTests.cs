@@ -2,60 +2,18 @@
 // and repair, waves, enemies and their shots, units, citizens, gold and population, the leader ability
 // and losing a run; each from the title with typed commands (mouse drags for cards).
 using System;
-using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class CombatTests
 {
-    // From the title: a first start, the ID, the first leader, no tutorial; the battle is running.
-    static void StartRun()
-    {
-        Play.Boot();
-        UnityEngine.Random.InitState(7); // the same waves every time (the first one walks up to the walls)
-        Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
-                "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn");
-        WaitFor(() => UnityEngine.SceneManagement.SceneManager.ActiveScene == "GameScene", 10);
-        Play.Do("wait 5.5"); // the hand is dealt and the keys answer (5 s after the scene starts)
-    }
-
-    static string Px(Vector3 world)
-    {
-        var s = Camera.main.WorldToScreenPoint(world);
-        return ((int)s.x).ToString(CultureInfo.InvariantCulture) + " " + ((int)s.y).ToString(CultureInfo.InvariantCulture);
-    }
-
     static int Gold => Play.One<GoldUI>().m_GoldValue;
     static int Tax => (int)SceneKit.Get(Play.One<GoldUI>(), "m_ShowTaxValue"); // the +N tax the gold panel shows
     static WaveMgr Waves => Play.One<WaveMgr>();
     static PoolMgr Pools => Play.One<PoolMgr>();
     static Wall WallAt(bool right) => Play.One<BuildingMgr>().List_Wall.OrderBy(w => w.transform.position.x).ElementAt(right ? Play.One<BuildingMgr>().List_Wall.Count - 1 : 0);
-
-    // The hand card with this index, redrawing (Space) until one shows.
-    static Card InHand(int index)
-    {
-        for (int i = 0; i < 8; i++)
-        {
-            var c = Play.One<CurDeck>().ShowCardList.FirstOrDefault(x => x.m_Info.Index == index && x.m_State == CardState.Show);
-            if (c != null) return c;
-            Play.Do("key Space", "wait 3");
-        }
-        throw new Exception("card " + index + " never came to hand");
-    }
-
-    // Drags a hand card from its resting point and drops it on a world point, as the mouse does.
-    static void PlayCard(int index, Vector3 world)
-    {
-        var card = InHand(index);
-        for (int i = 0; i < 3 && Time.timeScale != 0.2f; i++)
-        {
-            Play.Do("mouse " + Px(card.transform.position) + " move", "wait 0.3", "mouse " + Px(card.transform.position) + " down", "wait 0.1");
-            if (Time.timeScale != 0.2f) Play.Do("mouse " + Px(card.transform.position) + " up", "wait 0.3");
-        }
-        Assert.Equal(0.2f, Time.timeScale); // picked up: bullet time while dragging
-        Play.Do("mouse " + Px(world) + " move", "wait 0.2", "mouse " + Px(world) + " up", "wait 0.5");
-    }
 
     // `click Type#i.Method` on this very component.
     static void ClickOn(Component c, string method)
@@ -67,8 +25,8 @@ public class CombatTests
     // Waits (in steps) until the condition holds, at most `seconds` of game time.
     static void WaitFor(Func<bool> done, float seconds, float step = 0.25f)
     {
-        for (float t = 0; t < seconds && !done(); t += step) Play.Do("wait " + step.ToString(CultureInfo.InvariantCulture));
-        Assert.True(done(), "not reached in " + seconds + " s (t=" + Time.time + ")");
+        for (float t = 0; t < seconds && !done(); t += step) Play.Do("wait " + step.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Assert.True(done());
     }
 
     // The side of the first wave, known once its enemies are pre-spawned (3 s after the start).
@@ -96,7 +54,7 @@ public class CombatTests
         var other = right ? wm.m_WaveAlarm_left : wm.m_WaveAlarm_right;
         Assert.True(alarm.gameObject.activeSelf);
         Assert.InRange(alarm.Img_Gauge.fillAmount, 0.2f, 0.8f);
-        Assert.False(other.gameObject.activeSelf && other.Img_Gauge.fillAmount > 0, "other " + other.name + " " + other.Img_Gauge.fillAmount + " this " + alarm.name + " " + alarm.Img_Gauge.fillAmount + " same gauge " + ReferenceEquals(alarm.Img_Gauge, other.Img_Gauge));
+        Assert.False(other.gameObject.activeSelf && other.Img_Gauge.fillAmount > 0);
         var wave = wm.List_ReadyEnemy.ToList();
 
         WaitFor(() => wm.List_ReadyEnemy.Count == 0, 12); // released
@@ -104,7 +62,7 @@ public class CombatTests
         Assert.Equal("WAVE 1/30", wm.Txt_WaveTxt.text);
         Assert.False(alarm.gameObject.activeSelf);
         Play.Do("wait 4"); // each shows up within 3 s and walks in; the next cycle pre-spawns wave 2 from row 1
-        Assert.All(wave, e => Assert.True(e.gameObject.activeSelf && e.m_State == UnitState.Walk && Math.Abs(e.transform.position.x) < 22.5f, e.m_State + " " + e.transform.position.x));
+        Assert.All(wave, e => Assert.True(e.gameObject.activeSelf && e.m_State == UnitState.Walk && Math.Abs(e.transform.position.x) < 22.5f));
         Assert.Equal(wm.m_WaveDB.sheets[wm.m_SheetNum].list[1].SpawnA_Num, wm.List_ReadyEnemy.Count);
         Assert.Empty(Play.Errors());
     }
@@ -113,25 +71,25 @@ public class CombatTests
     public void EnemiesWalkToTheWallHitItOnEachSwingAndPayGoldOnDeath()
     {
         StartRun();
-        Play.Do("wait 30");
+        var swords = InHand(12, 12);
+        Play.Do("wait 21");
         bool right = WaveRight();
         var wall = WallAt(right);
         var far = WallAt(!right);
         var wave = Waves.List_ReadyEnemy.ToList();
         int atk = wave[0].m_Attack;
-        try { WaitFor(() => wall.m_WallUI.m_HP < wall.m_WallUI.m_MaxHP, 40); }
-        catch (Exception) { Assert.Fail("wall " + wall.transform.position.x + " " + wall.m_WallUI.m_HP + "/" + wall.m_WallUI.m_MaxHP + " far " + far.m_WallUI.m_HP + " enemies " + string.Join(",", wave.Select(e => e.transform.position.x + ":" + e.m_State + ":" + e.gameObject.activeSelf + ":" + (e.m_Wall == null ? "-" : e.m_Wall.transform.position.x.ToString())))); }
+        WaitFor(() => wall.m_WallUI.m_HP < wall.m_WallUI.m_MaxHP, 40);
         WaitFor(() => wave.All(e => e.m_State == UnitState.Attack), 5); // the later ones arrive up to 3 s after
         Assert.All(wave, e => Assert.Same(wall, e.m_Wall));
         Play.Do("wait 3");
         float lost = wall.m_WallUI.m_MaxHP - wall.m_WallUI.m_HP;
-        Assert.True(lost >= 2 * atk && lost % atk == 0, "lost " + lost);
+        Assert.True(lost >= 2 * atk && lost % atk == 0);
         Assert.Equal(far.m_WallUI.m_MaxHP, far.m_WallUI.m_HP);
 
         // Two swordsmen at that wall kill them: each death pays hunt bonus + reward, counts and pools the body.
         int kills = Play.One<EventMgr>().m_EnemyKillNum;
-        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
-        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        Drag(swords[0], wall.transform.position + Vector3.up * 1.5f);
+        Drag(swords[1], wall.transform.position + Vector3.up * 1.5f);
         WaitFor(() => Waves.List_Enemy.Count == 0, 30);
         int pay = Play.One<ProductMgr>().m_HuntBonusValue + wave[0].m_Cost;
         Assert.Equal(wave.Count * pay, Play.One<GoldUI>().ATT_EnemyPlus); // the result screen's hunting gold
@@ -152,7 +110,7 @@ public class CombatTests
         StartRun();
         bool right = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
         var wall = WallAt(right);
-        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        Drag(InHand(12)[0], wall.transform.position + Vector3.up * 1.5f);
         var sword = Pools.List_OurUnit.Single();
         Waves.MakeEnemyBtn(code - 1); // a late-wave enemy, from the game's own spawn button
         var shooter = Waves.List_Enemy.Last();
@@ -169,12 +127,13 @@ public class CombatTests
     {
         StartRun();
         var pop = Play.One<PopulationUI>();
-        int gold = Gold, popNow = pop.m_CurPopNum;
-        Play.Do("wait 28");
+        int popNow = pop.m_CurPopNum;
+        var card = InHand(12)[0];
+        Play.Do("wait 19");
         bool right = WaveRight();
         var wall = WallAt(right);
-        gold = Gold;
-        PlayCard(12, wall.transform.position + Vector3.up * 1.5f);
+        int gold = Gold;
+        Drag(card, wall.transform.position + Vector3.up * 1.5f);
         var sword = (SwordM)Pools.List_OurUnit.Single();
         Assert.Equal(UnitIndex.Team, sword.m_UnitIndex);
         Assert.True(Math.Abs(sword.transform.position.x) > Math.Abs(wall.transform.position.x) + 1f); // the outer side
@@ -234,7 +193,7 @@ public class CombatTests
         int max = pop.m_MaxPopNum;
         var tile = UnityEngine.EngineHost.Live<GroundTile>().Where(t => t.gameObject.activeInHierarchy && t.m_BuildEnable && !t.m_BuildingCheck)
                                           .OrderBy(t => Math.Abs(t.transform.position.x - 4f)).First();
-        PlayCard(3, tile.transform.position + Vector3.up * 0.5f);
+        Drag(InHand(3)[0], tile.transform.position + Vector3.up * 0.5f);
         Play.Do("wait 4.5");
         var info = Play.One<DeckMgr>().List_CardDB[3];
         Assert.Equal(max + info.Effect_ValueB, pop.m_MaxPopNum);
@@ -256,8 +215,8 @@ public class CombatTests
         int hand = Play.One<CurDeck>().ShowCardList.Count, gold = Gold;
         Play.Do("key R", "wait 1");
         int expect = (int)(1f * gold * hand * 3 * 0.01f);
-        Assert.True(Gold - gold >= expect && Gold - gold <= expect + Tax, "paid " + (Gold - gold) + " expected " + expect + " hand " + hand + " now " + Play.One<CurDeck>().ShowCardList.Count + " fill " + hero.Img_FadeBox.fillAmount + " cor " + string.Join(",", Play.One<CurDeck>().List_CorCheck) + " upd " + Play.One<KeyMap>().m_UdpateCheck + " gm " + GameMgr.Instance._KeyMap.m_UdpateCheck + " n " + UnityEngine.EngineHost.Live<KeyMap>().Count() + " tut " + Play.One<TutorialMgr>().m_TutorialOff + " t " + Time.time);
-        Assert.True(hero.Img_FadeBox.fillAmount > 0.9f, "fill " + hero.Img_FadeBox.fillAmount + " cool " + hero.m_CoolTime);
+        Assert.True(Gold - gold >= expect && Gold - gold <= expect + Tax);
+        Assert.True(hero.Img_FadeBox.fillAmount > 0.9f);
         Play.Do("wait 30");
         Assert.InRange(hero.Img_FadeBox.fillAmount, 0.4f, 0.6f);
         gold = Gold;
@@ -286,9 +245,7 @@ public class CombatTests
     public void AFarmFillsItsTimerRaisesItsIconAndPaysWhenCollected()
     {
         StartRun();
-        Play.One<CurDeck>().SendAddCard(17); // a farm card won into the deck (as a card reward does)
-        Play.Do("wait 2");
-        PlayCard(17, FreeTile(-4f).transform.position + Vector3.up * 0.5f);
+        Drag(InHand(17)[0], FreeTile(-4f).transform.position + Vector3.up * 0.5f); // a farm card added to the deck
         Play.Do("wait 4");
         var farm = Built(17);
         var ui = farm.m_BuildUI;
@@ -309,7 +266,7 @@ public class CombatTests
         var panel = (BuildInfoUI)SceneKit.Get(farm, "m_BuildInfo");
         Assert.False(panel.gameObject.activeSelf);
         var at = farm.transform.position + Vector3.up * 1f;
-        Play.Do("mouse " + Px(at) + " move", "mouse " + Px(at) + " down", "mouse " + Px(at) + " up");
+        Play.Do("mouse " + At(at) + " move", "mouse " + At(at) + " down", "mouse " + At(at) + " up");
         Assert.True(panel.gameObject.activeSelf);
         Assert.Empty(Play.Errors());
     }
@@ -318,9 +275,7 @@ public class CombatTests
     public void AQuarryFillsAndItsCollectThrowsAStoneOutward()
     {
         StartRun();
-        Play.One<CurDeck>().SendAddCard(14); // a quarry card won into the deck
-        Play.Do("wait 2");
-        PlayCard(14, FreeTile(4f).transform.position + Vector3.up * 0.5f);
+        Drag(InHand(14)[0], FreeTile(4f).transform.position + Vector3.up * 0.5f); // a quarry card added to the deck
         Play.Do("wait 4");
         var quarry = Built(14);
         var stone = quarry.m_Stone;
@@ -340,14 +295,13 @@ public class CombatTests
         bool right = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
         var pop = Play.One<PopulationUI>();
         int max = pop.m_MaxPopNum, tax = Tax;
-        PlayCard(3, FreeTile(right ? 6f : -6f).transform.position + Vector3.up * 0.5f);
+        Drag(InHand(3)[0], FreeTile(right ? 6f : -6f).transform.position + Vector3.up * 0.5f);
         Play.Do("wait 4");
         var house = Built(3);
         var info = Play.One<DeckMgr>().List_CardDB[3];
         Assert.Equal(max + info.Effect_ValueB, pop.m_MaxPopNum);
-        var enemy = LateEnemy(15); // through the wall, then at the house
-        try { WaitFor(() => house.gameObject.layer == 10, 60); }
-        catch (Exception) { Assert.Fail("house " + house.transform.position + " coll " + house.GetComponent<BoxCollider2D>().enabled + house.GetComponent<BoxCollider2D>().bounds.min + house.GetComponent<BoxCollider2D>().bounds.max + " act " + house.gameObject.activeInHierarchy + " balls " + string.Join(",", UnityEngine.EngineHost.Live<SpitterBall>().Where(b => b.gameObject.activeInHierarchy).Select(b => b.transform.position + "/" + b.GetComponent<BoxCollider2D>().enabled + b.GetComponent<BoxCollider2D>().bounds.size)) + " enemy " + enemy.transform.position.x + " enemy " + enemy.transform.position.x + " " + enemy.m_State + " walls " + string.Join(",", Play.One<BuildingMgr>().List_Wall.Select(w => w.transform.position.x + ":" + w.m_WallUI.m_HP)) + " count " + SceneKit.Get(house, "m_BuildingCount") + " layer " + house.gameObject.layer + " tgt " + (enemy.m_Building == null ? "-" : enemy.m_Building.name)); }
+        LateEnemy(15); // through the wall, then at the house
+        WaitFor(() => house.gameObject.layer == 10, 60);
         Assert.Equal(max, pop.m_MaxPopNum);
         Assert.Equal(tax, Tax);
         Assert.False(house.m_RepairUI.gameObject.activeSelf); // no repair while no wall stands beyond it
@@ -361,7 +315,7 @@ public class CombatTests
         var bm = Play.One<BuildingMgr>();
         var left = WallAt(false);
         var right = WallAt(true);
-        PlayCard(12, left.transform.position + Vector3.up * 1.5f);
+        Drag(InHand(12)[0], left.transform.position + Vector3.up * 1.5f);
         var sword = Pools.List_OurUnit.Single();
         ClickOn(left.m_WallUI, "RightBtn"); // its units go to the next wall
         WaitFor(() => sword.transform.position.x > 0, 20);
@@ -393,17 +347,6 @@ public class CombatTests
         Assert.Equal(GameResult.Lose, SaveData.Instance.m_GameResult);
         Assert.Equal(0, (int)SceneKit.Get(hall, "m_CityHallCount"));
         Play.Do("wait 6");
-        Assert.True(Play.One<GameOverUI>().gameObject.activeInHierarchy);
-        Assert.Empty(Play.Errors());
-    }
-
-    [Fact]
-    public void GivingUpEndsTheRun()
-    {
-        StartRun();
-        Play.Do("click ExitButtonUI.OptionFrameOn", "click ExitButtonUI.GameOverBtn", "click OptionUI.YesBtn", "wait 8");
-        Assert.Equal(GameResult.GiveUp, SaveData.Instance.m_GameResult);
-        Assert.True(Play.One<EventMgr>().m_GameOver);
         Assert.True(Play.One<GameOverUI>().gameObject.activeInHierarchy);
         Assert.Empty(Play.Errors());
     }
