@@ -4,20 +4,11 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class EventTests
 {
     static GameMgr G => GameMgr.Instance;
-
-    // A new run from the title with the first leader and the tutorial declined, left until the first hand is dealt.
-    static void StartRun()
-    {
-        Play.Boot();
-        UnityEngine.Random.InitState(7);
-        Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
-                "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn", "wait 9");
-        Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.ActiveScene);
-    }
 
     // The developer box (EventMgr's cheat box): a number typed into one of its fields, then OK.
     static void Cheat(string field, int value) =>
@@ -313,7 +304,8 @@ public class EventTests
     {
         StartRun();
         // the card dragged up onto the field: its slot starts
-        var card = PlayCard(104, new Vector3(0f, 2.5f, 0f));
+        var card = InHand(104)[0];
+        Drag(card, new Vector3(0f, 2.5f, 0f));
         var slot = Assert.Single(G._SlotMgr.List_BSlot);
         Assert.Equal(card.m_Info.Name, slot.Txt_Title.text);
         // the slot runs out: the ship sails in and unloads an elite box
@@ -331,46 +323,21 @@ public class EventTests
         Assert.Empty(Play.Errors());
     }
 
-    // A card added through the cheat box, redrawn (Space) into the hand, then dragged onto a world point.
-    static Card PlayCard(int index, Vector3 at)
-    {
-        Cheat("IpField_CardNum", index);
-        Card card = null;
-        for (int i = 0; i < 6 && card == null; i++)
-        {
-            card = G._CurDeck.ShowCardList.FirstOrDefault(c => c.m_Info.Index == index);
-            if (card == null) Play.Do("key Space", "wait 4");
-        }
-        Assert.NotNull(card);
-        Play.Do("mouse " + At(card.transform.position) + " down", "mouse " + At(at) + " move", "wait 0.1", "mouse " + At(at) + " up", "wait 0.5");
-        return card;
-    }
-
     static string Playing(Spine.Unity.SkeletonAnimation s) => s.AnimationState.Tracks.Items[0].Animation.name;
 
     [Fact]
     public void WharfBoatDocksUnloadsAndSinksInALoop()
     {
         StartRun();
-        PlayCard(100, G._GroundTileMgr.List_RTile[3].transform.position + Vector3.up * 0.5f);
+        Drag(InHand(100)[0], G._GroundTileMgr.List_RTile[3].transform.position + Vector3.up * 0.5f);
         Play.Do("wait 4");
         var wharf = Assert.Single(G._BuildingMgr.List_Wharf);
         var boat = wharf.GetComponentInChildren<WharfBoat>();
         // arrives laden, unloads, sinks away empty, and comes again
-        Assert.Equal("seafaring(cago_on)", Playing(boat.m_SpineAni));
-        Play.Do("wait 3");
-        Assert.Equal("cago_out", Playing(boat.m_SpineAni));
-        Play.Do("wait 3.5");
-        Assert.Equal("seafaring(cago_off)", Playing(boat.m_SpineAni));
-        Play.Do("wait 3");
-        Assert.Equal("seafaring(cago_on)", Playing(boat.m_SpineAni));
+        var seen = new System.Collections.Generic.List<string> { Playing(boat.m_SpineAni) };
+        for (int i = 0; i < 60; i++) { Play.Do("wait 0.25"); if (Playing(boat.m_SpineAni) != seen.Last()) seen.Add(Playing(boat.m_SpineAni)); }
+        Assert.Equal(new[] { "seafaring(cago_on)", "cago_out", "seafaring(cago_off)", "seafaring(cago_on)" }, seen.Take(4));
         Assert.Empty(Play.Errors());
-    }
-
-    static string At(Vector3 world)
-    {
-        var p = Camera.main.WorldToScreenPoint(world);
-        return p.x.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture) + " " + p.y.ToString("0.#", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     [Fact]

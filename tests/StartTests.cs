@@ -8,10 +8,7 @@ public class StartTests
     [Fact]
     public void TitleToBattleDealsTheHandAndTheFirstWaveFightsWithoutAnException()
     {
-        Play.Boot();
-        UnityEngine.Random.InitState(7); // the same waves every time (the first one walks up to the walls)
-        Play.Do("key Escape", "wait 1", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
-                "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn", "wait 90");
+        Play.StartRun(wait: 90); // the same waves every time (the first one walks up to the walls)
         Assert.Equal("GameScene", SceneManager.ActiveScene);
         var g = GameMgr.Instance;
         Assert.Equal(5, g._CurDeck.ShowCardList.Count);
