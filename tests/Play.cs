@@ -58,7 +58,7 @@ public static class Play
 
     public static T Field<T>(object o, string name) => (T)SceneKit.Get(o, name);
 
-    static string N(float v) => v.ToString("0.###", CultureInfo.InvariantCulture);
+    public static string N(float v) => v.ToString("0.###", CultureInfo.InvariantCulture);
 
     // The screen point of a world position, as typed after `mouse`.
     public static string At(Vector3 world)

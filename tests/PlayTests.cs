@@ -2,52 +2,16 @@
 // keys, the environment and the end of a run; each played from the title with typed commands.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class PlayTests
 {
     static GameMgr G => GameMgr.Instance;
-
-    // A first start, a player ID, then Start with the first leader; the tutorial answered Yes or No.
-    static void StartRun(bool tutorial, string save = null)
-    {
-        Play.Boot(save);
-        UnityEngine.Random.InitState(7); // the same waves every time
-        Play.Do("key Escape", "wait 1.5", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn",
-                "click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", tutorial ? "click TutorialBox.YesBtn" : "click TutorialBox.NoBtn", "wait 4");
-        Assert.Equal("GameScene", SceneManager.ActiveScene);
-    }
-
-    static string N(float v) => v.ToString("0.###", CultureInfo.InvariantCulture);
-
-    // The pointer on a world point, as typed after `mouse`.
-    static string At(Vector3 world, string act = "move")
-    {
-        var s = Camera.main.WorldToScreenPoint(world);
-        return "mouse " + N(s.x) + " " + N(s.y) + " " + act;
-    }
-
-    // Hovers a hand card (it lifts), presses it, drags it to `to` and lets go.
-    static void DragCard(Card card, Vector3 to)
-    {
-        Play.Do(At(card.m_Tf.position));
-        Play.Do(At(card.m_Tf.position), At(card.m_Tf.position, "down"));
-        var from = card.m_Tf.position;
-        Play.Do(At((from + to) / 2), At(to), At(to), At(to, "up"));
-    }
-
-    // A hand card that matches; the hand is redrawn (Space) as a player would until one turns up.
-    static Card InHand(Func<Card, bool> match)
-    {
-        for (int i = 0; i < 6 && !G._CurDeck.ShowCardList.Any(match); i++) Play.Do("key Space", "wait 4");
-        return G._CurDeck.ShowCardList.First(match);
-    }
 
     // Two taps on the tutorial's fade: the first ends the typing, the second goes on to the next step.
     static void Tap(float wait = 1f) => Play.Do("click TutorialMgr.FadeImgBtn", "click TutorialMgr.FadeImgBtn", "wait " + N(wait));
@@ -80,19 +44,16 @@ public class PlayTests
 
     static string Script(int row) => Play.One<TutorialMgr>().m_TutoDB.sheets[SaveData.Instance.m_SaveData.LanguageIndex].list[row].Script;
 
-    static T Field<T>(object o, string name) => (T)SceneKit.Get(o, name);
-
     // The `click Type#i` index of a live component.
     static int Index(Component c) => EngineHost.Live<Component>().Where(x => x != null && x.GetType() == c.GetType()).ToList().IndexOf(c);
 
     [Fact]
     public void TutorialRunsFromTheFirstDrawThroughTapsCardDropsAndSpaceThenHintsShowOnce()
     {
-        StartRun(true);
+        StartRun(true, 7);
         var tm = Play.One<TutorialMgr>();
         var deck = G._CurDeck;
         var wave = G._WaveMgr;
-        Play.Do("wait 3");
         // step 0 after the first draw: the fade and box 0 with its text, the keys off
         Assert.False(tm.m_TutorialOff);
         Assert.Equal(0, tm.m_CurTutoNum);
@@ -118,7 +79,7 @@ public class PlayTests
         Tap();
         Assert.Equal(2, tm.m_CurTutoNum);
         Assert.Empty(wave.List_WaveList);
-        DragCard(card, new Vector3(Camera.main.transform.position.x, 0f, 0f));
+        Drag(card, new Vector3(Camera.main.transform.position.x, 0f, 0f));
         Assert.DoesNotContain(card, deck.ShowCardList);
         CloseMonsterInfo();
         Play.Do("wait 4");
@@ -128,7 +89,7 @@ public class PlayTests
         // step 7: an Army card onto the right wall brings out its unit
         card = deck.ShowCardList.Single(c => c.m_State == CardState.Tuto);
         Assert.Equal(CardType.Army, card.m_Info.Type);
-        DragCard(card, G._BuildingMgr.List_Wall[1].m_Tf.position + new Vector3(-0.3f, 1f, 0f));
+        Drag(card, G._BuildingMgr.List_Wall[1].m_Tf.position + new Vector3(-0.3f, 1f, 0f));
         Play.Do("wait 2");
         Assert.Equal(8, tm.m_CurTutoNum);
         Assert.Single(G._PoolMgr.List_OurUnit);
@@ -136,7 +97,7 @@ public class PlayTests
         // step 11: a Build card onto a free tile raises its building
         card = deck.ShowCardList.Single(c => c.m_State == CardState.Tuto);
         Assert.Equal(CardType.Build, card.m_Info.Type);
-        DragCard(card, G._GroundTileMgr.List_RTile.First(t => !t.m_BuildEnable).m_Tf.position + new Vector3(0.1f, 1f, 0f));
+        Drag(card, G._GroundTileMgr.List_RTile.First(t => !t.m_BuildEnable).m_Tf.position + new Vector3(0.1f, 1f, 0f));
         Play.Do("wait 4");
         Assert.Equal(12, tm.m_CurTutoNum);
         Assert.Single(G._BuildingMgr.List_Building);
@@ -171,7 +132,7 @@ public class PlayTests
     [Fact]
     public void KeysPickDrawPauseAndOpenOptionsAndTheCameraScrollsZoomsAndJumpsToAlarms()
     {
-        StartRun(false);
+        StartRun(wait: 4);
         var keys = G._KeyMap;
         var deck = G._CurDeck;
         var cam = Camera.main.transform;
@@ -255,8 +216,7 @@ public class PlayTests
     [Fact]
     public void OptionsPauseAndResumeAndGiveUpOrExitOnlyWhenConfirmed()
     {
-        StartRun(false);
-        Play.Do("wait 2");
+        StartRun();
         var opt = G._ExitUI.m_OptionUI;
         var bgm = G._BgmMgr.GetComponents<AudioSource>().Where(a => a.isPlaying).ToList();
         Assert.NotEmpty(bgm);
@@ -284,8 +244,7 @@ public class PlayTests
     [Fact]
     public void CheatKeysDoNothingWithoutTheCheatFlagWhichNothingInTheGameSets()
     {
-        StartRun(false);
-        Play.Do("wait 3");
+        StartRun();
         var events = G._EventMgr;
         Assert.False(events.m_Cheat);
         int gold = G._GoldUI.m_GoldValue;
@@ -293,17 +252,27 @@ public class PlayTests
         Play.Do("key Keypad1", "key Keypad2", "key Keypad6");
         Assert.Equal(gold, G._GoldUI.m_GoldValue);
         Assert.False(events.m_CheatBox.gameObject.activeSelf);
-        Assert.Contains(81, G._CurDeck.List_CorCheck);
+        Assert.Contains(81, G._CurDeck.List_CorCheck); // the open options' mark (ExitButtonUI.OptionFrameOn), which Keypad6 would clear
         Assert.Empty(Play.Errors());
     }
 
     [Fact]
     public void DayAndNightTurnTheTorchesFogFollowsTheWallsAndPopUpsAlarmsRainAndFogShow()
     {
-        StartRun(false);
-        Play.Do("wait 2");
+        StartRun();
         var env = G._EnvMgr;
         var walls = G._WallMgr;
+        // torches dim through the day and light up through the night (a day and a night are 60 s each)
+        Assert.NotEmpty(env.List_Torch);
+        var light = env.List_Torch[0].m_Light[0];
+        var seen = new List<float>();
+        bool waveAlarm = false;
+        for (int i = 0; i < 30; i++) { Wait(2); seen.Add(light.color.a); waveAlarm |= G._AlarmMgr.List_LineAlarm.Any(a => a.m_State == AlarmATT.Wave); }
+        int low = seen.IndexOf(seen.Min());
+        Assert.InRange(low, 1, seen.Count - 2);
+        Assert.True(seen[0] > seen[low] + 0.01f && seen[seen.Count - 1] > seen[low] + 0.01f);
+        // meanwhile the wave put its line alarm up
+        Assert.True(waveAlarm);
         // the plague event's second choice brings the poison fog, the sandstorm event its storm (events the
         // game raises itself at random; called here through RandEvent's own forced call)
         var fogs = env.m_FogSystem.m_FogControl;
@@ -328,23 +297,12 @@ public class PlayTests
         var right = Field<Transform>(Play.One<DarkFowSys>(), "Tf_RightFow");
         Assert.Equal(walls.m_RightLimit, right.position.x, 2);
         float limit = walls.m_RightLimit;
-        var wallCard = InHand(c => c.m_Info.Index == 18);
+        var wallCard = InHand(18)[0];
         Play.Do("key E", "wait 0.5");
-        DragCard(wallCard, walls.List_WallReady.First(w => w.transform.position.x > 0).transform.position + Vector3.up * 0.5f);
+        Drag(wallCard, walls.List_WallReady.First(w => w.transform.position.x > 0).transform.position + Vector3.up * 0.5f);
         Wait(6);
         Assert.True(walls.m_RightLimit > limit);
         Assert.Equal(walls.m_RightLimit, right.position.x, 2);
-        // torches dim through the day and light up through the night (a day and a night are 60 s each)
-        Assert.NotEmpty(env.List_Torch);
-        var light = env.List_Torch[0].m_Light[0];
-        var seen = new List<float>();
-        bool waveAlarm = false;
-        for (int i = 0; i < 30; i++) { Wait(2); seen.Add(light.color.a); waveAlarm |= G._AlarmMgr.List_LineAlarm.Any(a => a.m_State == AlarmATT.Wave); }
-        int low = seen.IndexOf(seen.Min());
-        Assert.InRange(low, 1, seen.Count - 2);
-        Assert.True(seen[0] > seen[low] + 0.01f && seen[seen.Count - 1] > seen[low] + 0.01f);
-        // meanwhile the wave put its line alarm up
-        Assert.True(waveAlarm);
         // rain (WaveMgr brings it every fifth wave): its loop plays on channel 2, and pausing pauses it
         var rain = G._BgmMgr.GetComponents<AudioSource>()[2];
         Assert.False(Field<GameObject>(env.m_Rain, "Obj_Rain").activeSelf);
@@ -363,27 +321,27 @@ public class PlayTests
     [Fact]
     public void AGivenUpRunShowsItsScoreSavesItsRecordUnlocksTheGeneralAndGoesBackToTheTitle()
     {
-        string save = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
-        StartRun(false, save);
-        Play.Do("wait 6");
+        StartRun(wait: 10);
+        string save = Application.persistentDataPath;
         var data = SaveData.Instance.m_SaveData;
         Assert.True(data.Lock_Leader[1]);
         Assert.Empty(data.List_GameRecord);
-        // a building first: 3 points
-        var card = InHand(c => c.m_Info.Index == 3);
-        DragCard(card, G._GroundTileMgr.List_RTile[3].m_Tf.position + Vector3.up * 0.5f);
+        // a card added and built first: 4 + 3 points
+        var card = InHand(3)[0];
+        Drag(card, G._GroundTileMgr.List_RTile[3].m_Tf.position + Vector3.up * 0.5f);
         Play.Do("wait 5");
         Assert.Equal(1, G._EventMgr.m_BuildNum);
         var over = Play.One<GameOverUI>();
         Assert.False(over.gameObject.activeSelf);
-        Play.Do("click ExitButtonUI.OptionFrameOn", "click OptionUI.GiveUpBtn", "click OptionUI.YesBtn");
+        Play.Do("click ExitButtonUI.OptionFrameOn", "click ExitButtonUI.GameOverBtn", "click OptionUI.YesBtn");
+        Assert.Equal(GameResult.GiveUp, SaveData.Instance.m_GameResult);
         Assert.True(G._EventMgr.m_GameOver);
         Play.Do("wait 12");
         Assert.True(over.gameObject.activeSelf);
-        Assert.Equal("3 Points", Field<Text>(over, "Txt_Points").text);
+        Assert.Equal("7 Points", Field<Text>(over, "Txt_Points").text);
         Assert.Equal("- Wave " + G._WaveMgr.m_WaveIndex + " -", Field<Text>(over, "Txt_WaveNum").text);
-        Assert.Equal(3, over.m_Score);
-        Assert.Equal(3, data.Score[(int)SaveData.LeaderIndex]);
+        Assert.Equal(7, over.m_Score);
+        Assert.Equal(7, data.Score[(int)SaveData.LeaderIndex]);
         Assert.Equal(0, data.Level_Hero[(int)SaveData.LeaderIndex]);
         // OK: the General and his first cards unlocked, the record saved, the unlocked cards shown
         Play.Do("click GameOverUI.OKBtn", "wait 7");
@@ -401,6 +359,6 @@ public class PlayTests
         Play.Boot(save);
         Assert.Single(SaveData.Instance.m_SaveData.List_GameRecord);
         Assert.False(SaveData.Instance.m_SaveData.Lock_Leader[1]);
-        Assert.Equal(3, SaveData.Instance.m_SaveData.Score[0]);
+        Assert.Equal(7, SaveData.Instance.m_SaveData.Score[0]);
     }
 }
