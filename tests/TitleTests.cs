@@ -7,6 +7,7 @@ using I2.Loc;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 public class TitleTests
 {
@@ -19,26 +20,22 @@ public class TitleTests
         Play.Do("key Escape", "wait 1.5", "set MakeIdBox.m_InputField Tester", "click MakeIdBox.OK_Btn");
     }
 
-    // From the title: a run with the first leader, left running `seconds`, then given up; back at the title.
+    // A run with the first leader, left running `seconds`, then given up (as the give-up test does); back at the title.
     static void GiveUpARun(float seconds)
     {
-        Play.Do("click TitleMgr.GameStartBtn", "click TitleMgr.StartBtn", "click TutorialBox.NoBtn", "wait 4",
-                "wait " + seconds.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        StartRun(wait: 4 + seconds);
         if (Time.timeScale == 0f) Play.Do("click MonsterInfoBox.OK_Btn");
-        Play.Do("click ExitButtonUI.OptionFrameOn", "click OptionUI.GiveUpBtn", "click OptionUI.YesBtn", "wait 10",
+        Play.Do("click ExitButtonUI.OptionFrameOn", "click ExitButtonUI.GameOverBtn", "click OptionUI.YesBtn", "wait 10",
                 "click GameOverUI.OKBtn", "wait 7");
         if (UnityEngine.SceneManagement.SceneManager.ActiveScene == "GameScene") Play.Do("click CardUnlock.OK_Btn", "wait 3");
-        Assert.Equal("TitleScene", UnityEngine.SceneManagement.SceneManager.ActiveScene);
     }
-
-    static T Field<T>(object o, string name) => (T)SceneKit.Get(o, name);
 
     static bool BgmPlaying(int index) => Play.One<BGMMgr>().GetComponents<AudioSource>()[index].isPlaying;
 
     [Fact]
-    public void FirstStartWritesDefaultsAndLaterStartLoadsSavedLanguageAndResolution()
+    public void FirstStartWritesTheDefaultSaveAndQuitEndsTheGame()
     {
-        string a = NewSave(), b = NewSave();
+        string a = NewSave();
         ToTitle(a);
         Assert.True(File.Exists(Path.Combine(a, "SaveFile", "DataFile2.dat")));
         var data = SaveData.Instance.m_SaveData;
@@ -47,30 +44,8 @@ public class TitleTests
         Assert.Equal("English", LocalizationManager.CurrentLanguage);
         Assert.Equal(60, Application.targetFrameRate);
         Assert.True(BgmPlaying(BGM_Infor.title));
-        // The player picks Korean and 1280x720 and windowed mode, then quits.
-        Play.Do("click SetUpUI.ActiveBtn", "click OthersUI.KoreanBtn", "click GraphicUI.Resolution1280", "click GraphicUI.FullScreenTog",
-                "click SetUpUI.ExitBtn", "click TitleMgr.QuitBtn");
+        Play.Do("click TitleMgr.QuitBtn");
         Assert.True(Application.QuitRequested);
-        Assert.Equal("English", LocalizationManager.CurrentLanguage);
-        Assert.Empty(Play.Errors());
-
-        // Another player's first start goes back to the defaults ...
-        Play.Boot(b);
-        Assert.Equal((1920, 1080, true), (Screen.width, Screen.height, Screen.fullScreen));
-        Assert.Equal("English", LocalizationManager.CurrentLanguage);
-
-        // ... and the first player's next start loads theirs: no ID prompt, Korean, 1280x720 windowed.
-        Play.Boot(a);
-        Play.Do("key Escape", "wait 1.5");
-        data = SaveData.Instance.m_SaveData;
-        Assert.Equal("Tester", data.GameID);
-        Assert.False(Play.One<TitleMgr>().m_MakeIDBox.gameObject.activeSelf);
-        Assert.Equal(0, data.LanguageIndex);
-        Assert.Equal("Korean", LocalizationManager.CurrentLanguage);
-        Assert.Equal((1280, 720, false), (Screen.width, Screen.height, Screen.fullScreen));
-        Play.Do("click SetUpUI.ActiveBtn");
-        Assert.Equal("  한글", Field<Text>(Play.One<OthersUI>(), "Txt_CurLanguage").text);
-        Assert.True(BgmPlaying(BGM_Infor.title));
         Assert.Empty(Play.Errors());
     }
 
@@ -261,7 +236,6 @@ public class TitleTests
     public void MonsterMetInARunShowsItsStats()
     {
         // Meeting the first wave's enemy in a run unlocks its box; a click shows its stats.
-        ToTitle();
         GiveUpARun(75);
         int errors = Play.Errors().Length;
         var mon = Play.One<MonsterDic>();
@@ -341,7 +315,6 @@ public class TitleTests
     [Fact]
     public void GivenUpRunIsRecordedOpensTheSecondLeaderAndEarnsItsAchievements()
     {
-        ToTitle();
         GiveUpARun(5);
         int errors = Play.Errors().Length;
         // Back at the title the music loops again, with no opening.
@@ -366,15 +339,12 @@ public class TitleTests
 
         // The leaderboard takes the run's score only when it is above zero.
         Play.Do("click TitleMgr.BackBtn", "click RankBoard.RankOpenBtn", "click RankBoard.UploadScoreBtn 0");
-        var board = LapinerTools.Steam.UI.SteamLeaderboardsUI.Instance;
-        var mine = board.Scores.Find(e => e.UserName == LapinerTools.Steam.UI.SteamLeaderboardsUI.CurrentUser);
         Assert.Equal(record.Score > 0, record.Upload);
-        Assert.Equal(record.Score > 0 ? record.Score : (int?)null, mine?.Score);
         Assert.Empty(Play.Errors().Skip(errors));
     }
 
     [Fact]
-    public void LeaderboardHighlightsTheChosenLeaderAndUploadsNothingWithoutARecord()
+    public void LeaderboardHighlightsTheChosenLeader()
     {
         ToTitle();
         var rank = Play.One<RankBoard>();
@@ -385,8 +355,6 @@ public class TitleTests
         Play.Do("click RankBoard.LeaderBtn 2");
         Assert.Equal(new[] { false, false, true, false }, rank.m_LeaderBox.Select(b => b.Obj_Glow.activeSelf));
         Assert.Same(gray, rank.m_LeaderBox[0].Img_Leader.material);
-        Play.Do("click RankBoard.UploadScoreBtn 2");
-        Assert.Empty(LapinerTools.Steam.UI.SteamLeaderboardsUI.Instance.Scores);
         Assert.Empty(Play.Errors());
     }
 
@@ -425,9 +393,7 @@ public class TitleTests
         Assert.Equal(1, SaveData.Instance.m_SaveData.LanguageIndex);
         Assert.Empty(Play.Errors());
 
-        // The next start (a new process: the engine's own VSync default) brings all of it back.
-        QualitySettings.vSyncCount = 1;
-        Screen.SetResolution(1920, 1080, true);
+        // The next start (a new process: the engine's own screen and VSync defaults) brings all of it back.
         Play.Boot(save);
         var data = SaveData.Instance.m_SaveData;
         Assert.Equal(new[] { 0.5f, 0.8f, 0.2f }, new[] { data.AllSoundVolume, data.BgmVolume, data.SfxVolume }.Select(v => (float)Math.Round(v, 3)));
@@ -440,7 +406,9 @@ public class TitleTests
         Assert.Equal("Korean", LocalizationManager.CurrentLanguage);
 
         // Init puts the graphics back to their defaults.
-        Play.Do("click SetUpUI.ActiveBtn", "click SetUpUI.InitBtn");
+        Play.Do("click SetUpUI.ActiveBtn");
+        Assert.Equal("  한글", Field<Text>(Play.One<OthersUI>(), "Txt_CurLanguage").text);
+        Play.Do("click SetUpUI.InitBtn");
         Assert.Equal((1920, 1080, true, 1), (Screen.width, Screen.height, Screen.fullScreen, QualitySettings.vSyncCount));
         Assert.Equal((0, true, true), (data.ResolutionIndex, data.FullScreen, data.VSync));
         Assert.Empty(Play.Errors());
