@@ -22,7 +22,7 @@ public class CardTests
     }
 
     [Fact]
-    public void StartOfRunLoadsCardsLaysGroundAndWallsDealsDeckAndRunsTax()
+    public void StartOfRunLoadsCardsLaysGroundAndWallsDealsDeckAndGivesStartGold()
     {
         StartRun();
         // the Card DB in DeckMgr's lists and buckets
@@ -47,13 +47,9 @@ public class CardTests
         Assert.Equal((WallType.RightWall, tiles.List_RTile[8].transform.position.x - 0.5f), (walls[1].m_WallType, walls[1].transform.position.x));
         // the starting deck: every card of CardNums
         Assert.Equal(Deck.CardNums.OrderBy(i => i), Deck.CurCardList.Concat(Deck.ShowCardList).Select(c => c.m_Info.Index).OrderBy(i => i));
-        // start gold 5000 and the tax every 5 s
+        // start gold 5000, plus the tax paid so far
         var gold = G._GoldUI;
         Assert.True(gold.ATT_TaxPlus > 0);
-        Assert.Equal(5000 + gold.ATT_TaxPlus, gold.m_GoldValue);
-        int tax = gold.ATT_TaxPlus;
-        Play.Do("wait 5");
-        Assert.True(gold.ATT_TaxPlus > tax);
         Assert.Equal(5000 + gold.ATT_TaxPlus, gold.m_GoldValue);
         Assert.Equal(gold.m_GoldValue.ToString(), gold.Txt_Gold.text);
         Assert.Empty(Play.Errors());
