@@ -187,8 +187,7 @@ public class CurDeck : MonoBehaviour
     public void AddCard(int index)
     {
 
-        // The upper check allows Count itself, which is past the last valid index.
-        if (index >= 0 && index <= GameMgr.Instance._DeckMgr.List_CardDB.Count)
+        if (index >= 0 && index < GameMgr.Instance._DeckMgr.List_CardDB.Count)
         {
             Card new_card;
             GameObject card;
