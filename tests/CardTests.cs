@@ -52,6 +52,10 @@ public class CardTests
         Assert.True(gold.ATT_TaxPlus > 0);
         Assert.Equal(5000 + gold.ATT_TaxPlus, gold.m_GoldValue);
         Assert.Equal(gold.m_GoldValue.ToString(), gold.Txt_Gold.text);
+        // no end-of-run panel and no pause text at the start
+        var ev = G._EventMgr;
+        Assert.All(new[] { ev.m_WinEvent.gameObject, ev.m_WinRecord.gameObject, ev.m_GOevent.m_CreditUI.gameObject, ev.m_GOevent.m_SurveyUI.gameObject,
+                           Field<GameObject>(ev.m_GOevent, "Obj_WinEffect"), Field<GameObject>(G._KeyMap, "Obj_PauseTxt") }, p => Assert.False(p.activeSelf));
         Assert.Empty(Play.Errors());
     }
 
@@ -131,6 +135,15 @@ public class CardTests
         Assert.Equal(0f, Time.timeScale);
         Assert.True(Field<GameObject>(view, "Obj_ScrollRect").activeSelf);
         Assert.Equal(pile.OrderBy(c => c.m_ID), pile.Where(c => c.gameObject.activeInHierarchy && c.m_State == CardState.View).OrderBy(c => c.m_ID));
+        // a click on a listed card raises it, enlarged, to the middle with its tooltip; a click on the backdrop puts it back
+        var listed = pile[0];
+        Play.Do("mouse " + At(listed.transform.position) + " down", "mouse " + At(listed.transform.position) + " up", "wait 0.5");
+        Assert.Same(listed, view.m_SelectCard);
+        Assert.Equal(1f, listed.transform.localScale.x, 3);
+        Assert.Equal("960 540", At(listed.transform.position));
+        Assert.True(Field<CardToolTipMgr>(listed, "m_ToolTipMgr").gameObject.activeSelf);
+        Play.Do("click DeckViewMgr.FadeImgBtn", "wait 0.5");
+        Assert.Null(view.m_SelectCard);
         Play.Do("click DeckViewMgr.CategoryBtn 1", "wait 1");
         Assert.Equal(pile.Where(c => c.m_Info.Type == CardType.Product).Select(c => c.m_ID).OrderBy(i => i),
                      pile.Where(c => c.gameObject.activeInHierarchy).Select(c => c.m_ID).OrderBy(i => i));
@@ -349,6 +362,11 @@ public class CardTests
         Assert.Contains(never, Deck.ShowCardList);
         Assert.Equal(0, G.SelectOfShowCardID);
         Assert.Equal(1f, Time.timeScale);
+        // one past the last card: nothing joins the deck and nothing throws
+        deck = CardsInDeck; int added = G._EventMgr.m_AddCardNum;
+        Play.Do("click CurDeck.AddCard " + G._DeckMgr.List_CardDB.Count);
+        Assert.Equal(deck, CardsInDeck);
+        Assert.Equal(added, G._EventMgr.m_AddCardNum);
         Assert.Empty(Play.Errors());
     }
 }

@@ -245,9 +245,12 @@ public class CombatTests
     public void AFarmFillsItsTimerRaisesItsIconAndPaysWhenCollected()
     {
         StartRun();
-        Drag(InHand(17)[0], FreeTile(-4f).transform.position + Vector3.up * 0.5f); // a farm card added to the deck
+        var cards = InHand(17, 22); // a farm and a fishery (with its Spine part) added to the deck
+        Drag(cards[1], FreeTile(4f).transform.position + Vector3.up * 0.5f);
+        Drag(cards[0], FreeTile(-4f).transform.position + Vector3.up * 0.5f);
         Play.Do("wait 4");
         var farm = Built(17);
+        var fishery = Built(22);
         var ui = farm.m_BuildUI;
         var info = Play.One<DeckMgr>().List_CardDB[17];
         Play.Do("wait " + (info.Effect_ValueC - 2));
@@ -268,6 +271,10 @@ public class CombatTests
         var at = farm.transform.position + Vector3.up * 1f;
         Play.Do("mouse " + At(at) + " move", "mouse " + At(at) + " down", "mouse " + At(at) + " up");
         Assert.True(panel.gameObject.activeSelf);
+
+        // the fishery fills its icon the same way
+        Play.Do("wait " + Play.One<DeckMgr>().List_CardDB[22].Effect_ValueC);
+        Assert.True(fishery.m_BuildUI.m_GoldObj.activeSelf);
         Assert.Empty(Play.Errors());
     }
 

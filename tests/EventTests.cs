@@ -216,6 +216,7 @@ public class EventTests
         int pay = Mathf.CeilToInt(20 * G._WaveMgr.m_WaveIndex * reward.m_TreasureGoldMul);
         Assert.True(pay > 0);
         Assert.Equal(reward.DescriptSetting(list.Txt_GoldTrans.text, pay), list.m_ButtonInfo[0].Txt_Descript.text);
+        Assert.Contains(pay.ToString(), list.m_ButtonInfo[0].Txt_Descript.text);
         Play.Do("click RewardUI.GetGoldBtn", "wait 1");
         Assert.False(list.gameObject.activeSelf);
         Assert.Equal(1f, Time.timeScale);

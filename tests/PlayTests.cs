@@ -153,14 +153,18 @@ public class PlayTests
         Assert.Equal(0, G.SelectOfShowCardID);
         Assert.Equal(1f, Time.timeScale);
         // ` pauses (Space does nothing meanwhile) and resumes
+        var pauseTxt = (GameObject)SceneKit.Get(keys, "Obj_PauseTxt");
+        Assert.False(pauseTxt.activeSelf);
         Play.Do("key BackQuote");
         Assert.True(keys.m_Pause);
+        Assert.True(pauseTxt.activeSelf);
         Assert.Equal(0f, Time.timeScale);
         before = deck.ShowCardList.ToList();
         Play.Do("key Space", "wait 1");
         Assert.Equal(before, deck.ShowCardList);
         Play.Do("key BackQuote");
         Assert.False(keys.m_Pause);
+        Assert.False(pauseTxt.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         // Esc opens and closes the options
         Play.Do("key Escape");
@@ -351,7 +355,7 @@ public class PlayTests
         var unlock = Play.One<CardUnlock>();
         Assert.True(unlock.gameObject.activeSelf);
         var shown = Field<Card[]>(unlock, "m_Card").Where(c => c.gameObject.activeSelf).Select(c => c.m_Info.Index);
-        Assert.Equal(Enumerable.Range(0, 4).Select(i => Defines.Lock_General[0, i]).Distinct().OrderBy(i => i), shown.Distinct().OrderBy(i => i));
+        Assert.Equal(Enumerable.Range(0, 4).Select(i => Defines.Lock_General[0, i]).Where(i => i != 0), shown); // the level's row, its 0 left out
         Play.Do("click CardUnlock.OK_Btn", "wait 2");
         Assert.Equal("TitleScene", SceneManager.ActiveScene);
         Assert.Empty(Play.Errors());

@@ -404,6 +404,9 @@ public class TitleTests
         Assert.True(data.CardNumLook);
         Assert.Equal(0, data.LanguageIndex);
         Assert.Equal("Korean", LocalizationManager.CurrentLanguage);
+        Play.Do("click TitleMgr.DictionaryBtn");
+        var dic = Play.One<TitleDic>();
+        Assert.Equal("카드 " + dic.List_CardUnlock[0], dic.m_Card[0].m_CardUI.Txt_CardName.text); // the cards' names in Korean
 
         // Init puts the graphics back to their defaults.
         Play.Do("click SetUpUI.ActiveBtn");
