@@ -152,8 +152,9 @@ namespace UnityEngine
             if (!b._gameObject._destroyed) b._gameObject.SendMessage(msg, a);
         }
 
-        /// <summary>Runs before Update: OnMouseEnter/Over/Exit/Down/Drag/Up/UpAsButton on the topmost
-        /// collider under Camera.main.ScreenToWorldPoint(Input.mousePosition).</summary>
+        /// <summary>Runs before Update: OnMouseEnter/Over/Exit/Down/Drag/Up/UpAsButton on the collider under
+        /// Camera.main.ScreenToWorldPoint(Input.mousePosition) nearest the camera (smallest world z, as Unity's
+        /// ray orders 2D hits by depth); at equal depth the higher sortingOrder.</summary>
         internal static void MouseEvents()
         {
             Collider2D hit = null;
@@ -161,14 +162,15 @@ namespace UnityEngine
             if (cam != null)
             {
                 Vector3 w = cam.ScreenToWorldPoint(Input.mousePosition);
-                int best = int.MinValue;
+                int best = int.MinValue; float bestZ = float.MaxValue;
                 foreach (var b in LiveBoxes())
                 {
                     if (b.c._gameObject._layer == 2) continue; // Ignore Raycast
                     if (w.x < b.min.x || w.x > b.max.x || w.y < b.min.y || w.y > b.max.y) continue;
                     var r = b.c._gameObject.GetComponent<Renderer>();
                     int order = r != null ? r.sortingOrder : 0;
-                    if (order >= best) { best = order; hit = b.c; }
+                    float z = b.c.transform.position.z;
+                    if (z < bestZ || z == bestZ && order >= best) { bestZ = z; best = order; hit = b.c; }
                 }
             }
             if ((object)s_hover != null && s_hover._destroyed) s_hover = null;
