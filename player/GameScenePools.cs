@@ -298,7 +298,7 @@ public static partial class GameScene
     {
         var go = SceneKit.Obj(name, parent);
         var box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(240f, 440f);
+        box.size = new Vector2(377f, 553f);
         var card = go.AddComponent<Card>();
         if (!prefab) SceneComps.Add(card);
         card.m_Collider = box;
