@@ -411,6 +411,13 @@ public static partial class GameScene
             anim.AddEvent("GoCItyAni", 4f, "MakeBoxKey");
             anim.AddEvent("GoSeaAni", 4f, "EndKey");
         }
+        if (comp is DropStone)
+        {
+            // the impact collider reaches from the falling stone (y 0) down to the ground where it lands
+            var hit = ((Component)SceneKit.Get(comp, "m_DropCol")).gameObject.AddComponent<BoxCollider2D>();
+            hit.size = new Vector2(1.5f, 1.6f);
+            hit.offset = new Vector2(0f, -0.8f);
+        }
         Protos[t] = go;
         return go;
     }
