@@ -59,7 +59,7 @@ public class Butterfly : MonoBehaviour
         // pooling pays nothing.
         if (GameMgr.Instance._RandEvent.m_ButterFly && m_Update == true)
         {
-            GameMgr.Instance._BEffectMgr.ActiveMiningEffect(transform.position);
+            GameMgr.Instance._BEffectMgr.ActiveMiningEffect(Camera.main.WorldToScreenPoint(transform.position));
             GameMgr.Instance._GoldUI.SetGoldValue(GameMgr.Instance._RandEvent.m_ButterFlyPrice, transform.position, GoldType.Event);
             Timing.KillCoroutines(_corhandle);
             m_Update = false;
