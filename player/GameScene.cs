@@ -152,8 +152,8 @@ public static partial class GameScene
         }
         merchantList.m_Merchant = reward.m_Merchant;
         marketList.m_Merchant = reward.m_Merchant;
-        reward.m_TreasureAlarm_Left = Make<TreasureAlarm>("TreasureAlarm_Left");
-        reward.m_TreasureAlarm_Right = Make<TreasureAlarm>("TreasureAlarm_Right");
+        reward.m_TreasureAlarm_Left = Make<TreasureAlarm>("TreasureAlarm_Left", uiCanvas.transform);
+        reward.m_TreasureAlarm_Right = Make<TreasureAlarm>("TreasureAlarm_Right", uiCanvas.transform);
         var keyMap = FindComp<KeyMap>();
         SceneKit.Set(keyMap, "m_MerchantListBox", merchantList);
         SceneKit.Set(keyMap, "m_MarketListBox", marketList);
@@ -168,9 +168,16 @@ public static partial class GameScene
         wave.m_EnemyDB = Tab<Enemy_DB3>("Enemy_DB3");
         SceneKit.Set(wave, "WaveActive", true);
         // the side warnings stay hidden until a wave is announced on their side (WaveAlarm.AlarmUpdate shows them)
-        wave.m_WaveAlarm_left = Make<WaveAlarm>("WaveAlarm_Left", null, false);
-        wave.m_WaveAlarm_right = Make<WaveAlarm>("WaveAlarm_Right", null, false);
+        wave.m_WaveAlarm_left = Make<WaveAlarm>("WaveAlarm_Left", uiCanvas.transform, false);
+        wave.m_WaveAlarm_right = Make<WaveAlarm>("WaveAlarm_Right", uiCanvas.transform, false);
         SceneKit.Set(wave.m_WaveAlarm_right, "m_Right", true); // a click on it glides to the right wall
+        // the side markers sit at the screen's left and right edges (in px of the UI canvas), above the walls, each with its collider
+        foreach (var (marker, x, y) in new (Component, float, float)[] { (wave.m_WaveAlarm_left, -890f, 420f), (wave.m_WaveAlarm_right, 890f, 420f),
+                                                                       (reward.m_TreasureAlarm_Left, -890f, 280f), (reward.m_TreasureAlarm_Right, 890f, 280f) })
+        {
+            marker.transform.localPosition = new Vector3(x, y, 0f);
+            marker.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(120f, 120f);
+        }
 
         // ---- the city hall (a Building with index 999 registers itself in Start)
         var hall = Finish(BuildingObj("CityHall", null, 999));
