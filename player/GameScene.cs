@@ -187,6 +187,7 @@ public static partial class GameScene
         // ---- prefabs the UI managers instantiate
         SetIf(buildUI, "pf_BuildUI", Finish(AddTo<BuildUI>(Proto("BuildUI"))).GetComponent<BuildUI>());
         if (SceneKit.Get(buildUI, "pf_BuildUI") is BuildUI bui && bui.m_GoldObj != null) bui.m_GoldObj.SetActive(false); // the collect icon shows when production is full (IconOn)
+        SetIf(buildUI, "pf_CatapultUI", Finish(AddTo<StoneUI>(Proto("StoneUI"))).GetComponent<StoneUI>());
         SetIf(buildUI, "pf_RepairUI", Finish(AddTo<RepairUI>(Proto("RepairUI"))).GetComponent<RepairUI>());
         SetIf(buildUI, "pf_BuildInfo", Finish(AddTo<BuildInfoUI>(Proto("BuildInfoUI"))).GetComponent<BuildInfoUI>());
         var wallUI = Finish(AddTo<WallUI>(Proto("WallUI"))).GetComponent<WallUI>();
