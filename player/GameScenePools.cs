@@ -396,7 +396,7 @@ public static partial class GameScene
     {
         if (Protos.TryGetValue(t, out var have)) return have;
         var go = Proto(t.Name);
-        go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        if (!typeof(BEffect).IsAssignableFrom(t)) go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f); // a plain effect is art only: it never takes the mouse from what it shows on
         if (t == typeof(TreasureShip) || t == typeof(Vine)) go.AddComponent<Animator>();
         go.AddComponent<SpriteRenderer>();
         var comp = go.AddComponent(t);
