@@ -317,7 +317,7 @@ public static partial class GameScene
     {
         var go = SceneKit.Obj(name, parent);
         var box = go.AddComponent<BoxCollider2D>();
-        box.size = new Vector2(240f, 440f);
+        box.size = new Vector2(377f, 553f);
         var card = go.AddComponent<Card>();
         if (!prefab) SceneComps.Add(card);
         card.m_Collider = box;
@@ -415,7 +415,7 @@ public static partial class GameScene
     {
         if (Protos.TryGetValue(t, out var have)) return have;
         var go = Proto(t.Name);
-        go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
+        if (!typeof(BEffect).IsAssignableFrom(t)) go.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f); // a plain effect is art only: it never takes the mouse from what it shows on
         if (t == typeof(TreasureShip) || t == typeof(Vine)) go.AddComponent<Animator>();
         go.AddComponent<SpriteRenderer>();
         var comp = go.AddComponent(t);
@@ -429,6 +429,13 @@ public static partial class GameScene
             anim.AddEvent("GoCItyAni", 0f, "StartKey");
             anim.AddEvent("GoCItyAni", 4f, "MakeBoxKey");
             anim.AddEvent("GoSeaAni", 4f, "EndKey");
+        }
+        if (comp is DropStone)
+        {
+            // the impact collider reaches from the falling stone (y 0) down to the ground where it lands
+            var hit = ((Component)SceneKit.Get(comp, "m_DropCol")).gameObject.AddComponent<BoxCollider2D>();
+            hit.size = new Vector2(1.5f, 1.6f);
+            hit.offset = new Vector2(0f, -0.8f);
         }
         Protos[t] = go;
         return go;
