@@ -127,6 +127,17 @@ public class CardTests
         Assert.Equal(0.5f, card.transform.localScale.x, 3);
         Assert.True((rest - card.transform.localPosition).magnitude < 0.01f);
         Assert.False(tip.gameObject.activeSelf);
+        // the pointer resting on the centre of each of the five, the end ones too, keeps it lifted; a press there picks it up
+        foreach (var c in Deck.ShowCardList.ToList())
+        {
+            Play.Do("mouse " + At(c.transform.position) + " move");
+            for (int f = 0; f < 10; f++) { Play.Do("wait 0.05"); Assert.Equal(0.8f, c.transform.localScale.x, 3); }
+            Assert.Equal(c.m_ID, G.SelectOfShowCardID);
+            Play.Do("mouse " + At(c.transform.position) + " down", "wait 0.1");
+            Assert.Equal(0.2f, Time.timeScale);
+            Play.Do("mouse " + At(c.transform.position) + " up", "mouse 960 700 move", "wait 0.5");
+            Assert.Equal(0, G.SelectOfShowCardID);
+        }
 
         // the draw pile in the viewer: time stands still, each card shown face up by category
         var view = G._DeckViewMgr;

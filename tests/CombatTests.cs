@@ -242,6 +242,23 @@ public class CombatTests
     }
 
     [Fact]
+    public void AFallingStoneFromItsCardHitsTheEnemyUnderIt()
+    {
+        StartRun();
+        var stone = InHand(114)[0];
+        bool right = WaveRight();
+        WaitFor(() => Waves.List_Enemy.Any(e => e.m_State == UnitState.Attack), 60); // at the wall
+        var enemy = Waves.List_Enemy.First(e => e.m_State == UnitState.Attack);
+        int hp = enemy.m_HP, gold = Gold;
+        Play.Do(right ? "key E" : "key Q", "wait 0.5");
+        Drag(stone, new Vector3(enemy.transform.position.x, -1.45f, 0f)); // onto the enemy's tile
+        Assert.True(Gold < gold); // paid
+        Play.Do("wait 1");
+        Assert.Equal(Math.Max(0, hp - (int)Play.One<DeckMgr>().List_CardDB[114].Effect_ValueA), enemy.m_HP);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
     public void AFarmFillsItsTimerRaisesItsIconAndPaysWhenCollected()
     {
         StartRun();

@@ -26,6 +26,21 @@ public class EventTests
         Assert.Equal(rewards + 1, (int)SceneKit.Get(G._RewardUI, "m_RewardIndex"));
     }
 
+    // A cleared wave's box opened as a user does: if it is off screen, the edge marker that shows it is clicked
+    // (the camera glides to the box), then the box.
+    static void OpenBox(RewardBoxUI box)
+    {
+        var marker = new[] { G._RewardUI.m_TreasureAlarm_Left, G._RewardUI.m_TreasureAlarm_Right }.SingleOrDefault(m => m.gameObject.activeInHierarchy);
+        if (marker != null)
+        {
+            Click(marker.transform.position);
+            Play.Do("wait 0.5");
+            Assert.Equal(box.transform.position.x, Camera.main.transform.position.x, 1);
+        }
+        Click(box.transform.position);
+        Play.Do("wait 0.5");
+    }
+
     static int DeckSize => G._CurDeck.CurCardList.Count + G._CurDeck.ShowCardList.Count + G._DropDeck.DropCardList.Count;
 
     [Fact]
@@ -203,7 +218,7 @@ public class EventTests
         Assert.True(box.gameObject.activeSelf);
         Assert.Equal(1, box.m_Level);
         // the box clicked: the list shows three of the level-1 rewards and the game pauses
-        Play.Do("click RewardBoxUI.OnMouseUp", "wait 0.5");
+        OpenBox(box);
         var list = reward.m_RewardList;
         Assert.True(list.gameObject.activeSelf);
         Assert.Equal(0f, Time.timeScale);
@@ -238,7 +253,8 @@ public class EventTests
         var reward = G._RewardUI;
         var cards = reward.m_RewardCardUI;
         // the card reward (the list's card button): three distinct offers, the game paused
-        Play.Do("click RewardBoxUI.OnMouseUp", "wait 0.5", "click RewardUI.GetCardBtn", "wait 0.5");
+        OpenBox(Assert.Single(reward.List_RewardBoxUI));
+        Play.Do("click RewardUI.GetCardBtn", "wait 0.5");
         Assert.False(reward.m_RewardList.gameObject.activeSelf);
         Assert.True(cards.gameObject.activeSelf);
         Assert.Equal(0f, Time.timeScale);
@@ -252,7 +268,8 @@ public class EventTests
         Assert.False(cards.gameObject.activeSelf);
         // the next box's card reward skipped: nothing joins
         ClearWave();
-        Play.Do("click RewardBoxUI.OnMouseUp", "wait 0.5", "click RewardUI.GetCardBtn", "wait 0.5");
+        OpenBox(Assert.Single(reward.List_RewardBoxUI));
+        Play.Do("click RewardUI.GetCardBtn", "wait 0.5");
         Assert.True(cards.gameObject.activeSelf);
         deck = DeckSize;
         Play.Do("click RewardCardUI.SkipBtn", "wait 3");
@@ -273,7 +290,8 @@ public class EventTests
         for (int i = 0; i < 60 && !merchant.m_MerchantIcon.activeSelf; i++) Play.Do("wait 1");
         Assert.True(merchant.m_MerchantIcon.activeSelf);
         // the icon clicked: the shop opens over a paused game
-        Play.Do("click MerchantIcon.OnMouseDown", "wait 1");
+        Click(merchant.m_MerchantIcon.transform.position);
+        Play.Do("wait 1");
         Assert.True(shop.Obj_MerchantBox.activeSelf);
         Assert.Equal(0f, Time.timeScale);
         var card = shop.m_Card[2];
@@ -338,6 +356,26 @@ public class EventTests
         var seen = new System.Collections.Generic.List<string> { Playing(boat.m_SpineAni) };
         for (int i = 0; i < 60; i++) { Play.Do("wait 0.25"); if (Playing(boat.m_SpineAni) != seen.Last()) seen.Add(Playing(boat.m_SpineAni)); }
         Assert.Equal(new[] { "seafaring(cago_on)", "cago_out", "seafaring(cago_off)", "seafaring(cago_on)" }, seen.Take(4));
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void ButterflyEventPaysForAClickedButterflyAndShowsItsEffectOnIt()
+    {
+        StartRun();
+        Cheat("IpField_RandEventNum", 26);
+        Play.Do("click RandBtn#0.BtnClick", "wait 1");
+        Assert.True(G._RandEvent.m_ButterFly);
+        Play.Do("click PoolMgr.MakeButterfly", "wait 1"); // as one wave in five brings one
+        var fly = Assert.Single(G._PoolMgr.List_Butterfly);
+        Play.Do(fly.m_Tf.position.x > 0 ? "key E" : "key Q", "wait 2"); // to its side, where it has faded in
+        int gold = G._GoldUI.m_GoldValue;
+        var at = fly.m_Tf.position;
+        Click(at);
+        Assert.Equal(gold + G._RandEvent.m_ButterFlyPrice, G._GoldUI.m_GoldValue);
+        Assert.DoesNotContain(fly, G._PoolMgr.List_Butterfly);
+        var sparks = EngineHost.Live<MiningEffect>().Where(e => e.gameObject.activeInHierarchy);
+        Assert.Contains(sparks, e => ((Vector2)(e.transform.position - at)).magnitude < 0.1f);
         Assert.Empty(Play.Errors());
     }
 

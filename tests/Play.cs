@@ -79,6 +79,9 @@ public static class Play
         return cards;
     }
 
+    // A click (press and release) at a world point's screen point.
+    public static void Click(Vector3 world) => Do("mouse " + At(world) + " move", "mouse " + At(world) + " down", "mouse " + At(world) + " up");
+
     // Drags a hand card from its centre onto a world point and lets go.
     public static void Drag(Card card, Vector3 world)
     {

@@ -122,7 +122,7 @@ public class PlayTests
         Assert.True(tm.m_STutoActCheck);
         Assert.Equal(0f, Time.timeScale);
         Assert.False(tm.STutoActiveCheck(0, tm.gameObject));
-        Play.Do("click RewardBoxUI.TreasureBoxBtn");
+        Click(Assert.Single(G._RewardUI.List_RewardBoxUI).transform.position); // the hint glides the camera to it
         Assert.False(tm.TutoBoxArr2[0].gameObject.activeSelf);
         Assert.False(tm.m_STutoActCheck);
         Assert.True(G._RewardUI.m_RewardList.gameObject.activeSelf);
@@ -191,9 +191,6 @@ public class PlayTests
         Assert.Equal(3f, cam.position.x, 1);
         Play.Do("mouse 0 540 move", "wait 0.3", "mouse 960 540 move");
         Assert.True(cam.position.x < 0f);
-        // a wheel notch zooms in
-        Play.Do("wheel 1", "wait 0.1");
-        Assert.True(Camera.main.orthographicSize < 5.4f);
 
         // the first wave's line alarm: Tab jumps to the wall it comes to and takes the alarm away
         var alarms = G._AlarmMgr;
@@ -210,10 +207,17 @@ public class PlayTests
         Assert.Equal(0f, Time.timeScale);
         Play.Do("click MonsterInfoBox.OK_Btn");
         Assert.Equal(1f, Time.timeScale);
-        // a click on the wave's edge marker glides to that side's wall
-        var marker = G._WaveMgr.m_WaveAlarm_right;
-        Play.Do("key W", "wait 0.5", "click WaveAlarm#" + Index(marker) + ".OnMouseUp", "wait 0.5");
-        Assert.Equal(walls.m_RightLimit - 2, cam.position.x, 2);
+        // a click on the next wave's edge marker glides to that side's wall
+        var right = G._WaveMgr.m_WaveAlarm_right;
+        WaitUntil(() => right.gameObject.activeSelf || G._WaveMgr.m_WaveAlarm_left.gameObject.activeSelf, 60);
+        var marker = right.gameObject.activeSelf ? right : G._WaveMgr.m_WaveAlarm_left;
+        Play.Do("key W", "wait 0.5");
+        Click(marker.transform.position);
+        Play.Do("wait 0.5");
+        Assert.Equal(marker == right ? walls.m_RightLimit - 2 : walls.m_LeftLimit + 2, cam.position.x, 2);
+        // a wheel notch zooms in
+        Play.Do("wheel 1", "wait 0.1");
+        Assert.True(Camera.main.orthographicSize < 5.4f);
         Assert.Empty(Play.Errors());
     }
 
