@@ -15,13 +15,6 @@ public class CombatTests
     static PoolMgr Pools => Play.One<PoolMgr>();
     static Wall WallAt(bool right) => Play.One<BuildingMgr>().List_Wall.OrderBy(w => w.transform.position.x).ElementAt(right ? Play.One<BuildingMgr>().List_Wall.Count - 1 : 0);
 
-    // `click Type#i.Method` on this very component.
-    static void ClickOn(Component c, string method)
-    {
-        var same = UnityEngine.EngineHost.Live<Component>().Where(x => x != null && x.GetType() == c.GetType()).ToList();
-        Play.Do("click " + c.GetType().Name + "#" + same.IndexOf(c) + "." + method);
-    }
-
     // Waits (in steps) until the condition holds, at most `seconds` of game time.
     static void WaitFor(Func<bool> done, float seconds, float step = 0.25f)
     {

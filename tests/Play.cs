@@ -79,6 +79,13 @@ public static class Play
         return cards;
     }
 
+    // `click Type#i.Method` on this very component.
+    public static void ClickOn(Component c, string method)
+    {
+        var same = EngineHost.Live<Component>().Where(x => x != null && x.GetType() == c.GetType()).ToList();
+        Do("click " + c.GetType().Name + "#" + same.IndexOf(c) + "." + method);
+    }
+
     // A click (press and release) at a world point's screen point.
     public static void Click(Vector3 world) => Do("mouse " + At(world) + " move", "mouse " + At(world) + " down", "mouse " + At(world) + " up");
 

@@ -27,7 +27,7 @@ public class PlayTests
     {
         if (!G._FixEvent.gameObject.activeSelf) return;
         var first = Field<EventBtn[]>(G._FixEvent, "m_EventBtn").FirstOrDefault(b => b.gameObject.activeSelf);
-        if (first != null) Play.Do("wait 0.6", "click EventBtn#" + Index(first) + ".BtnClick");
+        if (first != null) { Play.Do("wait 0.6"); ClickOn(first, "BtnClick"); }
     }
 
     static void WaitUntil(Func<bool> done, float most)
@@ -43,9 +43,6 @@ public class PlayTests
     }
 
     static string Script(int row) => Play.One<TutorialMgr>().m_TutoDB.sheets[SaveData.Instance.m_SaveData.LanguageIndex].list[row].Script;
-
-    // The `click Type#i` index of a live component.
-    static int Index(Component c) => EngineHost.Live<Component>().Where(x => x != null && x.GetType() == c.GetType()).ToList().IndexOf(c);
 
     [Fact]
     public void TutorialRunsFromTheFirstDrawThroughTapsCardDropsAndSpaceThenHintsShowOnce()
@@ -203,7 +200,7 @@ public class PlayTests
         // a monster's line alarm opens its info box
         WaitUntil(() => alarms.List_LineAlarm.Any(a => a.m_State == AlarmATT.Monster), 20);
         var monsterLine = alarms.List_LineAlarm.First(a => a.m_State == AlarmATT.Monster);
-        Play.Do("click LineAlarm#" + Index(monsterLine) + ".AlarmClick");
+        ClickOn(monsterLine, "AlarmClick");
         Assert.Equal(0f, Time.timeScale);
         Play.Do("click MonsterInfoBox.OK_Btn");
         Assert.Equal(1f, Time.timeScale);
@@ -289,12 +286,16 @@ public class PlayTests
         G._RandEvent.EventCall(15);
         WaitUntil(() => G._RandEvent.Obj_Main.activeSelf, 10);
         Assert.Equal(0f, Time.timeScale);
-        Play.Do("wait 0.6", "click RandBtn#" + Index(choice[1]) + ".BtnClick", "wait 0.5");
+        Play.Do("wait 0.6");
+        ClickOn(choice[1], "BtnClick");
+        Play.Do("wait 0.5");
         Assert.True(G._RandEvent.m_PlagueCheck);
         Assert.True(fogs[0].gameObject.activeSelf);
         G._RandEvent.EventCall(29);
         WaitUntil(() => G._RandEvent.Obj_Main.activeSelf, 10);
-        Play.Do("wait 0.6", "click RandBtn#" + Index(choice[0]) + ".BtnClick", "wait 0.5");
+        Play.Do("wait 0.6");
+        ClickOn(choice[0], "BtnClick");
+        Play.Do("wait 0.5");
         Assert.True(fogs[1].gameObject.activeSelf);
         Assert.True(G._PoolMgr.m_SandStormCheck);
         // tax income pops its gold up over the city hall
