@@ -25,19 +25,19 @@ public static partial class GameScene
         MainCam = SceneKit.Add<Camera>("Main Camera");
         MainCam.tag = "MainCamera";
         MainCam.orthographic = true;
-        MainCam.orthographicSize = 5.4f;
         MainCam.transform.position = new Vector3(0f, 0f, -10f);
         WaterCam = SceneKit.Add<Camera>("WaterCamera", MainCam.transform);
         WaterCam.orthographic = true;
         WaterCam.orthographicSize = 5.4f;
         WaterCam.enabled = false;
-        // screen-space canvases: 1 unit = 100 px, following the camera
+        // screen-space canvases following the camera: 1 unit = 100 px at size 5.4, 1920x1080 px on screen at any size
         var uiCanvas = SceneKit.Obj("UI_Canvas", MainCam.transform, false);
         uiCanvas.transform.localPosition = new Vector3(0f, 0f, 10f);
-        uiCanvas.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
         var cardCanvas = SceneKit.Obj("Card_Canvas", MainCam.transform);
         cardCanvas.transform.localPosition = new Vector3(0f, 0f, 9f);
-        cardCanvas.transform.localScale = new Vector3(0.01f, 0.01f, 1f);
+        MainCam.canvases.Add(uiCanvas.transform);
+        MainCam.canvases.Add(cardCanvas.transform);
+        MainCam.orthographicSize = 5.4f;
         var hand = SceneKit.Obj("Hand", cardCanvas.transform).transform;
         var fly = SceneKit.Obj("Fly", cardCanvas.transform).transform;
         var world = SceneKit.Obj("WorldEvent").transform;

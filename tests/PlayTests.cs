@@ -143,6 +143,16 @@ public class PlayTests
         var before = deck.ShowCardList.ToList();
         Play.Do("key Space", "wait 3");
         Assert.NotEqual(before, deck.ShowCardList);
+        // a wheel notch zooms in; the hand keeps its screen points and a card is picked there with the mouse
+        var points = deck.ShowCardList.Select(c => At(c.transform.position)).ToList();
+        Play.Do("wheel 1", "wait 0.5");
+        Assert.True(Camera.main.orthographicSize < 5.4f);
+        Assert.Equal(points, deck.ShowCardList.Select(c => At(c.transform.position)));
+        Play.Do("mouse " + points[4] + " down", "wait 0.1");
+        Assert.Equal(deck.ShowCardList[4].m_ID, G.SelectOfShowCardID);
+        Assert.Equal(0.2f, Time.timeScale);
+        Play.Do("mouse 960 540 up", "mouse 960 540 down", "mouse 960 540 up", "wheel -1", "wait 0.5");
+        Assert.Equal(5.4f, Camera.main.orthographicSize, 2);
         Play.Do("key Alpha1");
         Assert.Equal(deck.ShowCardList[0].m_ID, G.SelectOfShowCardID);
         Assert.Equal(0.2f, Time.timeScale);
@@ -208,13 +218,12 @@ public class PlayTests
         var right = G._WaveMgr.m_WaveAlarm_right;
         WaitUntil(() => right.gameObject.activeSelf || G._WaveMgr.m_WaveAlarm_left.gameObject.activeSelf, 60);
         var marker = right.gameObject.activeSelf ? right : G._WaveMgr.m_WaveAlarm_left;
-        Play.Do("key W", "wait 0.5");
+        Play.Do("key W", "wait 0.5", "wheel -3", "wait 0.5");
+        Assert.Equal(8f, Camera.main.orthographicSize, 2);
+        Assert.Equal(marker == right ? "1850 960" : "70 960", At(marker.transform.position));
         Click(marker.transform.position);
         Play.Do("wait 0.5");
         Assert.Equal(marker == right ? walls.m_RightLimit - 2 : walls.m_LeftLimit + 2, cam.position.x, 2);
-        // a wheel notch zooms in
-        Play.Do("wheel 1", "wait 0.1");
-        Assert.True(Camera.main.orthographicSize < 5.4f);
         Assert.Empty(Play.Errors());
     }
 

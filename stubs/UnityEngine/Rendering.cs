@@ -1,4 +1,4 @@
-// Stands in for UnityEngine's Camera, renderers, Material/Sprite/Texture2D/AudioClip assets, AudioSource, ParticleSystem, Animation and Animator: state only, plus Camera.main/ScreenToWorldPoint and animation events.
+// Stands in for UnityEngine's Camera, renderers, Material/Sprite/Texture2D/AudioClip assets, AudioSource, ParticleSystem, Animation and Animator: state only, plus Camera.main/ScreenToWorldPoint, canvases that keep their size on screen, and animation events.
 using System;
 using System.Collections.Generic;
 
@@ -6,7 +6,15 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float orthographicSize { get; set; } = 5f;
+        /// <summary>Host (not Unity): transforms standing for this camera's screen-space canvases, kept at the 1920x1080 px
+        /// reference over its view (1 px = 2 * orthographicSize / 1080 units) whatever the size.</summary>
+        public readonly List<Transform> canvases = new List<Transform>();
+        float _size = 5f;
+        public float orthographicSize
+        {
+            get => _size;
+            set { _size = value; foreach (var t in canvases) t.localScale = new Vector3(value / 540f, value / 540f, 1f); }
+        }
         public bool orthographic { get; set; } = true;
         public Color backgroundColor { get; set; } = Color.black;
         public float depth { get; set; }
