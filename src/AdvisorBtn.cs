@@ -113,10 +113,9 @@ public class AdvisorBtn : MonoBehaviour
 
 				{
 
-					// Looks two characters ahead, so a placeholder must be followed by at least
-					// two more characters, as in "[A]%"; the dropped '%' is re-added inside the
-					// colour tags.
-					if (script[i + 2].ToString().Equals("%"))
+					// Looks two characters ahead when they exist, as in "[A]%"; the dropped '%'
+					// is re-added inside the colour tags.
+					if (i + 2 < script.Length && script[i + 2].ToString().Equals("%"))
 
 					{ // 파랑
 
@@ -208,7 +207,7 @@ public class AdvisorBtn : MonoBehaviour
 
 				{
 
-					if (script[i + 2].ToString().Equals("%"))
+					if (i + 2 < script.Length && script[i + 2].ToString().Equals("%"))
 
 					{ // 파랑
 
