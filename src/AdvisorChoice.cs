@@ -60,8 +60,8 @@ public class AdvisorChoice : MonoBehaviour
 
 
 
-		// Picks 3 distinct indices in 0..22; if fewer than 3 are left unowned the loop in
-		// GetRandIntArray never ends.
+		// Picks up to 3 distinct indices in 0..22; GetRandIntArray returns fewer if fewer
+		// than 3 are left unowned.
 		list_int = GetRandIntArray(3, 23);
 
 
@@ -105,6 +105,10 @@ public class AdvisorChoice : MonoBehaviour
 		int val = 0;
 
 		bool overLab = false;
+
+		int freeCount = 0;
+		for (int k = 0; k < max; k++) { if (!GameMgr.Instance._AdvisorUI.Arr_Advisor[k]) freeCount++; }
+		if (num > freeCount) num = freeCount;
 
 
 
