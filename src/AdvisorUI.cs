@@ -240,8 +240,9 @@ public class AdvisorUI : MonoBehaviour
 
 		if (AdvisorCheck(Advisor.Chronicler))
 		{
-			// Chronicler's flag stays true here, so the draw cost is recomputed while the advisor
-			// still counts as held.
+			// Chronicler's flag is cleared first, so the draw cost is recomputed without the
+			// advisor.
+			Arr_Advisor[(int)Advisor.Chronicler] = false;
 			GameMgr.Instance._CurDeck.DrawCostUpdate();
 		}
 
@@ -252,11 +253,13 @@ public class AdvisorUI : MonoBehaviour
 		
 		if (AdvisorCheck(Advisor.Trainer))
 		{
+			Arr_Advisor[(int)Advisor.Trainer] = false;
 			GameMgr.Instance._CurDeck.AllListRefresh();
 		}
 		
 		if (AdvisorCheck(Advisor.LandOwner))
 		{
+			Arr_Advisor[(int)Advisor.LandOwner] = false;
 			GameMgr.Instance._GoldUI.TaxValueUpdate(0);
 		}
 		
