@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Range zone for one unit. It keeps two lists. List_AttackUnit holds foes close enough to hit, and
-/// List_RangeUnit holds foes seen but not yet in reach, which only moving team units collect. It
+/// List_RangeUnit holds foes seen but not yet in reach, which team units collect. It
 /// reports to m_Master through RangeAlarm, MoveSet and AttackSet.
 /// </summary>
 public class AttackRange : MonoBehaviour
@@ -60,18 +60,19 @@ public class AttackRange : MonoBehaviour
     /// </summary>
     public void AttackBoxSet()
     {
+        float _range = m_AttackRange;
+
         // 저격 증강 추가
         if (m_Master.m_Index == UnitKind.Gun)
         {
             if (GameMgr.Instance._AdvisorUI.AdvisorCheck(Advisor.Sniper))
             {
-                // The scale is applied to the stored m_AttackRange itself, so each call multiplies
-                // it again. With a value of 0.2, a range of 4.0 becomes 4.8, and a second call
-                // makes it 5.76.
-                m_AttackRange *= (1.0f + GameMgr.Instance._AdvisorUI.GetPerValueB(Advisor.Sniper));
+                // The scale is applied to a copy of m_AttackRange, so each call starts from the
+                // stored value. With a value of 0.2, a range of 4.0 becomes 4.8.
+                _range = m_AttackRange * (1.0f + GameMgr.Instance._AdvisorUI.GetPerValueB(Advisor.Sniper));
                 // With the Sniper bonus the width always uses the attack range, even when
                 // m_MoveCheck is set.
-                m_BoxCollider.size = new Vector2(m_AttackRange, m_BoxCollider.size.y);
+                m_BoxCollider.size = new Vector2(_range, m_BoxCollider.size.y);
             }
             else
             {
@@ -89,7 +90,7 @@ public class AttackRange : MonoBehaviour
             else m_BoxCollider.size = new Vector2(m_MoveRange, m_BoxCollider.size.y);
         }
 
-        AtkRange = m_AttackRange * 0.5f;
+        AtkRange = _range * 0.5f;
     }
 
     /// <summary>
@@ -98,15 +99,16 @@ public class AttackRange : MonoBehaviour
     /// </summary>
     public void AttackRangeSet(float mul)
     {      
+        float _range = m_AttackRange;
         if (m_Master.m_Index == UnitKind.Gun)
         {
             if (GameMgr.Instance._AdvisorUI.AdvisorCheck(Advisor.Sniper))
             {
-                // This also compounds on m_AttackRange on every call, as in AttackBoxSet.
-                m_AttackRange *= (1.0f + GameMgr.Instance._AdvisorUI.GetPerValueB(Advisor.Sniper));
+                // As in AttackBoxSet, the scale is applied to a copy of m_AttackRange.
+                _range = m_AttackRange * (1.0f + GameMgr.Instance._AdvisorUI.GetPerValueB(Advisor.Sniper));
             }
 
-            if (!m_MoveCheck) m_BoxCollider.size = new Vector2(m_AttackRange * mul, m_BoxCollider.size.y);
+            if (!m_MoveCheck) m_BoxCollider.size = new Vector2(_range * mul, m_BoxCollider.size.y);
             else m_BoxCollider.size = new Vector2(m_MoveRange * mul, m_BoxCollider.size.y);
         }
         else
@@ -117,7 +119,7 @@ public class AttackRange : MonoBehaviour
             if (!m_MoveCheck) m_BoxCollider.size = new Vector2(m_AttackRange * mul + Ran, m_BoxCollider.size.y);
             else m_BoxCollider.size = new Vector2(m_MoveRange * mul, m_BoxCollider.size.y);
         }
-        AtkRange = m_AttackRange * 0.5f;
+        AtkRange = _range * 0.5f;
     }
 
     void OnTriggerEnter2D(Collider2D collision)
@@ -302,12 +304,13 @@ public class AttackRange : MonoBehaviour
                 }
                 else
                 {
+                    if (!List_RangeUnit.Contains(_Ts))
+                    {
+                        List_RangeUnit.Add(_Ts);
+                    }
+
                     if (m_MoveCheck)
                     {
-                        if (!List_RangeUnit.Contains(_Ts))
-                        {
-                            List_RangeUnit.Add(_Ts);
-                        }
                             
                         // Only idle or freely moving units are redirected. Other states keep their
                         // current task.
@@ -741,12 +744,11 @@ public class AttackRange : MonoBehaviour
     }
 
     /// <summary>
-    /// The comparer compares only x against var_x and ignores y, so it is not a consistent
-    /// ordering, and the resulting order is not defined by List.Sort.
+    /// The comparer orders units by their horizontal distance from var_x, nearest first.
     /// </summary>
     public void ListSort(float var_x)
     {
-        List_AttackUnit.Sort((GameUnit x, GameUnit y) => x.m_Tf.position.x.CompareTo(var_x));
+        List_AttackUnit.Sort((GameUnit x, GameUnit y) => Mathf.Abs(x.m_Tf.position.x - var_x).CompareTo(Mathf.Abs(y.m_Tf.position.x - var_x)));
     }
 
     public void ListClear()
