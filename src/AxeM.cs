@@ -106,6 +106,11 @@ public class AxeM : GameUnit
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State.Equals(UnitState.FreeMove))
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
 
         // Any running tween is ended so it does not keep moving the unit while it is stunned or
         // thrown.
