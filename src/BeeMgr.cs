@@ -117,6 +117,7 @@ public class BeeMgr : MonoBehaviour
         {
             m_Bee[i].gameObject.SetActive(false);
         }
+        GameMgr.Instance._BuildingMgr.Pool_BeeMgr.AddObj(Obj);
     }
     void OnTriggerEnter2D(Collider2D collision)
     {
