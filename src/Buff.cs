@@ -194,9 +194,9 @@ public class Buff : MonoBehaviour
         // chain; only an AtkDown index matches it.
         if(info.Index.Equals(BuffIdx.AtkDown))
         {
-            // Guards against the list already being emptied, for example by TotemOff, which would
+            // Guards against the entry already being removed, for example by TotemOff, which would
             // otherwise subtract the value twice.
-            if (List_AtkDown.Count != 0)
+            if (List_AtkDown.Contains((System.Int32)info.Value))
             {
                 m_AtkDownSum -= (System.Int32)info.Value;
                 List_AtkDown.Remove((System.Int32)info.Value);
@@ -221,7 +221,7 @@ public class Buff : MonoBehaviour
                 PosSetting();
             }
         }
-        else if (info.Index.Equals(BuffIdx.SpdDown))
+        else if (info.Index.Equals(BuffIdx.SpdDown) && List_SpdDown.Contains(info.Value))
         {
             m_SpdDownSum -= info.Value;
             List_SpdDown.Remove(info.Value);
@@ -258,8 +258,8 @@ public class Buff : MonoBehaviour
         }
         else if (info.Index.Equals(BuffIdx.Order) && m_Slot[((int)info.Index)].gameObject.activeSelf)
         {
-            m_OrderSum = 0;
-            List_Order.RemoveAt(0);
+            List_Order.Remove((System.Int32)info.Value);
+            m_OrderSum = List_Order.Count > 0 ? List_Order[List_Order.Count - 1] : 0;
             if (List_Order.Count.Equals(0))
             {
                 List_Buff.Remove(info.Index);
@@ -269,8 +269,8 @@ public class Buff : MonoBehaviour
         }
         else if (info.Index.Equals(BuffIdx.Setback) && m_Slot[((int)info.Index)].gameObject.activeSelf)
         {
-            m_SetbackSum = 0;
-            List_Setback.RemoveAt(0);
+            List_Setback.Remove((System.Int32)info.Value);
+            m_SetbackSum = List_Setback.Count > 0 ? List_Setback[List_Setback.Count - 1] : 0;
             if (List_Setback.Count.Equals(0))
             {
                 List_Buff.Remove(info.Index);
@@ -280,8 +280,8 @@ public class Buff : MonoBehaviour
         }
         else if (info.Index.Equals(BuffIdx.HealDbuff) && m_Slot[((int)info.Index)].gameObject.activeSelf)
         {
-            m_HealDbuffSum = 0;
-            List_HealDbuff.RemoveAt(0);
+            List_HealDbuff.Remove((System.Int32)info.Value);
+            m_HealDbuffSum = List_HealDbuff.Count > 0 ? List_HealDbuff[List_HealDbuff.Count - 1] : 0;
             if (List_HealDbuff.Count.Equals(0))
             {
                 List_Buff.Remove(info.Index);
@@ -464,7 +464,7 @@ public class Buff : MonoBehaviour
         }
         List_Corhandle.Clear();
 
-        // m_FireSum is not reset here.
+        // m_FireSum is reset below with the other totals.
         m_TotemCheck = false;
 
         List_AtkUp.Clear();
@@ -485,6 +485,7 @@ public class Buff : MonoBehaviour
         m_SpdUpSum = 0;
         m_SpdDownSum = 0;
         m_OrderSum = 0;
+        m_FireSum = 0;
 
         for (int i = 0; i < m_Slot.Length; i++)
             m_Slot[i].gameObject.SetActive(false);
