@@ -1576,6 +1576,7 @@ public class Building : MonoBehaviour
             }
             // Zeroing this makes BuildEffect36 take its first-time path and add the full tax once.
             m_GoldValue = 0;
+            GameMgr.Instance._BuildingMgr.List_TaxOffice.Add(this);
 
             BuildEffect36();
         }
@@ -1643,6 +1644,7 @@ public class Building : MonoBehaviour
         }
         else if (m_BuildIndex == 60) //목욕탕
         {
+            GameMgr.Instance._BuildingMgr.List_BathHouse.Add(this);
             // The bath house shows its level 1 effect or its upgraded effect based on the current
             // level.
             if (m_BuildInfo.m_Level == 1)
