@@ -62,6 +62,8 @@ public class Butterfly : MonoBehaviour
             GameMgr.Instance._BEffectMgr.ActiveMiningEffect(Camera.main.WorldToScreenPoint(transform.position));
             GameMgr.Instance._GoldUI.SetGoldValue(GameMgr.Instance._RandEvent.m_ButterFlyPrice, transform.position, GoldType.Event);
             Timing.KillCoroutines(_corhandle);
+            Timing.KillCoroutines(_corMove);
+            Timing.KillCoroutines(_corFade);
             m_Update = false;
             GameMgr.Instance._PoolMgr.List_Butterfly.Remove(this);
             GameMgr.Instance._PoolMgr.Pool_Butterfly.AddObj(Obj);
