@@ -2291,7 +2291,7 @@ public class Card : MonoBehaviour
         {
             if (m_Tf.localScale.x >= 0.7f)
             {
-                if (!GameMgr.Instance._DeckViewMgr.m_SelectCard.Equals(this))
+                if (GameMgr.Instance._DeckViewMgr.m_SelectCard == null || !GameMgr.Instance._DeckViewMgr.m_SelectCard.Equals(this))
                 {
                     m_Tf.localScale = new Vector3(0.5f, 0.5f, m_Tf.localScale.z);
                 }
