@@ -132,6 +132,7 @@ public class CardUI : MonoBehaviour
         Func.Instance.cocos2d.FadeIn(time, 1, ref Img_GoldFrame);
 
 
+        Txt_CardDescript.material.SetColor("_Color", new Color(1, 1, 1, 1));
         Func.Instance.cocos2d.FadeIn(time, 1, ref Txt_CardDescript);
         Func.Instance.cocos2d.FadeIn(time, 1, ref Txt_CardName);
         Func.Instance.cocos2d.FadeIn(time, 1, ref Txt_CardAtk);
@@ -213,6 +214,7 @@ public class CardUI : MonoBehaviour
         Img_CardRarity.color = Collector.Color_Basic;
         Img_GoldFrame.color = Collector.Color_Basic;
 
+        Txt_CardDescript.material.SetColor("_Color", new Color(1, 1, 1, 1));
         Txt_CardDescript.color = new Color(Txt_CardDescript.color.r, Txt_CardDescript.color.g, Txt_CardDescript.color.b, 1);
         Txt_CardName.color = new Color(Txt_CardName.color.r, Txt_CardName.color.g, Txt_CardName.color.b, 1);
         Txt_CardAtk.color = new Color(Txt_CardAtk.color.r, Txt_CardAtk.color.g, Txt_CardAtk.color.b, 1);
