@@ -967,11 +967,12 @@ public class CurDeck : MonoBehaviour
             {
                 Card card = CurCardList[num];
                 ReadyCardList.Add(card);
-                // The card is removed but num still increments, so the card that shifts into slot
-                // num is skipped this pass.
+                // The card is removed and num stays, so the card that shifts into slot num is
+                // checked next.
                 CurCardList.Remove(card);
             }
-            num++;
+            else
+                num++;
         }
     }
     /// <summary>
@@ -1847,6 +1848,7 @@ public class CurDeck : MonoBehaviour
         yield return Timing.WaitForSeconds(0.5f);
 
         CurCardList.Remove(_card);
+        ReadyCardList.Remove(_card);
         GameMgr.Instance._DropDeck.DropCardList.Add(_card);
         GameMgr.Instance._DropDeck.SetDropCardNum(1);
         yield return Timing.WaitForSeconds(0.2f);
@@ -2191,14 +2193,8 @@ public class CurDeck : MonoBehaviour
         while (num != index.Count)
         {
             int rd_num = Random.Range(0, ShowCardList.Count);
-            for (int i = 0; i < index.Count; i++)
-            {
-                if (index[i] != rd_num)
-                {
-                    index.Add(rd_num);
-                    break;
-                }
-            }
+            if (!index.Contains(rd_num))
+                index.Add(rd_num);
         }
         return index;
     }
