@@ -43,7 +43,7 @@ public class Egg : GameUnit
         {
             m_HP += value;
         }
-        if (m_HP <= 0)
+        if (m_HP <= 0 && m_State != UnitState.Death)
         {
             // When the egg is in a slot, its pop cost is released and the slot is marked over.
             if (m_Slot != null)
