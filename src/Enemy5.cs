@@ -131,8 +131,8 @@ public class Enemy5 : GameUnit
             m_StunEffect = GameMgr.Instance._BEffectMgr.ActiveStunEffect(new Vector3(m_Tf.position.x, m_Tf.position.y + 1.0f, -2.0f), time);
         }
 
-        // The wait here is a random 0–1 s rather than the stun time passed in.
-        yield return Timing.WaitForSeconds(Random.Range(0.0f, 1.0f));
+        // The wait here is the stun time passed in.
+        yield return Timing.WaitForSeconds(time);
 
         StunCheck = false;
 
