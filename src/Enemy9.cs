@@ -156,6 +156,8 @@ public class Enemy9 : GameUnit
             };
         }
 
+        // Detaches this spawn coroutine from _corHandle so MoveSet does not stop it before the BGM swap.
+        _corHandle = default(CoroutineHandle);
         MoveSet();
         BuffSet();
 
