@@ -219,7 +219,8 @@ public class Enemy_D_Pharaoh : GameUnit
 
         // If track 0 is still playing a summon when the block lifts, its own Complete will drive
         // the next step; calling CompleteEvent here as well would decide twice for one animation.
-        if (m_State != UnitState.Death && m_SpineAni.state.Tracks.Items[0] != null && (m_SpineAni.state.Tracks.Items[0].Animation.name == "summons" || m_SpineAni.state.Tracks.Items[0].Animation.name == "advanced_summons") == false)
+        // A summon that already completed while blocked is handled here instead.
+        if (m_State != UnitState.Death && m_SpineAni.state.Tracks.Items[0] != null && ((m_SpineAni.state.Tracks.Items[0].Animation.name == "summons" || m_SpineAni.state.Tracks.Items[0].Animation.name == "advanced_summons") == false || m_SpineAni.state.Tracks.Items[0].IsComplete))
         {
             CompleteEvent();
         }

@@ -16,5 +16,7 @@ namespace Spine
         public bool Loop { get; set; }
         public float TimeScale { get; set; } = 1f;
         public float TrackTime { get; set; }
+        /// <summary>True once the track time has reached the animation's end.</summary>
+        public bool IsComplete => TrackTime >= Animation.duration;
     }
 }
