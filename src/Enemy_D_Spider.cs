@@ -73,6 +73,7 @@ public class Enemy_D_Spider : GameUnit
         m_SpineAni.skeleton.SetColor(new Color(1, 1, 1, 1));
 
         m_SwipeNum = 0;
+        System.Array.Clear(m_PaternTrigger, 0, m_PaternTrigger.Length);
         m_Wall = null;
         m_Enemy = null;
 
