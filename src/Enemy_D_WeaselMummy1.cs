@@ -52,6 +52,10 @@ public class Enemy_D_WeaselMummy1 : GameUnit
     IEnumerator<float> MoveC()
     {
         yield return Timing.WaitForSeconds(2.0f);
+        if (m_State == UnitState.Death)
+        {
+            yield break;
+        }
         m_SpineAni.AnimationState.SetAnimation(0, Defines.summon_end, false);
         // Added once per object, because pooled objects run this again on every spawn.
         if (!m_DelegateCheck)
@@ -69,7 +73,10 @@ public class Enemy_D_WeaselMummy1 : GameUnit
         yield return Timing.WaitForSeconds(1.0f);
         // MoveSet does nothing if the mummy died or was stunned during the summon, so it never
         // walks while in those states.
-        MoveSet();
+        if (m_State == UnitState.Walk)
+        {
+            MoveSet();
+        }
     }
 
     void BuffSet()
