@@ -98,9 +98,9 @@ public class Enemy_Noctune : GameUnit {
             m_SpineAni.skeleton.flipX = IsRight ? m_Tf.position.x > 0f : m_Tf.position.x <= 0f;
             CurRight                  = IsRight ? m_SpineAni.skeleton.flipX : !m_SpineAni.skeleton.flipX;
             m_SpineAni.AnimationState.SetAnimation(0, Defines.run, true);
-            // This speed is not scaled by the speed buff; only MoveReCall applies
+            // This speed is scaled by the speed buff, as in MoveReCall with
             // m_Buff.GetSpdValue().
-            _corMove                  = Func.Instance.cocos2d.MoveToR_Loop(new Vector2(m_Tf.position.x > 0 ? m_MoveSpeed * -1f : m_MoveSpeed * 1f, 0), 1f, ref obj);
+            _corMove                  = Func.Instance.cocos2d.MoveToR_Loop(new Vector2(m_Tf.position.x > 0 ? m_MoveSpeed * m_Buff.GetSpdValue() * -1f : m_MoveSpeed * m_Buff.GetSpdValue(), 0), 1f, ref obj);
         }
     }
     public override void MoveReCall(){
