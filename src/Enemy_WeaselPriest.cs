@@ -389,6 +389,7 @@ public class Enemy_WeaselPriest : GameUnit
     {
         base.UnitStop();
         Timing.KillCoroutines(_corMove);
+        Timing.KillCoroutines(_corBuff);
     }
     void OnDestroy()
     {
