@@ -85,7 +85,7 @@ public class FlagM : GameUnit
         UnitState _saveState = m_State;
         StunCheck = true;
         float ypos = m_Tf.position.y;
-        if (m_State == UnitState.Attack || m_State == UnitState.Walk || m_State == UnitState.Order)
+        if (m_State == UnitState.Attack || m_State == UnitState.Walk || m_State == UnitState.Order || m_State == UnitState.FreeMove)
         {
             // Coroutines are paused rather than killed so a plain stun can resume the attack timer
             // where it stopped; knockback kills them later instead.
@@ -198,7 +198,7 @@ public class FlagM : GameUnit
         if (m_State != UnitState.Death && gameObject.activeSelf)
         {
             m_SpineAni.timeScale = 1f;
-            m_State = _saveState;
+            m_State = (_saveState == UnitState.Order || _saveState == UnitState.FreeMove) ? UnitState.Idle : _saveState;
             StunCheck = false;
             // Only knockback sources (BigRat, WeaselKing, LizardGeneral) take this branch, because
             // the Bezier push moved the unit; the paused coroutines are killed instead of resumed
