@@ -75,6 +75,7 @@ public class Fog_Control : MonoBehaviour
                 {
                     ActiveCheck[ii] = true;
                     Func.Instance.cocos2d.FadeIn(2, alpha, ref Spr_Fog[ii]);
+                    Timing.KillCoroutines(_corMove[ii]);
                     _corMove[ii] = Func.Instance.cocos2d.MoveTo_Loop_PosX(new Vector2(value, 0), 1, ref Obj_Fog[ii]);
                 }
             }
@@ -95,6 +96,7 @@ public class Fog_Control : MonoBehaviour
         if (activeCheck)
         {
             this.gameObject.SetActive(true);
+            Timing.KillCoroutines(_corUpdate);
             _corUpdate = Timing.RunCoroutine(FogUpdateC());
         }
     }
