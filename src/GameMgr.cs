@@ -230,6 +230,10 @@ public class GameMgr
     /// </summary>
     public void CardUse(Card _card)
     {
+        if (_card.m_Info.Type.Equals(CardType.Build) && _card.m_Building == null && _card.m_Info.Index == 18 && _card.m_Wall != null && _card.m_Wall.m_Repair)
+        {
+            return;
+        }
         // While the Admin63 counter is positive, a copy of each played card is queued, using one
         // count per card. The first pending slot is marked over. The copy is taken before the card
         // is dropped or deleted below.
