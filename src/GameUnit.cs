@@ -286,7 +286,10 @@ public class GameUnit : MonoBehaviour
 					m_AttackRange.List_RangeUnit.Add(unit);
 					if (m_State.Equals(UnitState.Idle) || m_State.Equals(UnitState.FreeMove) || m_State.Equals(UnitState.Death))
                     {
-                        m_Wall.m_WallUI.EnemyAlarm(unit);
+                        if (m_Wall != null)
+                        {
+                            m_Wall.m_WallUI.EnemyAlarm(unit);
+                        }
 
 					}
 				}
