@@ -373,9 +373,9 @@ public class GoldUI : MonoBehaviour
     }
 
     /// <summary>
-    /// The timed pause does not raise m_TaxLockNum, yet its resume lowers it. When timed pauses
-    /// overlap, the first one to expire can reach zero and resume the tax while other pauses are
-    /// still active.
+    /// The timed pause does not raise m_TaxLockNum, and its resume only runs when no counted
+    /// pause is active. When timed pauses overlap, the first one to expire resumes the tax while
+    /// other timed pauses are still active.
     /// </summary>
     public void PauseTaxSystem(float time)
     {
@@ -404,7 +404,10 @@ public class GoldUI : MonoBehaviour
     IEnumerator<float> PauseTaxSystemC(float time)
     {
         yield return Timing.WaitForSeconds(time);
-        ResumeTaxSystem();
+        if (m_TaxLockNum == 0)
+        {
+            Timing.ResumeCoroutines(m_corhandle);
+        }
         yield break;
     }
 
