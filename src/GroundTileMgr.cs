@@ -315,8 +315,8 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_LTile.FindIndex(t => t == tile);
 
-                // The outward neighbour fi + 1 is read before any upper bound check on the list.
-                if (List_LTile[fi + 1].IsBuildEnable())
+                // The outward neighbour fi + 1 is read only when it lies inside the list.
+                if (fi + 1 < List_LTile.Count && List_LTile[fi + 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -335,7 +335,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_RTile.FindIndex(t => t == tile);
 
-                if (List_RTile[fi + 1].IsBuildEnable())
+                if (fi + 1 < List_RTile.Count && List_RTile[fi + 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -360,7 +360,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_LTile.FindIndex(t => t == tile);
                 // 양 옆 빌드가능 / 빌드 가능 칸 / 두 칸 / 세 칸 / 네 칸
-                if (fi >= 1 && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi - 1].IsBuildEnable())
+                if (fi >= 1 && fi + 1 < List_LTile.Count && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi - 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -390,7 +390,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_RTile.FindIndex(t => t == tile);
                 // 양 옆 빌드가능 / 빌드 가능 칸 / 두 칸 / 세 칸 / 네 칸
-                if (fi >= 1 && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi - 1].IsBuildEnable())
+                if (fi >= 1 && fi + 1 < List_RTile.Count && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi - 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -426,7 +426,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_LTile.FindIndex(t => t == tile);
                 // 빌드가능 칸 / 오른쪽
-                if (List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi + 2].IsBuildEnable() && List_LTile[fi + 3].IsBuildEnable())
+                if (fi + 3 < List_LTile.Count && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi + 2].IsBuildEnable() && List_LTile[fi + 3].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -446,7 +446,7 @@ public class GroundTileMgr : MonoBehaviour {
                     return true;
                 }
                 // 양 옆 빌드 가능
-                else if (fi >= 1 && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi - 1].IsBuildEnable() && List_LTile[fi + 2].IsBuildEnable())
+                else if (fi >= 1 && fi + 2 < List_LTile.Count && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi - 1].IsBuildEnable() && List_LTile[fi + 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -455,7 +455,7 @@ public class GroundTileMgr : MonoBehaviour {
                     _card.List_gTile.Add(tile); _card.List_gTile.Add(List_LTile[fi + 1]); _card.List_gTile.Add(List_LTile[fi - 1]); _card.List_gTile.Add(List_LTile[fi + 2]);
                     return true;
                 }
-                else if (fi >= 2 && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi - 1].IsBuildEnable() && List_LTile[fi - 2].IsBuildEnable())
+                else if (fi >= 2 && fi + 1 < List_LTile.Count && List_LTile[fi + 1].IsBuildEnable() && List_LTile[fi - 1].IsBuildEnable() && List_LTile[fi - 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -470,7 +470,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_RTile.FindIndex(t => t == tile);
 
-                if (List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi + 2].IsBuildEnable() && List_RTile[fi + 3].IsBuildEnable())
+                if (fi + 3 < List_RTile.Count && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi + 2].IsBuildEnable() && List_RTile[fi + 3].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -488,7 +488,7 @@ public class GroundTileMgr : MonoBehaviour {
                     _card.List_gTile.Add(tile); _card.List_gTile.Add(List_RTile[fi - 1]); _card.List_gTile.Add(List_RTile[fi - 2]); _card.List_gTile.Add(List_RTile[fi - 3]);
                     return true;
                 }
-                else if (fi >= 1 && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi - 1].IsBuildEnable() && List_RTile[fi + 2].IsBuildEnable())
+                else if (fi >= 1 && fi + 2 < List_RTile.Count && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi - 1].IsBuildEnable() && List_RTile[fi + 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -497,7 +497,7 @@ public class GroundTileMgr : MonoBehaviour {
                     _card.List_gTile.Add(tile); _card.List_gTile.Add(List_RTile[fi + 1]); _card.List_gTile.Add(List_RTile[fi + 2]); _card.List_gTile.Add(List_RTile[fi - 1]);
                     return true;
                 }
-                else if (fi >= 2 && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi - 1].IsBuildEnable() && List_RTile[fi - 2].IsBuildEnable())
+                else if (fi >= 2 && fi + 1 < List_RTile.Count && List_RTile[fi + 1].IsBuildEnable() && List_RTile[fi - 1].IsBuildEnable() && List_RTile[fi - 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -536,14 +536,14 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_LTile.FindIndex(t => t == tile);
 
-                if (!List_LTile[fi + 1].IsBuildEnable())
+                if (fi + 1 < List_LTile.Count && !List_LTile[fi + 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
                     _card.List_gTile.Add(tile);       _card.List_gTile.Add(List_LTile[fi + 1]);
                     return true;
                 }
-                else if (!List_LTile[fi - 1].IsBuildEnable())
+                else if (fi > 0 && !List_LTile[fi - 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi - 1].Img_SelectBox.enabled = true;
@@ -555,14 +555,14 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_RTile.FindIndex(t => t == tile);
 
-                if (!List_RTile[fi + 1].IsBuildEnable())
+                if (fi + 1 < List_RTile.Count && !List_RTile[fi + 1].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
                     _card.List_gTile.Add(tile);       _card.List_gTile.Add(List_RTile[fi + 1]);
                     return true;
                 }
-                else if (!List_RTile[fi - 1].IsBuildEnable())
+                else if (fi > 0 && !List_RTile[fi - 1].IsBuildEnable())
                 {
 
                     tile.Img_SelectBox.enabled = true;
@@ -582,7 +582,7 @@ public class GroundTileMgr : MonoBehaviour {
                 // placement is reached only from tile 0.
                 if (fi >= 1)
                 {
-                    if (!List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi - 1].IsBuildEnable())
+                    if (fi + 1 < List_LTile.Count && !List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi - 1].IsBuildEnable())
                     {
                         tile.Img_SelectBox.enabled = true;
                         List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -606,7 +606,7 @@ public class GroundTileMgr : MonoBehaviour {
 
                 if (fi >= 1)
                 {
-                    if (!List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi - 1].IsBuildEnable())
+                    if (fi + 1 < List_RTile.Count && !List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi - 1].IsBuildEnable())
                     {
                         tile.Img_SelectBox.enabled = true;
                         List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -633,7 +633,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_LTile.FindIndex(t => t == tile);
                 // 오른쪽
-                if (fi >= 1 && !List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi - 1].IsBuildEnable() && !List_LTile[fi + 2].IsBuildEnable())
+                if (fi >= 1 && fi + 2 < List_LTile.Count && !List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi - 1].IsBuildEnable() && !List_LTile[fi + 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -643,7 +643,7 @@ public class GroundTileMgr : MonoBehaviour {
                     return true;
                 }
                 // 왼쪽
-                else if (fi >= 2 && !List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi - 1].IsBuildEnable() && !List_LTile[fi - 2].IsBuildEnable())
+                else if (fi >= 2 && fi + 1 < List_LTile.Count && !List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi - 1].IsBuildEnable() && !List_LTile[fi - 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -653,7 +653,7 @@ public class GroundTileMgr : MonoBehaviour {
                     return true;
                 }
 
-                else if (!List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi + 2].IsBuildEnable() && !List_LTile[fi + 3].IsBuildEnable())
+                else if (fi + 3 < List_LTile.Count && !List_LTile[fi + 1].IsBuildEnable() && !List_LTile[fi + 2].IsBuildEnable() && !List_LTile[fi + 3].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_LTile[fi + 1].Img_SelectBox.enabled = true;
@@ -677,7 +677,7 @@ public class GroundTileMgr : MonoBehaviour {
             {
                 int fi = List_RTile.FindIndex(t => t == tile);
 
-                if (fi >= 1 && !List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi - 1].IsBuildEnable() && !List_RTile[fi + 2].IsBuildEnable())
+                if (fi >= 1 && fi + 2 < List_RTile.Count && !List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi - 1].IsBuildEnable() && !List_RTile[fi + 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -686,7 +686,7 @@ public class GroundTileMgr : MonoBehaviour {
                     _card.List_gTile.Add(tile); _card.List_gTile.Add(List_RTile[fi + 1]); _card.List_gTile.Add(List_RTile[fi + 2]); _card.List_gTile.Add(List_RTile[fi - 1]);
                     return true;
                 }
-                else if (fi >= 2 && !List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi - 1].IsBuildEnable() && !List_RTile[fi - 2].IsBuildEnable())
+                else if (fi >= 2 && fi + 1 < List_RTile.Count && !List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi - 1].IsBuildEnable() && !List_RTile[fi - 2].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
@@ -695,7 +695,7 @@ public class GroundTileMgr : MonoBehaviour {
                     _card.List_gTile.Add(tile);       _card.List_gTile.Add(List_RTile[fi + 1]); _card.List_gTile.Add(List_RTile[fi - 1]); _card.List_gTile.Add(List_RTile[fi - 2]);
                     return true;
                 }
-                else if (!List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi + 2].IsBuildEnable() && !List_RTile[fi + 3].IsBuildEnable())
+                else if (fi + 3 < List_RTile.Count && !List_RTile[fi + 1].IsBuildEnable() && !List_RTile[fi + 2].IsBuildEnable() && !List_RTile[fi + 3].IsBuildEnable())
                 {
                     tile.Img_SelectBox.enabled = true;
                     List_RTile[fi + 1].Img_SelectBox.enabled = true;
