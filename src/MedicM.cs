@@ -702,8 +702,8 @@ public class MedicM : GameUnit
         bool isAttack = false;
 
         // In Order state, the medic only attacks enemies in the direction it is facing, so it does
-        // not break formation to turn around. m_Enemy must not be null here.
-        if (m_State.Equals(UnitState.Order))
+        // not break formation to turn around. With no m_Enemy, it does not attack.
+        if (m_State.Equals(UnitState.Order) && m_Enemy != null)
         {
             if (!m_SpineAni.skeleton.flipX)
             {
