@@ -133,7 +133,7 @@ public class Merchant : MonoBehaviour
 
         // Extra wait of half the distance from centre after docking before the sale opens.
         float time = Func.Instance.Abs(transform.position.x) * 0.5f;
-        _corMove = Timing.RunCoroutine(BuyActive(time));
+        _corhandle = Timing.RunCoroutine(BuyActive(time));
         yield return Timing.WaitForSeconds(time);
         GameMgr.Instance._TutorialMgr.STutoActiveCheck(1, Obj_TutoEffect);
         m_SpineAni.AnimationState.SetAnimation(0, "sale_start", false);
