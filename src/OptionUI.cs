@@ -40,6 +40,7 @@ public class OptionUI : MonoBehaviour
     /// </summary>
     public void GameExitBtn()
     {
+        m_GiveUp = false;
         m_GameExit = true;
         Obj_ReCheckUI.SetActive(true);
     }
