@@ -1072,7 +1072,7 @@ public class PikeratM : GameUnit
         for (int i = 0; i < _list.Count; i++)
         {
             //죽은 유닛이 아니면
-            if (_list[i].m_HP >= 0 && Enemy)
+            if (_list[i].m_HP > 0 && Enemy)
             {
                 m_Enemy = _list[i];
                 return true;
