@@ -49,6 +49,7 @@ public class PillEffect : MonoBehaviour {
 		Tf.position = new Vector3 (right ? s_pos.x + 0.278f : s_pos.x -0.278f, -1.28f, 0f);
 		Tf_Pill.localRotation = Quaternion.Euler (new Vector3 (0f, 0f, right ? -10 : 10));
 		Obj_Trail.SetActive (true);
+		Obj_Pill.SetActive (true);
 		_corhandle = Timing.RunCoroutine (ThrowPillC());
 	}
 	//게임오버임시조치
