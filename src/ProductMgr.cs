@@ -294,12 +294,13 @@ public class ProductMgr : MonoBehaviour
     void ProductEffect35(Card _card)
     {
         int pop = _card.m_Info.PopCost;
+        bool applied = GameMgr.Instance._GoldUI.m_TaxSystem;
         int multi = _card.m_Info.Effect_ValueA;
 
         EffectActive _effect = (Card card) =>
         {
             GameMgr.Instance._PopUI.SetPopNum(-pop);
-            if (GameMgr.Instance._GoldUI.m_TaxSystem)
+            if (applied)
                 GameMgr.Instance._GoldUI.m_TaxMulti /= multi;
             GameMgr.Instance._GoldUI.TaxTextUpdate();
         };
