@@ -51,9 +51,9 @@ public class PugreeM : GameUnit
             m_Attack = (m_Upgrade) ? GameMgr.Instance._DeckMgr.List_CardUpDB[163].Effect_ValueA :
             GameMgr.Instance._DeckMgr.List_CardDB[163].Effect_ValueA;
             m_Attack -= m_DeValue;
-            // Only a negative result is raised to 1. An exact zero is kept, so A = 6 with two
-            // neighbours of D = 3 leaves attack at 0.
-            if (m_Attack < 0)
+            // A result of zero or below is raised to 1, so A = 6 with two
+            // neighbours of D = 3 leaves attack at 1.
+            if (m_Attack <= 0)
             {
                 m_Attack = 1;
             }
