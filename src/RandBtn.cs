@@ -480,19 +480,28 @@ public class RandBtn : MonoBehaviour
                 }
 
                 int _prob = Random.Range(_probMin, _probMax + _probDrop);
+                // An empty pile gives way to the next one that has cards, so a card is copied
+                // whenever any pile holds one.
+                if (_prob == 0 && GameMgr.Instance._CurDeck.CurCardList.Count == 0) _prob = 1;
+                if (_prob == 1 && GameMgr.Instance._CurDeck.ShowCardList.Count == 0) _prob = 2 * _probDrop;
                 int _count = 0;
 
                 if(_prob == 0)
                 {
-                    // If the chosen pile is empty, Random.Range(0, 0) returns 0 and the list index
-                    // is out of range.
+                    // With every pile empty, no card is copied.
                     _count = GameMgr.Instance._CurDeck.CurCardList.Count;
-                    _selectIndex = GameMgr.Instance._CurDeck.CurCardList[Random.Range(0, _count)].m_Info.Index;
+                    if (_count != 0)
+                    {
+                        _selectIndex = GameMgr.Instance._CurDeck.CurCardList[Random.Range(0, _count)].m_Info.Index;
+                    }
                 }
                 else if(_prob == 1)
                 {
                     _count = GameMgr.Instance._CurDeck.ShowCardList.Count;
-                    _selectIndex = GameMgr.Instance._CurDeck.ShowCardList[Random.Range(0, _count)].m_Info.Index;
+                    if (_count != 0)
+                    {
+                        _selectIndex = GameMgr.Instance._CurDeck.ShowCardList[Random.Range(0, _count)].m_Info.Index;
+                    }
                 }
                 else
                 {
@@ -500,7 +509,10 @@ public class RandBtn : MonoBehaviour
                     _selectIndex = GameMgr.Instance._DropDeck.DropCardList[Random.Range(0, _count)].m_Info.Index;
                 }
 
-                GameMgr.Instance._CurDeck.SendAddCard(_selectIndex);
+                if (_count != 0)
+                {
+                    GameMgr.Instance._CurDeck.SendAddCard(_selectIndex);
+                }
             }
         }
         else if (m_EventIndex == 13)
