@@ -81,7 +81,7 @@ public class RankBoard : MonoBehaviour
                 }
             }
         }
-        // Skips the upload when no record has a positive score, and then no download happens.
+        // Skips the upload when no record has a positive score, and then only downloads.
         if (_score != 0)
         {
             LapinerTools.Steam.UI.SteamLeaderboardsUI.UploadScore(m_leaderboardName + _lnum.ToString(), _score, p_leaderboardArgs =>
@@ -95,6 +95,10 @@ public class RankBoard : MonoBehaviour
                     LapinerTools.Steam.UI.SteamLeaderboardsUI.Instance.DownloadScoresAroundUser(m_leaderboardName + _lnum.ToString(), 9);
                 }
             });
+        }
+        else
+        {
+            LapinerTools.Steam.UI.SteamLeaderboardsUI.Instance.DownloadScoresAroundUser(m_leaderboardName + _lnum.ToString(), 9);
         }
     }
 }
