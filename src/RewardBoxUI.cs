@@ -185,6 +185,9 @@ public class RewardBoxUI : MonoBehaviour
     /// </summary>
     private IEnumerator<float> TreasureBoxBtnC()
     {
+        int level = m_Level;
+        GameMgr.Instance._RewardUI.List_RewardBoxUI.Remove(this);
+        Timing.KillCoroutines(Corhandle);
         obj.SetActive(false);
         GameMgr.Instance._RewardUI.Pool_RewardBox.AddObj(obj);
         while (!GameMgr.Instance._CurDeck.CorCheck() || GameMgr.Instance._CurDeck.SwapDrawCheck() || GameMgr.Instance._FixEvent.gameObject.activeSelf
@@ -194,14 +197,12 @@ public class RewardBoxUI : MonoBehaviour
         }
         // Marks a deck routine as running; this stays in place while the reward list is open.
         GameMgr.Instance._CurDeck.List_CorCheck.Add(82);
-        GameMgr.Instance._RewardUI.m_RewardList.RewardListSet(m_Level);
+        GameMgr.Instance._RewardUI.m_RewardList.RewardListSet(level);
         GameMgr.Instance.SelectOfShowCardID = 0;
         for (int i = 0; i < GameMgr.Instance._CurDeck.ShowCardList.Count; i++)
         {
             GameMgr.Instance._CurDeck.ShowCardList[i].StateReset();
         }
-        GameMgr.Instance._RewardUI.List_RewardBoxUI.Remove(this);
-        Timing.KillCoroutines(Corhandle);   
         // Scrolling is locked and time is frozen last, after the list is shown above its siblings.
         GameMgr.Instance._ScreenScroll.ScreenScrollLock(300);
         GameMgr.Instance.UI_ExitException = true;
