@@ -439,6 +439,7 @@ public class RewardUI : MonoBehaviour
          || !GameMgr.Instance.UI_Interaction) return;
         GameMgr.Instance._CurDeck.List_CorCheck.Remove(82);
         GameMgr.Instance._ScreenScroll.ScreenUnlock(300);
+        Func.Instance.SetTimeScale(Func.Instance.cocos2d.SaveTimeScale);
         GameMgr.Instance._SfxMgr.PlaySfx(11);
         GameMgr.Instance._ScreenScroll.ScreenScrollLock(20);
         this.m_RewardList.gameObject.SetActive(false);
