@@ -493,6 +493,10 @@ public class ScreenScroll : MonoBehaviour
     }
     public CoroutineHandle CameraMoveBy(Vector2 MoveValue, float time)
     {
+        if (Timing.IsRunning(_corCameraMove) && List_ScreenLock.Contains(1))
+        {
+            ScreenUnlock(1);
+        }
         Timing.KillCoroutines(_corCameraMove);
         MoveInfo info = new MoveInfo();
 
@@ -542,8 +546,8 @@ public class ScreenScroll : MonoBehaviour
         // Lock 1 is held for one more frame after the camera arrives.
         yield return 0f;
 
-        // If this coroutine is killed early, for example by a newer glide, this line never runs.
-        // Lock 1 then stays, and the next ScreenScrollLock(1) only logs.
+        // If this coroutine is killed early, a newer glide holds lock 1 and frees it here, and
+        // CameraMoveBy frees it before the kill, so lock 1 never stays.
         ScreenUnlock(1);
     }
 
