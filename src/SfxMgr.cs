@@ -35,8 +35,8 @@ public class SfxMgr : MonoBehaviour {
     }
 
     /// <summary>
-    /// This only records which sources are playing and does not pause them. ResumeAllSfx restarts
-    /// those sources with Play, which starts their clips from the beginning.
+    /// Records which sources are playing and pauses them. ResumeAllSfx continues those sources
+    /// from where they were paused.
     /// </summary>
     public void PauseAllSfx()
     {
@@ -46,6 +46,7 @@ public class SfxMgr : MonoBehaviour {
             if (PlaySource[i].isPlaying)
             {
                 List_PauseSource.Add(PlaySource[i]);
+                PlaySource[i].Pause();
             }
         }
     }
@@ -54,7 +55,7 @@ public class SfxMgr : MonoBehaviour {
     {
         for (int i = 0; i < List_PauseSource.Count; ++i)
         {
-            List_PauseSource[i].Play();
+            List_PauseSource[i].UnPause();
         }
     }
 

@@ -120,7 +120,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         bool _playing;
-        double _startedAt;
+        double _startedAt, _pausedAt = -1;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
@@ -128,9 +128,11 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         /// <summary>Playing from Play() until Stop()/Pause(), or until the clip's length has passed when not looping.</summary>
         public bool isPlaying => _playing && (loop || (clip != null && Time.unscaledD - _startedAt < clip.length));
-        public void Play() { _playing = true; _startedAt = Time.unscaledD; }
-        public void Stop() { _playing = false; }
-        public void Pause() { _playing = false; }
+        public void Play() { _playing = true; _startedAt = Time.unscaledD; _pausedAt = -1; }
+        public void Stop() { _playing = false; _pausedAt = -1; }
+        public void Pause() { if (_playing) _pausedAt = Time.unscaledD; _playing = false; }
+        /// <summary>Continues from where Pause() stopped the clip.</summary>
+        public void UnPause() { if (_pausedAt < 0) return; _startedAt += Time.unscaledD - _pausedAt; _pausedAt = -1; _playing = true; }
     }
 
     public class ParticleSystem : Component
