@@ -75,7 +75,7 @@ public class ShieldM : GameUnit
 
         // Coroutines are paused, not killed, so an attack in progress can carry on after a plain
         // stun.
-        if (m_State == UnitState.Attack || m_State == UnitState.Walk || m_State == UnitState.Order)
+        if (m_State == UnitState.Attack || m_State == UnitState.Walk || m_State == UnitState.Order || m_State == UnitState.FreeMove)
         {
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
@@ -160,7 +160,7 @@ public class ShieldM : GameUnit
         if (m_State != UnitState.Death && gameObject.activeSelf)
         {
             m_SpineAni.timeScale = 1;
-            m_State = _saveState;
+            m_State = _saveState == UnitState.FreeMove ? UnitState.Idle : _saveState;
             StunCheck = false;
             // Knockback sources moved the unit along a bezier arc, so the paused coroutines are
             // discarded rather than resumed, the arc is cut short and the saved height is restored
