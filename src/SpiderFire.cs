@@ -12,6 +12,7 @@ public class SpiderFire : MonoBehaviour {
 	public GameObject Obj;
 	CoroutineHandle _corhandle;
 	CoroutineHandle _corUpdate;
+	CoroutineHandle _corFade;
 	[HideInInspector]
 	public GameUnit m_Master;
 	int m_Dmg = 2;
@@ -32,6 +33,8 @@ public class SpiderFire : MonoBehaviour {
 			// Any earlier damage loop is stopped first so turning the flame on twice never runs
 			// two loops.
 			Timing.KillCoroutines (_corUpdate);
+			Timing.KillCoroutines (_corhandle);
+			Timing.KillCoroutines (_corFade);
 			_corUpdate = Timing.RunCoroutine (UpdateC());
 		}else{
 			Timing.KillCoroutines (_corUpdate);
@@ -48,7 +51,7 @@ public class SpiderFire : MonoBehaviour {
 	#endregion
 	#region IEnumerator
 	IEnumerator<float> FireOffC(){
-		Func.Instance.cocos2d.FadeOut (0.2f, 0f, ref Spr);
+		_corFade = Func.Instance.cocos2d.FadeOut (0.2f, 0f, ref Spr);
 		yield return Timing.WaitForSeconds (0.2f);
 		Spr.enabled = false;
 	}
