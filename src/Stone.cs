@@ -50,11 +50,12 @@ public class Stone : MonoBehaviour
         if (_Building.m_BuildIndex == (int)EnumList.BuildName.Arrow)
         {
             m_Tf.localPosition = new Vector3(m_right ? -0.46f : 0.46f, 0.3f, -0.1f);
+            Tf_Effect = Obj_Effect.transform;
         }
         else if (_Building.m_BuildIndex == (int)EnumList.BuildName.Harardness)
         {
-            // Only Harardness caches Tf_Effect, yet ArrowActive rotates it, so an Arrow building's
-            // stone relies on this having been set.
+            // Harardness also caches Tf_Effect; ArrowActive rotates it for an Arrow building's
+            // stone.
             Tf_Effect = Obj_Effect.transform;
         }
     }
