@@ -72,7 +72,7 @@ public class StoneM : GameUnit
     public override void StunSet(float time, GameUnit _unit)
     {
         if (!StunCheck && m_State != UnitState.Death)
-            _corHandle = Timing.RunCoroutine(StunSetC(time, _unit));
+            _corStun = Timing.RunCoroutine(StunSetC(time, _unit));
     }
     IEnumerator<float> StunSetC(float time, GameUnit _unit)
     {
