@@ -46,6 +46,7 @@ public class StoneUI : MonoBehaviour
         // Clearing m_CorCheck restarts the loop in ObjActiveOnC.
         m_Building.m_CorCheck = false;
         m_GaugeUI.m_TocuhLock = false;
+        this.m_GaugeUI.gameObject.SetActive(true);
     }
 
     public void BuildingStop()
