@@ -786,6 +786,7 @@ public class TutorialMgr : MonoBehaviour
 
         // 화면 클릭 없이 넘어가는 경우 강제로 넘김
         yield return new WaitForSecondsRealtime(5f);
+        FadeImgBtnCheck = false;
         TutoBoxArr[13].gameObject.SetActive(false);
 
         m_CorTuto = StartCoroutine(Tutorial14C());
