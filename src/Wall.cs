@@ -129,7 +129,7 @@ public class Wall : MonoBehaviour
         _corReflect = Timing.RunCoroutine(ReflectOffC(_card.m_Info.Effect_ValueC));
         // This handle is overwritten without being killed, so earlier value timers still run and
         // subtract their own share.
-        _corReflectV = Timing.RunCoroutine(ReflectValueOffC(_card.m_Info.Effect_ValueC, _card.m_Info.Effect_ValueA));
+        _corReflectV = Timing.RunCoroutine(ReflectValueOffC(_card.m_Info.Effect_ValueC, _card.m_Info.Effect_ValueA), "ReflectV" + GetInstanceID());
     }
 
     IEnumerator<float> ReflectValueOffC(float time, int value)
@@ -480,6 +480,7 @@ public class Wall : MonoBehaviour
                 Timing.RunCoroutine(SmokeEffectC());
                 m_WallUI.UnitSetBack();
                 m_Reflect = false;
+                Timing.KillCoroutines("ReflectV" + GetInstanceID());
                 m_ReflectDmg = 0;
                 GameMgr.Instance._SfxMgr.PlaySfx(255);
                 SetState(WallState.Stop);

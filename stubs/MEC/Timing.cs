@@ -18,6 +18,7 @@ namespace MEC
             public bool Paused;
             public bool Done;
             public int LastStepFrame;
+            public string Tag;
         }
 
         static readonly List<Routine> s_Routines = new List<Routine>();
@@ -48,6 +49,14 @@ namespace MEC
             s_ById.Add(r.Id, r);
             Step(r);
             return new CoroutineHandle(r.Id);
+        }
+
+        /// <summary>Starts the coroutine under a tag that KillCoroutines(tag) can end.</summary>
+        public static CoroutineHandle RunCoroutine(IEnumerator<float> coroutine, string tag)
+        {
+            var handle = RunCoroutine(coroutine);
+            if (s_ById.TryGetValue(handle.Id, out var r)) r.Tag = tag;
+            return handle;
         }
 
         static void Tick()
@@ -98,6 +107,15 @@ namespace MEC
             if (!handle.IsValid || !s_ById.TryGetValue(handle.Id, out var r)) return 0;
             Finish(r);
             return 1;
+        }
+
+        /// <summary>Kills every coroutine that runs under the tag.</summary>
+        public static int KillCoroutines(string tag)
+        {
+            int n = 0;
+            foreach (var r in s_Routines.ToArray())
+                if (!r.Done && r.Tag == tag) { Finish(r); n++; }
+            return n;
         }
 
         /// <summary>Kills every coroutine.</summary>
