@@ -71,7 +71,7 @@ public class WatchM : GameUnit
     {
         if (!StunCheck && m_State != UnitState.Death)
         {
-            _corHandle = MEC.Timing.RunCoroutine(StunSetC(time,_unit));
+            _corStun = MEC.Timing.RunCoroutine(StunSetC(time,_unit));
         }
     }
 
@@ -431,6 +431,10 @@ public class WatchM : GameUnit
                 m_SpineAni.AnimationState.SetAnimation(0, Defines.run, true);
                 m_MoveInfo = Func.Instance.cocos2d.T_MoveByPosX(Pos_Save, time, ref obj);
                 yield return MEC.Timing.WaitForSeconds(time);
+                IdleSet(0f);
+            }
+            else
+            {
                 IdleSet(0f);
             }
         }
