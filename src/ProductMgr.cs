@@ -276,14 +276,16 @@ public class ProductMgr : MonoBehaviour
         int pop = _card.m_Info.PopCost;
         int elseCouple = _card.m_Info.Effect_ValueC;
         int multi = _card.m_Info.Effect_ValueA;
+        bool paused = GameMgr.Instance._GoldUI.m_TaxSystem;
         EffectActive _effect = (Card card) =>
         {
             GameMgr.Instance._PopUI.SetPopNum(-pop);
-            GameMgr.Instance._GoldUI.ResumeTaxSystem();
+            if (paused)
+                GameMgr.Instance._GoldUI.ResumeTaxSystem();
         };
         GameMgr.Instance._SlotMgr.SlotSet(_card, _effect);
-        // Tax is paused and paid out at once only when running; the slot effect resumes it either
-        // way.
+        // Tax is paused and paid out at once only when running; the slot effect resumes only a
+        // pause made here.
         if (GameMgr.Instance._GoldUI.m_TaxSystem)
         {
             GameMgr.Instance._GoldUI.PauseTaxSystem();
