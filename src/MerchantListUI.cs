@@ -470,7 +470,7 @@ public class MerchantListUI : MonoBehaviour
             StopCoroutine(_corRandomCard);
 
             if (m_Merchant != null)
-                m_Merchant.LeaveMerchant();
+                m_Merchant.MerchantRun();
         }        
     }
     public void BtnInteractSet(bool value)
