@@ -98,6 +98,11 @@ public class SwordM : GameUnit
             MEC.Timing.PauseCoroutines(_corHandle);
             MEC.Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            MEC.Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
 
         // End any tween in progress so it does not keep moving the unit during the stun or
         // knockback.
