@@ -129,6 +129,11 @@ public class KnightM : GameUnit
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
         // Any running straight move or earlier knockback curve is ended so it does not fight with
         // the new knockback.
         if (m_MoveInfo != null) m_MoveInfo.end = true;
@@ -914,9 +919,9 @@ public class KnightM : GameUnit
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // This takes the first entry with HP of zero or more and stores it in m_Enemy as a
+            // This takes the first entry with HP above zero and stores it in m_Enemy as a
             // side effect. With Enemy false it never matches.
-            if (_list[i].m_HP >= 0 && Enemy)
+            if (_list[i].m_HP > 0 && Enemy)
             {
                 m_Enemy = _list[i];
                 return true;
