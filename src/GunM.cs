@@ -99,6 +99,11 @@ public class GunM : GameUnit {
         }
         else if (m_State == UnitState.Reload)
             _reloadCheck = true;
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
         // Any move or arc still running is ended so it does not fight the knock-back.
         if (m_MoveInfo != null) m_MoveInfo.end = true;
         if (m_BezInfo != null) m_BezInfo.end = true;
@@ -213,7 +218,7 @@ public class GunM : GameUnit {
                 else
                     CompleteEvent();
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 // Only an attack interrupted by a plain stun resumes its paused coroutines.
                 Timing.ResumeCoroutines(_corFreeFunc);
@@ -802,11 +807,11 @@ public class GunM : GameUnit {
     #region 리스트 에러 처리
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
-        // Returns the first listed unit with HP of 0 or more and, when Enemy is true, takes it as
+        // Returns the first listed unit with HP above 0 and, when Enemy is true, takes it as
         // the target.
         for (int i = 0; i < _list.Count; i++)
         {
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy) m_Enemy = _list[i];
                 return true;
