@@ -69,7 +69,7 @@ public class BowM : GameUnit
     public override void StunSet(float time, GameUnit _unit)
     {
         if (!StunCheck && m_State != UnitState.Death)
-            _corHandle = Timing.RunCoroutine(StunSetC(time, _unit));
+            _corStun = Timing.RunCoroutine(StunSetC(time, _unit));
     }
     IEnumerator<float> StunSetC(float time, GameUnit _unit)
     {
@@ -210,7 +210,7 @@ public class BowM : GameUnit
                 }
 
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
@@ -452,6 +452,10 @@ public class BowM : GameUnit
                 // The wait uses the computed travel time and not the end flag, so IdleSet runs at
                 // the expected arrival time.
                 yield return Timing.WaitForSeconds(time);
+                IdleSet();
+            }
+            else
+            {
                 IdleSet();
             }
 
@@ -774,15 +778,14 @@ public class BowM : GameUnit
         RangeOutAlarm();
     }
     /// <summary>
-    /// Returns true for the first listed unit with HP of 0 or more. Only when Enemy is true does it
+    /// Returns true for the first listed unit with HP above 0. Only when Enemy is true does it
     /// also make that unit the current target.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // A check of HP at zero or above also accepts units at exactly zero.
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy)
                     m_Enemy = _list[i];
