@@ -111,6 +111,11 @@ public class CrossBowM : GameUnit
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
         else if (m_State == UnitState.Reload)
         {
             _reloadCheck = true;
@@ -286,7 +291,7 @@ public class CrossBowM : GameUnit
                     CompleteEvent();
                 }
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
@@ -1080,14 +1085,14 @@ public class CrossBowM : GameUnit
     }
 
     /// <summary>
-    /// This returns the first unit with HP of 0 or more. When Enemy is true it also becomes the
+    /// This returns the first unit with HP above 0. When Enemy is true it also becomes the
     /// current target; when false the list is only tested.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy)
                 {
