@@ -97,6 +97,11 @@ public class ArmorMouse : GameUnit
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
         if (m_MoveInfo != null)
             m_MoveInfo.end = true;
         if (m_BezInfo != null)
@@ -207,10 +212,10 @@ public class ArmorMouse : GameUnit
                 else
                     CompleteEvent();
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
-                // Only a non-knockback stun taken while attacking resumes the paused attack
-                // coroutines.
+                // Only a non-knockback stun taken while attacking, with no order given during it,
+                // resumes the paused attack coroutines.
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
             }
@@ -794,8 +799,8 @@ public class ArmorMouse : GameUnit
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // HP of 0 still matches; SetHP sets HP to 0 at death.
-            if (_list[i].m_HP >= 0)
+            // HP of 0 does not match; SetHP sets HP to 0 at death.
+            if (_list[i].m_HP > 0)
             {
                 // With Enemy true, the first match becomes the target; otherwise this only reports
                 // whether there is one.
