@@ -192,6 +192,11 @@ public class MedicM : GameUnit
             Timing.PauseCoroutines(_corFreeFunc);
             Timing.PauseCoroutines(_corMove);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
 
         if (m_MoveInfo != null)
         {
@@ -339,9 +344,10 @@ public class MedicM : GameUnit
                     CompleteEvent();
                 }
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
-                // An attack that was interrupted without knockback just continues where it paused.
+                // An attack that was interrupted without knockback, and with no order given during
+                // the stun, just continues where it paused.
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
             }
