@@ -86,6 +86,11 @@ public class MilitiaM : GameUnit
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
         if (m_MoveInfo != null)
             m_MoveInfo.end = true;
         if (m_BezInfo != null)
@@ -728,14 +733,14 @@ public class MilitiaM : GameUnit
     }
 
     /// <summary>
-    /// Takes the first unit with HP of 0 or more and stores it as m_Enemy. With Enemy false,
+    /// Takes the first unit with HP above 0 and stores it as m_Enemy. With Enemy false,
     /// nothing matches.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy = true)
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            if (_list[i].m_HP >= 0 && Enemy)
+            if (_list[i].m_HP > 0 && Enemy)
             {
                 m_Enemy = _list[i];
                 return true;
