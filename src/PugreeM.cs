@@ -153,6 +153,11 @@ public class PugreeM : GameUnit
             Timing.PauseCoroutines(_corHandle);
             Timing.PauseCoroutines(_corFreeFunc);
         }
+        else if (m_State == UnitState.FreeMove)
+        {
+            Timing.KillCoroutines(_corFreeFunc);
+            _saveState = UnitState.Idle;
+        }
         if (!(m_MoveInfo == null))
         {
             m_MoveInfo.end = true;
@@ -278,7 +283,7 @@ public class PugreeM : GameUnit
                     CompleteEvent();
                 }
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
@@ -909,9 +914,9 @@ public class PugreeM : GameUnit
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // The first entry with HP of zero or more is chosen. Enemy must be true for anything
+            // The first entry with HP above zero is chosen. Enemy must be true for anything
             // to match.
-            if (_list[i].m_HP >= 0 && Enemy)
+            if (_list[i].m_HP > 0 && Enemy)
             {
                 m_Enemy = _list[i];
                 return true;
