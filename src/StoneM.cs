@@ -739,13 +739,13 @@ public class StoneM : GameUnit
             RangeOutAlarm();
     }
     /// <summary>
-    /// Returns the first unit with HP of zero or more and, when Enemy is true, makes it the target.
+    /// Returns the first unit with HP above zero and, when Enemy is true, makes it the target.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy)
                     m_Enemy = _list[i];
