@@ -180,7 +180,7 @@ public class WatchM : GameUnit
                 else
                     CompleteEvent();
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 MEC.Timing.ResumeCoroutines(_corFreeFunc);
                 MEC.Timing.ResumeCoroutines(_corHandle);
@@ -755,14 +755,14 @@ public class WatchM : GameUnit
     }
 
     /// <summary>
-    /// Returns the first entry with HP of at least 0 and, when Enemy is true, makes it the target;
+    /// Returns the first entry with HP above 0 and, when Enemy is true, makes it the target;
     /// it returns false for an empty list.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy)
                 {
