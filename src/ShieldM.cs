@@ -181,7 +181,7 @@ public class ShieldM : GameUnit
                 else
                     CompleteEvent();
             }
-            else if (m_State == UnitState.Attack)
+            else if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
@@ -773,14 +773,14 @@ public class ShieldM : GameUnit
 
 
     /// <summary>
-    /// Returns the first unit whose HP is not negative, so a unit at zero HP still counts; with
+    /// Returns the first unit whose HP is above zero, so a unit at zero HP does not count; with
     /// Enemy set it also becomes the target.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
         for (int i = 0; i < _list.Count; ++i)
         {
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy)
                 {
