@@ -221,7 +221,7 @@ public class FlagM : GameUnit
                     CompleteEvent();
                 }
             }
-            else if(m_State == UnitState.Attack)
+            else if(m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
