@@ -228,7 +228,7 @@ public class AxeM : GameUnit
                 else
                     CompleteEvent();
             }
-            else if (m_State.Equals(UnitState.Attack))
+            else if (m_State.Equals(UnitState.Attack) && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
