@@ -163,8 +163,8 @@ public class ButtonInfoUI : MonoBehaviour
                 else if (_color.Equals(TextColor.Blue))
                 {
                     // Reading i + 2 assumes the key is followed by "]" and then possibly "%"; a
-                    // key within two characters of the end throws.
-                    if (script[i + 2].ToString().Equals("%"))
+                    // key within two characters of the end is taken as having no "%".
+                    if (i + 2 < script.Length && script[i + 2].ToString().Equals("%"))
                     {
                         splitScript.Append(Defines.TextColor_Blue + ValueCheck(script[i].ToString()).ToString() + "%" + Defines.TextColor_End);
                     }
@@ -216,7 +216,7 @@ public class ButtonInfoUI : MonoBehaviour
                 }
                 else if (_color.Equals(TextColor.Blue))
                 {
-                    if (script[i + 2].ToString().Equals("%"))
+                    if (i + 2 < script.Length && script[i + 2].ToString().Equals("%"))
                     {
                         splitScript.Append(Defines.TextColor_Blue + ValueCheck(script[i].ToString()).ToString() + "%" + Defines.TextColor_End);
                     }
