@@ -65,6 +65,10 @@ public class Enemy_D_WeaselMummy2 : GameUnit
     {
         // Two seconds for the summon clip before summon_end plays.
         yield return Timing.WaitForSeconds(2);
+        if (m_State == UnitState.Death)
+        {
+            yield break;
+        }
 
         m_SpineAni.AnimationState.SetAnimation(0, Defines.summon_end, false);
 
@@ -87,10 +91,13 @@ public class Enemy_D_WeaselMummy2 : GameUnit
             };
         }
 
-        // The unit starts walking one second after summon_end.
+        // The unit starts walking one second after summon_end, if it is still in Walk.
         yield return Timing.WaitForSeconds(1f);
 
-        MoveSet();
+        if (m_State == UnitState.Walk)
+        {
+            MoveSet();
+        }
     }
 
     /// <summary>
