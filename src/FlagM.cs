@@ -908,9 +908,9 @@ public class FlagM : GameUnit
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // Units with exactly 0 HP still count as targets. The first match wins, and with Enemy
-            // set it overwrites m_Enemy.
-            if (_list[i].m_HP >= 0)
+            // Units with HP above 0 count as targets. The first match wins, and with Enemy set it
+            // overwrites m_Enemy.
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy)
                 {
