@@ -844,9 +844,9 @@ public class AxeM : GameUnit
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // Any unit with HP of 0 or more counts as a target. When Enemy is true the first match
+            // Any unit with HP above 0 counts as a target. When Enemy is true the first match
             // becomes m_Enemy; an empty list returns false and leaves m_Enemy as it was.
-            if (_list[i].m_HP >= 0)
+            if (_list[i].m_HP > 0)
             {
                 if (Enemy) m_Enemy = _list[i];
                 return true;
