@@ -832,8 +832,8 @@ public class SwordM : GameUnit
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            // HP exactly 0 still counts as a valid target. The first match wins.
-            if (_list[i].m_HP >= 0 && Enemy)
+            // Only HP above 0 counts as a valid target. The first match wins.
+            if (_list[i].m_HP > 0 && Enemy)
             {
                 m_Enemy = _list[i];
                 return true;
