@@ -810,9 +810,9 @@ public class Duck : GameUnit
   {
     for (int i = 0; i < _list.Count; i++)
     {
-      // Takes the first listed unit with HP of 0 or more. With Enemy false, nothing is ever
+      // Takes the first listed unit with HP above 0. With Enemy false, nothing is ever
       // chosen.
-      if (_list[i].m_HP >= 0 && Enemy)
+      if (_list[i].m_HP > 0 && Enemy)
       {
         m_Enemy = _list[i];
         return true;
