@@ -1208,14 +1208,14 @@ public class MedicM : GameUnit
 
     #region 사용자 정의 함수
     /// <summary>
-    /// This takes the first unit with HP ≥ 0, which includes zero, and stores it in m_Enemy. It
+    /// This takes the first unit with HP above 0 and stores it in m_Enemy. It
     /// returns false for an empty list or when Enemy is false.
     /// </summary>
     public bool SearchList(List<GameUnit> _list, bool Enemy)
     {
         for (int i = 0; i < _list.Count; i++)
         {
-            if (_list[i].m_HP >= 0 && Enemy)
+            if (_list[i].m_HP > 0 && Enemy)
             {
                 m_Enemy = _list[i];
                 return true;
