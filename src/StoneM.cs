@@ -210,9 +210,9 @@ public class StoneM : GameUnit
         }
         else 
         {
-            // Plain stuns only paused coroutines, so an attacking unit simply resumes its throw
-            // timing.
-            if (m_State == UnitState.Attack)
+            // Plain stuns only paused coroutines, so an attacking unit with no order given during
+            // the stun simply resumes its throw timing.
+            if (m_State == UnitState.Attack && !m_Buff.BufCheck(BuffIdx.Setback) && !m_Buff.BufCheck(BuffIdx.Order))
             {
                 Timing.ResumeCoroutines(_corFreeFunc);
                 Timing.ResumeCoroutines(_corHandle);
