@@ -31,8 +31,7 @@ public class DarkFowSys : MonoBehaviour
         if (GameMgr.Instance._WallMgr.m_RightLimit > 10)
         {
             Timing.KillCoroutines(_corRight);
-            // MoveBy moves by the limit itself, not toward it, so each call shifts the fog further
-            // from where it is.
+            // MoveBy goes to the given position, so the fog edge ends at the wall limit.
             _corRight = Func.Instance.cocos2d.MoveBy(new Vector2(GameMgr.Instance._WallMgr.m_RightLimit, 0), 0.7f, ref Obj_RightFow);
         }
         if (GameMgr.Instance._WallMgr.m_LeftLimit < -10)

@@ -249,7 +249,7 @@ public class TitleMgr : MonoBehaviour
     {
         m_SfxMgr.PlaySfx(0);
         Obj_Fade.SetActive(false);
-        // MoveBy offsets are relative to the current positions.
+        // MoveTo moves by an offset; MoveBy goes to the given position.
         cocos2d.MoveTo(new Vector2(0, -5.0f), 0.5f, ref Obj_Title);
 
         for (int i = 0; i < Obj_Btn.Length; i++)
