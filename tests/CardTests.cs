@@ -108,6 +108,30 @@ public class CardTests
     }
 
     [Fact]
+    public void CardsDealtToAFullHandGoToTheDiscardPileOnceEach()
+    {
+        StartRun();
+        var sky = Camera.main.ScreenToWorldPoint(new Vector3(960f, 800f, 0f));
+        // five card-5 slots make the next draw ten: the two cards then in the draw pile and eight from the discard pile
+        foreach (var five in InHand(5, 5, 5, 5, 5)) Drag(five, sky);
+        Play.Do("wait " + (G._DeckMgr.List_CardDB[5].Effect_ValueC + 1));
+        Play.Do("click CurDeck.AddCard 146", "click CurDeck.AddCard 81", "key Space", "wait 6");
+        Assert.Equal(10, Deck.ShowCardList.Count);
+        for (int i = 0; i < 4; i++) Play.Do("click CurDeck.AddCard 5");
+        var deck = Deck.CurCardList.Concat(Deck.ShowCardList).ToList();
+        // 146 doubles 81: four Admin cards are pulled from the draw pile, two fill the hand, two meet a full hand and are discarded
+        Drag(Deck.ShowCardList.First(c => c.m_Info.Index == 146), sky);
+        Drag(Deck.ShowCardList.First(c => c.m_Info.Index == 81), sky);
+        Play.Do("wait 5");
+        Assert.Empty(Deck.ReadyCardList);
+        Assert.Equal(10, Deck.ShowCardList.Count);
+        Assert.Equal(4, G._DropDeck.DropCardList.Distinct().Count());
+        Assert.Equal(G._DropDeck.DropCardList.Distinct(), G._DropDeck.DropCardList);
+        Assert.Equal(deck.OrderBy(c => c.m_ID), Deck.CurCardList.Concat(Deck.ShowCardList).Concat(G._DropDeck.DropCardList).OrderBy(c => c.m_ID));
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
     public void HoverLiftsACardWithItsTooltipAndTheDeckViewerListsPilesWithTimePaused()
     {
         StartRun();

@@ -147,6 +147,30 @@ public class CombatTests
     }
 
     [Fact]
+    public void AWanderingUnitKnockedBackLandsWhereTheBlowThrowsItAndWandersOn()
+    {
+        StartRun();
+        var card = InHand(12)[0];
+        var rat = LateEnemy(11); // a big rat, coming on the far side
+        Drag(card, WallAt(rat.transform.position.x < 0).transform.position + Vector3.up * 1.5f);
+        var sword = (SwordM)Pools.List_OurUnit.Single();
+        Play.Do("wait 2");
+        Assert.Equal(UnitState.FreeMove, sword.m_State);
+        // the rat's blow (what its hit calls): thrown 2 x (0.5 +- 0.1) away from the rat, nothing else moves it meanwhile
+        float x = sword.transform.position.x;
+        sword.StunSet(0.3f, rat);
+        Play.Do("wait 0.2");
+        Assert.Equal(UnitState.Push, sword.m_State);
+        Play.Do("wait 0.2");
+        float landed = sword.transform.position.x;
+        Assert.InRange((landed - x) * Math.Sign(x - rat.transform.position.x), 0.8f, 1.2f);
+        // then it wanders again
+        WaitFor(() => Math.Abs(sword.transform.position.x - landed) > 0.05f, 8);
+        Assert.Equal(UnitState.FreeMove, sword.m_State);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
     public void CitizensSpawnUnderTheCapAndRunHomeWhenAWallFalls()
     {
         StartRun();
@@ -306,6 +330,30 @@ public class CombatTests
     }
 
     [Fact]
+    public void AnArrowTowerFillsFiresWhenCollectedAndReloads()
+    {
+        StartRun();
+        Drag(InHand(118)[0], FreeTile(4f).transform.position + Vector3.up * 0.5f);
+        Play.Do("wait 4");
+        var tower = Built(118);
+        var ui = tower.m_BuildUI;
+        float fill = Play.One<DeckMgr>().List_CardDB[118].Effect_ValueC;
+        Play.Do("wait " + N(fill + 0.5f));
+        Assert.True(ui.m_GoldObj.activeSelf);
+        // collected: it fires, its icon goes, and after the shot it fills again
+        float from = tower.m_Stone.transform.position.x;
+        ClickOn(ui, "GoldRewardBtn");
+        Assert.False(ui.m_GoldObj.activeSelf);
+        Play.Do("wait 1.2");
+        Assert.True(tower.m_Stone.transform.position.x > from + 3f); // the arrow shot out to the right
+        Play.Do("wait 4");
+        Assert.False(ui.m_GoldObj.activeSelf);
+        Play.Do("wait " + N(fill));
+        Assert.True(ui.m_GoldObj.activeSelf);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
     public void ABuildingIsWreckedAfterThreeHitsAndWithdrawsItsEffect()
     {
         StartRun();
@@ -350,6 +398,29 @@ public class CombatTests
         ClickOn(wall.m_WallUI.m_RepairUI, "PointerDown"); // refused while the enemy is inside
         Play.Do("wait 4");
         Assert.Contains(wall, bm.List_BrokenWall);
+        Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void AWallThatBreaksUnderTwoThornsKeepsNoReflectDamage()
+    {
+        StartRun();
+        bool side = Play.One<EventMgr>().m_CheatBox.m_WaveRight;
+        var wall = WallAt(side);
+        var thorns = InHand(40, 40);
+        Play.Do(side ? "key E" : "key Q", "wait 0.5");
+        var enemy = LateEnemy(15);
+        LateEnemy(15);
+        LateEnemy(15);
+        // one volley of the three from breaking, the wall gets thorns twice; they still break it (a blow takes 1 under thorns)
+        WaitFor(() => wall.m_WallUI.m_HP <= 3 * enemy.m_Attack, 40, 0.1f);
+        foreach (var card in thorns) Drag(card, wall.transform.position + Vector3.up);
+        Assert.Equal(2 * thorns[0].m_Info.Effect_ValueA, wall.m_ReflectDmg);
+        WaitFor(() => wall.m_WallUI.m_HP <= 0, 8, 0.1f);
+        Assert.Equal(0, wall.m_ReflectDmg);
+        // the thorns' timers run out later and take nothing off
+        Play.Do("wait " + (thorns[0].m_Info.Effect_ValueC + 1));
+        Assert.Equal(0, wall.m_ReflectDmg);
         Assert.Empty(Play.Errors());
     }
 

@@ -69,6 +69,18 @@ public class EventTests
             Assert.DoesNotContain(offers[1], EngineHost.Live<AdvisorBtn>().Select(b => (int)SceneKit.Get(b, "m_AdIndex")));
             Play.Do("click AdvisorChoice.AdChoiceExit");
         }
+        // taken one by one until two are left: the next offer shows those two and must not freeze the game; a click closes it
+        System.Func<System.Collections.Generic.List<int>> free = () => Enumerable.Range(0, 23).Where(i => !ui.Arr_Advisor[i]).ToList();
+        while (free().Count > 2) Play.Do("click AdvisorChoice.AdChoiceInit", "click AdvisorBtn#0.PointerClick");
+        var left = free();
+        var offer = new System.Threading.Thread(() => Play.Do("click AdvisorChoice.AdChoiceInit")) { IsBackground = true };
+        offer.Start();
+        Assert.True(offer.Join(System.TimeSpan.FromSeconds(10)), "the offer froze the game");
+        Assert.True(G._AdChoice.Obj_Main.activeSelf);
+        Assert.Equal(left, EngineHost.Live<AdvisorBtn>().Take(2).Select(b => (int)SceneKit.Get(b, "m_AdIndex")).OrderBy(i => i));
+        Play.Do("click AdvisorBtn#0.PointerClick");
+        Assert.False(G._AdChoice.Obj_Main.activeSelf);
+        Assert.Single(free());
         // the advisor panel button hides and shows the icons
         bool shown = ui.Img_Dir.enabled;
         Play.Do("click AdvisorUI.BtnClick");
@@ -169,6 +181,27 @@ public class EventTests
         Assert.False(slot.gameObject.activeSelf);
         Assert.False(G._PoolMgr.m_SandStormCheck);
         Assert.Empty(Play.Errors());
+    }
+
+    [Fact]
+    public void CopyEventWithDrawPileAndHandEmptyCopiesACardAndCloses()
+    {
+        StartRun();
+        // the hand played out while the draw pile is empty: only the discard pile holds cards
+        var sky = Camera.main.ScreenToWorldPoint(new Vector3(960f, 800f, 0f));
+        foreach (var card in InHand(5, 5, 5, 5, 5)) Drag(card, sky);
+        Assert.Empty(G._CurDeck.CurCardList);
+        Assert.Empty(G._CurDeck.ShowCardList);
+        int deck = DeckSize;
+        // random event 12, second choice: a random card is copied into the deck and the dialog closes
+        Cheat("IpField_RandEventNum", 12);
+        Assert.True(G._RandEvent.Obj_Main.activeSelf);
+        Assert.Equal(1, G._RandEvent.GetComponentsInChildren<RandBtn>(true)[1].m_BtnIndex);
+        Play.Do("click RandBtn#1.BtnClick", "wait 3");
+        Assert.Empty(Play.Errors());
+        Assert.False(G._RandEvent.Obj_Main.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(deck + 1, DeckSize);
     }
 
     [Fact]
