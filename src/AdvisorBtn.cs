@@ -42,10 +42,10 @@ public class AdvisorBtn : MonoBehaviour
 		// Adviser_ plus the raw index.
 		Img_Advisor.sprite = Func.Instance.LoadSprite("GameScene/UI/Advisor/Adviser_" + (index + 1));
 
-		// Always reads sheet 0, unlike AdvisorIcon, which picks the sheet by LanguageIndex.
-		Txt_InfoName.text = GameMgr.Instance._AdvisorUI.m_AdvisorDB.sheets[0].list[index].Name;
+		// Reads the sheet of the chosen language, as AdvisorIcon does.
+		Txt_InfoName.text = GameMgr.Instance._AdvisorUI.m_AdvisorDB.sheets[SaveData.Instance.m_SaveData.LanguageIndex].list[index].Name;
 
-		string descript = GameMgr.Instance._AdvisorUI.m_AdvisorDB.sheets[0].list[index].Description;
+		string descript = GameMgr.Instance._AdvisorUI.m_AdvisorDB.sheets[SaveData.Instance.m_SaveData.LanguageIndex].list[index].Description;
 
 		/* 고문 중 설명값 2개인 값들  등장순서 : D,N,E,M,G,J index : 12, 15, 16, 17, 19, 20 */
 

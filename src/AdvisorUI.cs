@@ -347,6 +347,16 @@ public class AdvisorUI : MonoBehaviour
 			m_HighPriest = false;
 		}
 
+		if (AdvisorCheck(Advisor.Dancer))
+		{
+			// The flag is cleared so units shown later keep their base speed.
+			Arr_Advisor[(int)Advisor.Dancer] = false;
+			for (int a = 0; a < GameMgr.Instance._PoolMgr.List_OurUnit.Count; a++)
+			{
+				GameMgr.Instance._PoolMgr.List_OurUnit[a].m_MoveSpeed /= 1 + GetPerValueA(Advisor.Dancer);
+			}
+		}
+
 		if (AdvisorCheck(Advisor.Teacher))
 		{
 			GameMgr.Instance._HeroAbility.m_LeaderLevel -= GetValueA(Advisor.Teacher);
@@ -405,33 +415,37 @@ public class AdvisorUI : MonoBehaviour
 		
 		if (AdvisorCheck(Advisor.Revolutionist))
 		{
-			// The flag is cleared before TaxResume and the cost refresh. This branch does not give
-			// back the MouseCost values that were zeroed on grant.
+			// The flag is cleared before TaxResume and the cost refresh. The MouseCost zeroed on
+			// grant comes back from the DB base; one-use cards, made free on purpose, stay free.
 			Arr_Advisor[(int)Advisor.Revolutionist] = false;
 			GameMgr.Instance._GoldUI.TaxResume();
 			for (int a = 0; a < GameMgr.Instance._CurDeck.ShowCardList.Count; a++)
 			{
+				BaseCostBack(GameMgr.Instance._CurDeck.ShowCardList[a]);
 				GameMgr.Instance._CurDeck.ShowCardList[a].CostInfoUpdate();
 			}
 				
 			for (int a = 0; a < GameMgr.Instance._CurDeck.CurCardList.Count; a++)
 			{
+				BaseCostBack(GameMgr.Instance._CurDeck.CurCardList[a]);
 				GameMgr.Instance._CurDeck.CurCardList[a].CostInfoUpdate();
 			}
 				
 			for (int a = 0; a < GameMgr.Instance._CurDeck.ReadyCardList.Count; a++)
 			{
+				BaseCostBack(GameMgr.Instance._CurDeck.ReadyCardList[a]);
 				GameMgr.Instance._CurDeck.ReadyCardList[a].CostInfoUpdate();
 			}
 				
 			for (int a = 0; a < GameMgr.Instance._DropDeck.DropCardList.Count; a++)
 			{
+				BaseCostBack(GameMgr.Instance._DropDeck.DropCardList[a]);
 				GameMgr.Instance._DropDeck.DropCardList[a].CostInfoUpdate();
 			}
 		}
 		
-		// Worker and Assassin share one branch and are cleared together before CardUpdate. The
-		// Effect_ValueC values that Worker scaled down are not scaled back here.
+		// Worker and Assassin share one branch and are cleared together before CardUpdate, which
+		// rebuilds the Effect_ValueC that Worker scaled down from the DB base.
 		if (AdvisorCheck(Advisor.Worker) || AdvisorCheck(Advisor.Assassin))
 		{
 			Arr_Advisor[(int)Advisor.Assassin] = false;
@@ -457,6 +471,14 @@ public class AdvisorUI : MonoBehaviour
 				GameMgr.Instance._DropDeck.DropCardList[a].CardUpdate();
 			}
 		}
+	}
+	/// <summary>
+	/// Gives a card back the MouseCost of its DB tier, unless it is a one-use card.
+	/// </summary>
+	void BaseCostBack(Card _card)
+	{
+		if (!_card.m_OneUse)
+			_card.m_Info.MouseCost = (_card.m_Upgrade ? GameMgr.Instance._DeckMgr.List_CardUpDB : GameMgr.Instance._DeckMgr.List_CardDB)[_card.m_Info.Index].MouseCost;
 	}
 	/// <summary>
 	/// Returns the icon shown for this advisor, or null if it has not been recruited.
@@ -607,8 +629,8 @@ public class AdvisorUI : MonoBehaviour
 				{
 					for (int a = 0; a < GameMgr.Instance._PoolMgr.List_OurUnit.Count; a++)
 					{
-						// Multiplies the speed of units that exist right now. Units spawned later
-						// and DeleteAllAdviser do not receive this change.
+						// Multiplies the speed of units that exist right now; units shown later
+						// apply it themselves, and DeleteAllAdviser divides it back out.
 						GameMgr.Instance._PoolMgr.List_OurUnit[a].m_MoveSpeed *= 1 + GetPerValueA(Advisor.Dancer);
 					}
 				}
@@ -843,8 +865,7 @@ public class AdvisorUI : MonoBehaviour
 						if (GameMgr.Instance._CurDeck.ShowCardList[a].m_Info.Effect_Type == 2)
 						{
 							// Only cards with Effect_Type 2 are changed. The value is rounded up,
-							// so with 25% a value of 10 becomes ceil(7.5) = 8. Each grant shrinks
-							// it again.
+							// so with 25% a value of 10 becomes ceil(7.5) = 8.
 							GameMgr.Instance._CurDeck.ShowCardList[a].m_Info.Effect_ValueC = (int)Mathf.Ceil(GameMgr.Instance._CurDeck.ShowCardList[a].m_Info.Effect_ValueC  * (1 - GetPerValueA(Advisor.Worker)));
 						}
 						GameMgr.Instance._CurDeck.ShowCardList[a].CardUpdate();

@@ -366,8 +366,8 @@ public class Card : MonoBehaviour
     }
     /// <summary>
     /// Writes modifiers straight into m_Info, so it has to run after m_Info has been assigned. The
-    /// index-listed ValueA is always rebuilt from the DB base, so calling this again does not stack
-    /// the multiplier. The Worker scaling of Effect_ValueC does compound on repeat calls.
+    /// index-listed ValueA and the Effect_ValueC that Worker scales are always rebuilt from the DB
+    /// base, so calling this again does not stack the multiplier.
     /// </summary>
     public void SpecialValueCheck()
     {
@@ -376,11 +376,13 @@ public class Card : MonoBehaviour
             m_Info.MouseCost = 0;
         }
 
-        if (GameMgr.Instance._AdvisorUI.AdvisorCheck(Advisor.Worker) && m_Info.Effect_Type == 2)
+        if (m_Info.Effect_Type == 2)
         {
             // Ceiling rounding, with the percent given as a fraction. For example, ValueC 10 with
-            // a Worker value of 0.25 gives ceil(7.5) = 8.
-            m_Info.Effect_ValueC = Mathf.CeilToInt(m_Info.Effect_ValueC * (1 - GameMgr.Instance._AdvisorUI.GetPerValueA(Advisor.Worker)));
+            // a Worker value of 0.25 gives ceil(7.5) = 8. Without Worker the base comes back.
+            m_Info.Effect_ValueC = (m_Info.Upgrade ? GameMgr.Instance._DeckMgr.List_CardUpDB : GameMgr.Instance._DeckMgr.List_CardDB)[m_Info.Index].Effect_ValueC;
+            if (GameMgr.Instance._AdvisorUI.AdvisorCheck(Advisor.Worker))
+                m_Info.Effect_ValueC = Mathf.CeilToInt(m_Info.Effect_ValueC * (1 - GameMgr.Instance._AdvisorUI.GetPerValueA(Advisor.Worker)));
         }
 
         if (GameMgr.Instance._AdvisorUI.AdvisorCheck(Advisor.Assassin))

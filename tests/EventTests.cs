@@ -53,7 +53,8 @@ public class EventTests
         var offers = EngineHost.Live<AdvisorBtn>().Select(b => (int)SceneKit.Get(b, "m_AdIndex")).ToList();
         Assert.Equal(3, offers.Distinct().Count());
         Assert.All(offers, i => Assert.InRange(i, 0, 22));
-        Assert.Equal(ui.m_AdvisorDB.sheets[0].list[offers[1]].Name, EngineHost.Live<AdvisorBtn>().ElementAt(1).Txt_InfoName.text);
+        Assert.Equal(1, SaveData.Instance.m_SaveData.LanguageIndex); // English on a first start: the offer reads its sheet
+        Assert.Equal(ui.m_AdvisorDB.sheets[1].list[offers[1]].Name, EngineHost.Live<AdvisorBtn>().ElementAt(1).Txt_InfoName.text);
         // the second one is taken: owned, counted, its icon shown, the offer closed
         Play.Do("click AdvisorBtn#1.PointerClick");
         Assert.True(ui.Arr_Advisor[offers[1]]);
@@ -102,12 +103,25 @@ public class EventTests
         Cheat("IpField_AdNum", (int)Advisor.TaxCollector);
         Assert.True(ui.AdvisorCheck(Advisor.TaxCollector));
         Assert.Equal(taxTime - cut, G._GoldUI.m_TaxTime);
+        // a swordsman at a wall, then the Revolutionist (free cards), the Worker (shorter build timers, once) and the
+        // Dancer (faster units)
+        var cards = InHand(12, 12, 17);
+        var wall = G._BuildingMgr.List_Wall[0];
+        Drag(cards[0], wall.transform.position + Vector3.up * 1.5f);
+        var sword = G._PoolMgr.List_OurUnit.Single();
+        float speed = sword.m_MoveSpeed;
+        var timed = cards[2];
+        var db = G._DeckMgr.List_CardDB[17];
+        foreach (var a in new[] { Advisor.Revolutionist, Advisor.Worker, Advisor.Dancer }) Cheat("IpField_AdNum", (int)a);
+        Assert.Equal("0", timed.m_CardUI.Txt_CardCost.text);
+        Assert.Equal(Mathf.CeilToInt(db.Effect_ValueC * (1 - ui.GetPerValueA(Advisor.Worker))), timed.m_Info.Effect_ValueC);
+        Assert.Equal(speed * (1 + ui.GetPerValueA(Advisor.Dancer)), sword.m_MoveSpeed, 3);
         // story event 2, first choice: a random advisor joins
         Cheat("IpField_EventNum", 2);
         Assert.Equal(0, G._FixEvent.GetComponentsInChildren<EventBtn>()[0].m_BtnIndex);
         Play.Do("click EventBtn#0.BtnClick");
-        Assert.Equal(2, ui.Arr_Advisor.Count(a => a));
-        Assert.Equal(2, ui.List_AdIcon.Count);
+        Assert.Equal(5, ui.Arr_Advisor.Count(a => a));
+        Assert.Equal(5, ui.List_AdIcon.Count);
         // story event 20, second choice: gold, and every advisor's bonus is given back
         Cheat("IpField_EventNum", 20);
         var pick = G._FixEvent.GetComponentsInChildren<EventBtn>()[1];
@@ -116,6 +130,11 @@ public class EventTests
         Play.Do("click EventBtn#1.BtnClick", "wait 1");
         Assert.Equal(taxTime, G._GoldUI.m_TaxTime);
         Assert.Equal(eventGold + pick.m_EffectValue, G._GoldUI.ATT_EventPlus);
+        Assert.Equal(db.MouseCost.ToString(), timed.m_CardUI.Txt_CardCost.text);
+        Assert.Equal(db.Effect_ValueC, timed.m_Info.Effect_ValueC);
+        Assert.Equal(speed, sword.m_MoveSpeed, 3);
+        Drag(cards[1], wall.transform.position + Vector3.up * 1.5f);
+        Assert.Equal(speed, G._PoolMgr.List_OurUnit.Last().m_MoveSpeed, 3);
         Assert.Empty(Play.Errors());
     }
 
